@@ -1,0 +1,24 @@
+using Autodesk.Revit.DB;
+using Autodesk.Revit.Exceptions;
+
+namespace Welvidor.RevitAPI.Element
+{
+    public static class ImageTypeHelpers
+    {
+        public static ImageType Create(Document doc, string imgPath)
+        {
+            try
+            {
+                const bool reload = false;
+
+                var imgTypeOlits = new ImageTypeOptions(imgPath, reload, ImageTypeSource.Link);
+                var imgType = ImageType.Create(doc, imgTypeOlits);
+                return imgType;
+            }
+            catch (ApplicationException)
+            {
+                return null;
+            }
+        }
+    }
+}

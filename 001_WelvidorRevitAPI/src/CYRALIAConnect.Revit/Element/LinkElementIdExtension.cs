@@ -1,0 +1,42 @@
+using System;
+using Autodesk.Revit.DB;
+
+namespace Welvidor.RevitAPI.Element
+{
+    public static class LinkElementIdExtension
+    {
+        public static Tuple<Document, ElementId> GetElementInfo(this LinkElementId lid, Document doc)
+        {
+            if (doc == null) throw new ArgumentException("doc is null");
+            if (lid == null) throw new ArgumentException("lid is null");
+
+            
+            if (!lid.HostElementId.IsNullOrInvalid())
+            {
+                return Tuple.Create(doc, lid.HostElementId);
+            }
+            
+            if (!lid.LinkedElementId.IsNullOrInvalid() && !lid.LinkInstanceId.IsNullOrInvalid())
+            {
+                var elem = doc.GetElement(lid.LinkInstanceId);
+                if (elem != null && elem.IsValidObject && elem is RevitLinkInstance rli)
+                {
+                    var linkDoc = rli.GetLinkDocument();
+                    if (linkDoc != null)
+                        return Tuple.Create(linkDoc, lid.LinkedElementId);
+                }
+            }
+            
+            return null;
+        }
+
+        public static Autodesk.Revit.DB.Element GetElement(this LinkElementId lid, Document doc)
+        {
+            var info = lid.GetElementInfo(doc);
+            if (info == null) return null;
+
+            var elem = info.Item1.GetElement(info.Item2);
+            return elem;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Welvidor.RevitAPI.Common
+{
+    public interface IDimensional
+    {
+        DimensionData Dimensions { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using Autodesk.Revit.DB;
+
+namespace Welvidor.RevitAPI.Element
+{
+    public enum FamilyTreeManagerInitMode
+    {
+        typeAndInstance,
+        view
+    }
+}

@@ -1,0 +1,104 @@
+using Autodesk.Revit.DB;
+
+using Welvidor.RevitAPI.Element;
+using Welvidor.RevitAPI.Geometry;
+
+using System.Collections.Generic;
+using Autodesk.Revit.DB.Electrical;
+
+namespace Welvidor.RevitAPI.Common
+{
+    public class MEPCurveCollision
+    {
+        public static bool GetExtensionToBoxForInstance(
+            FamilyInstance instance,
+            double boxLength, double boxWidth, double boxHeight,
+            MEPCurve mepCurve,
+            out Connector nearestConnector, out XYZ intersection, out XYZ faceNormal)
+        {
+            // Инит
+            intersection = null;
+            nearestConnector = null;
+            faceNormal = null;  // Нормаль 
+
+            var htOrient = instance.HandOrientation;
+            var ffOrient = instance.FacingOrientation;
+            var hnOrient = htOrient.CrossProduct(ffOrient);
+
+            var pt = (instance.Location as LocationPoint).Point;
+            var boxPoint = pt.Add(htOrient.Negate().Multiply(boxLength / 2));
+
+            Connector rCn = null;
+            foreach (Connector cnt in mepCurve.ConnectorManager.Connectors)  // Цикл по коннекторам элемента
+            {
+                if (cnt.ConnectorType == ConnectorType.End)  // Если тип коннектора End, то это коннектор воздуховода
+                {
+                    if (rCn is null || cnt.CoordinateSystem.Origin.DistanceTo(pt) < rCn.CoordinateSystem.Origin.DistanceTo(pt))  // Если этот коннектор ближе, то запоминаем
+                    {
+                        rCn = cnt;  // Запоминаем коннектор
+                    }
+                }
+            }
+
+            Box box = new Box(boxLength, boxWidth, boxHeight, boxPoint, htOrient, ffOrient);
+
+            XYZ intersectionPointFaceElem = null;
+            PlanarFace faceElem = null;
+            if (box.ProjectedPoint(rCn.CoordinateSystem.Origin, out intersectionPointFaceElem, out faceElem))
+            {
+                nearestConnector = rCn;
+                intersection = intersectionPointFaceElem;
+                faceNormal = faceElem.FaceNormal;
+            }
+            return intersection is not null;
+        }
+
+        public static bool GetIntersectionToBoxForInstance(
+            FamilyInstance instance,
+            double boxLength,
+            double boxWidth,
+            double boxHeight,
+            MEPCurve mepCurve,
+            out Connector boxInsideConnector,
+            out XYZ intersection,
+            out XYZ faceNormal)
+        {
+            // Инит
+            boxInsideConnector = null;
+            intersection = null;
+            faceNormal = null;  // Нормаль 
+
+            var htOrient = instance.HandOrientation;
+            var ffOrient = instance.FacingOrientation;
+            var hnOrient = htOrient.CrossProduct(ffOrient);
+
+            var pt = (instance.Location as LocationPoint).Point;
+            var boxPoint = pt.Add(htOrient.Negate().Multiply(boxLength / 2));
+
+            Box intersectionBox = new Box(boxLength, boxWidth, boxHeight, boxPoint ,htOrient, ffOrient);
+
+            Solid iBoxSolid = intersectionBox.CreateSolid();
+
+            LocationCurve lc = mepCurve.Location as LocationCurve;
+            Line line = lc.Curve as Line;
+            List<SolidCurveIntersectionData> intersections = iBoxSolid.Intersection(line, true, null);
+
+            if (intersections.Count != 1)
+            {
+                return false;
+            }
+
+            intersection = intersections[0].Point;
+            PlanarFace pfaceDuctCurve = intersections[0].FaceAtIntersection as PlanarFace;
+            faceNormal = pfaceDuctCurve.FaceNormal;
+            foreach (Connector cnt in mepCurve.ConnectorManager.Connectors)  // Цикл по коннекторам элемента
+            {
+                if (cnt.ConnectorType == ConnectorType.End && cnt.CoordinateSystem.Origin.DistanceTo(intersections[0].RecessCurveEndPoint) < 0.000001)
+                {
+                    boxInsideConnector = cnt;
+                }
+            }
+            return true;
+        }
+    }
+}

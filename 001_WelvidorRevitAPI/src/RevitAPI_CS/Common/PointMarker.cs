@@ -1,0 +1,35 @@
+using Autodesk.Revit.DB;
+
+namespace Welvidor.RevitAPI.Common
+{
+    public class PointMarker
+    {
+        View view;
+
+        public PointMarker(View pointView)
+        {
+            view = pointView;
+        }
+
+        public DetailCurve DrawCirle(XYZ point, double radius_mm, bool createTransaction)
+        {
+            var doc = view.Document;
+            if (view.ViewType != ViewType.ThreeD)
+            {
+                using (var t = new Transaction(doc, "create circle"))
+                {
+                    if (createTransaction)
+                        t.Start();
+                    var pt = point;
+                    var radius = UnitUtils.ConvertToInternalUnits(radius_mm, UnitTypeId.Millimeters);
+                    var arc = Arc.Create(pt, radius, 0, 2 * System.Math.PI, doc.ActiveView.RightDirection, doc.ActiveView.UpDirection);
+                    var circle = doc.Create.NewDetailCurve(doc.ActiveView, arc);
+                    if (createTransaction)
+                        t.Commit();
+                    return circle;
+                }
+            }
+            return null;
+        }
+    }
+}

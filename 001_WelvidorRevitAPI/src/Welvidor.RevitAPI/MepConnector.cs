@@ -1,0 +1,7 @@
+namespace Welvidor.RevitAPI.Element
+{
+    public class MepConnector
+    {
+        public MepConnector() { }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Welvidor.WPFAPI.ViewModels.Interfaces
+{
+	public interface IModelessWindowVM
+	{
+		void OnWindowVisibilityChanged(bool isVisible);
+	}
+}

@@ -1,0 +1,9 @@
+namespace Welvidor.WPFAPI.ViewModels.Interfaces
+{
+	public interface IConfirmOnExitVM
+	{
+		bool ConfirmOnOK();
+		bool ConfirmOnCancel();
+
+	}
+}

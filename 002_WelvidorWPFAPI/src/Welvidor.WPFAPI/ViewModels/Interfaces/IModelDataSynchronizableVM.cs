@@ -1,0 +1,7 @@
+namespace Welvidor.WPFAPI.ViewModels.Interfaces
+{
+	public interface IModelDataSynchronizableVM
+	{
+		bool SynchToModel();
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Welvidor.WPFAPI.Views.Interfaces
+{
+	public interface IFilterControl<T>
+	{
+		event EventHandler FilterConditionChanged;
+
+		T FilterCondition { get; }
+	}
+}
