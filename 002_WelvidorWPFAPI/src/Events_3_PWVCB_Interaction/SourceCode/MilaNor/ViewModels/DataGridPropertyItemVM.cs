@@ -137,6 +137,14 @@ namespace Welvidor.WPFAPI.ViewModels
         }
 
         /// <summary>
+        /// The property value as bool.
+        /// </summary>
+        public bool ValueBool
+        {   get { return this.PropertyValue(() => ValueBool); }
+            set { this.SetPropertyValue(() => ValueBool, value); }
+        }
+
+        /// <summary>
         /// Bool value has changed.
         /// </summary>
         protected virtual void BoolValueChanged()

@@ -161,7 +161,7 @@ public static partial class DataGridExtenders
         var grid = s as DataGrid;
 
         var isVirtualizing = VirtualizingPanel.GetIsVirtualizing(grid);
-        var isSelectable = grid.SelectionMode != DataGridSelectionMode.None;
+        var isSelectable = grid.SelectionMode != DataGridSelectionMode.Single;
         if (isVirtualizing && isSelectable)
         {
             foreach (var item in args.AddedItems.OfType<IItemVM>())

@@ -1,0 +1,7 @@
+namespace Welvidor.WPFAPI.ViewModels.Interfaces
+{
+	public interface IItemVM
+	{
+		bool IsSelected { get; set; }
+	}
+}
