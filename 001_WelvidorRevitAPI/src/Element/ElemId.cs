@@ -36,7 +36,7 @@ namespace Welvidor.RevitAPI.Element
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
-        public static long GetValue(ElementId id)
+        public static long GetValue(this ElementId id)
         {
             if (id == null)
                 throw new ArgumentException("id is null");
@@ -147,7 +147,7 @@ namespace Welvidor.RevitAPI.Element
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
-        public static BuiltInCategory GetCategoryValue(ElementId id)
+        public static BuiltInCategory GetCategoryValue(this ElementId id)
         {
             return (BuiltInCategory) GetValue(id);
         }
@@ -158,7 +158,7 @@ namespace Welvidor.RevitAPI.Element
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
-        public static BuiltInCategory? GetCategoryValueOrNull(ElementId id)
+        public static BuiltInCategory? GetCategoryValueOrNull(this ElementId id)
         {
             if (id == null)
                 return null;

@@ -11,6 +11,7 @@ using Autodesk.Revit.DB.Structure;
 namespace Welvidor.RevitAPI.Element
 {
     using Element = Autodesk.Revit.DB.Element;
+    using Document = Autodesk.Revit.DB.Document;
 
     /// <summary>
     /// Family tree manager initialization method

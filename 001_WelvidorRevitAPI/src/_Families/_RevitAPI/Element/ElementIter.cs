@@ -13,6 +13,9 @@ using System.Linq;
 
 namespace Welvidor.RevitAPI.Element
 {
+    using Document = Autodesk.Revit.DB.Document;
+    using View = Autodesk.Revit.DB.View;
+
     public static class ElementIter
     {
         /// <summary>
@@ -910,6 +913,18 @@ namespace Welvidor.RevitAPI.Element
         }
 
         /// <summary>
+        /// Получить все типы элементов модели определённой категории, заданного класса
+        /// </summary>
+        /// <typeparam name="T">Класс типов элементов</typeparam>
+        /// <param name="document">Документ Revit</param>
+        /// <param name="category">Категория типов элементов</param>
+        /// <returns>Список запрошенных типов элементов</returns>
+        public static List<T> ElementTypes<T>(this Document document, BuiltInCategory category) where T : ElementType
+        {
+            return document.ElementTypesCollector(category).OfType<T>().ToList();
+        }
+
+        /// <summary>
         /// Получить все типы элементов модели, определённой категории
         /// </summary>
         /// <param name="document">Документ Revit</param>
@@ -1020,6 +1035,17 @@ namespace Welvidor.RevitAPI.Element
             filteredElementCollector.WhereElementIsElementType().WherePasses(new ElementCategoryFilter(category));
 
             return filteredElementCollector;
+        }
+
+        /// <summary>
+        /// Создать сборщик элементов модели указанного класса
+        /// </summary>
+        /// <typeparam name="T">Класс элементов</typeparam>
+        /// <param name="document">Документ Revit</param>
+        /// <returns>Полученный сборщик элементов</returns>
+        public static FilteredElementCollector ElementsCollector<T>(this Document document) where T : Autodesk.Revit.DB.Element
+        {
+            return new FilteredElementCollector(document).OfClass(typeof(T));
         }
 
         /// <summary>
@@ -1485,7 +1511,7 @@ namespace Welvidor.RevitAPI.Element
 
             foreach (MechanicalSystem system in allSystems)
             {
-                if (system != null && !systemClassifications.Contains((MEPSystemClassification)system.SystemType))
+                if (system != null && systemClassifications.Contains((MEPSystemClassification)system.SystemType))
                 {
                     foundSystems.Add(system);
                 }
@@ -1795,7 +1821,7 @@ namespace Welvidor.RevitAPI.Element
 
             foreach (PipingSystem system in allSystems)
             {
-                if (system != null && !systemClassifications.Contains((MEPSystemClassification)system.SystemType))
+                if (system != null && systemClassifications.Contains((MEPSystemClassification)system.SystemType))
                 {
                     foundSystems.Add(system);
                 }

@@ -1,0 +1,107 @@
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Welvidor.RevitAPI.Element;
+using Welvidor.RevitAPI.Element.Providers;
+using Xunit;
+using BIC = Autodesk.Revit.DB.BuiltInCategory;
+
+namespace Welvidor.RevitAPI.Tests
+{
+    using Document = Autodesk.Revit.DB.Document;
+    using Element = Autodesk.Revit.DB.Element;
+
+    /// <summary>A small model: pumps of two types (one family), a direct shape, two plan views with a line in each.</summary>
+    internal class QueryModel
+    {
+        public readonly Document Doc = new Document("Model");
+        public readonly Family Pump;
+        public readonly FamilySymbol P1, P2;
+        public readonly FamilyInstance A, B, C;
+        public readonly DirectShape Shape;
+        public readonly ViewPlan Plan, Other;
+        public readonly Element LineInPlan, LineInOther;
+
+        public QueryModel()
+        {
+            Pump = Doc.AddElement(new Family { Name = "Pump" });
+            P1 = Add(new FamilySymbol { Name = "P1", Family = Pump }, BIC.OST_MechanicalEquipment);
+            P2 = Add(new FamilySymbol { Name = "P2", Family = Pump }, BIC.OST_MechanicalEquipment);
+            A = Instance(P1, new XYZ(2, 2, 1));    // inside the search circle of radius 10 about the origin
+            B = Instance(P1, new XYZ(8, 8, 1));    // inside its outline, outside the circle
+            C = Instance(P2, new XYZ(30, 0, 1));   // far away
+            Shape = Add(new DirectShape { BoundingBox = Box(new XYZ(2, 3, 1)) }, BIC.OST_MechanicalEquipment);
+            var viewType = Add(new ElementType { Name = "Floor Plan" }, BIC.OST_Views);
+            Plan = Add(new ViewPlan { Name = "L1", ViewType = ViewType.FloorPlan }, BIC.OST_Views);
+            Other = Add(new ViewPlan { Name = "L2", ViewType = ViewType.FloorPlan }, BIC.OST_Views);
+            Plan.ChangeTypeId(viewType.Id);
+            Other.ChangeTypeId(viewType.Id);
+            LineInPlan = Add(new DetailCurve { OwnerViewId = Plan.Id, Location = new LocationCurve(Line.CreateBound(new XYZ(0, -5, 0), new XYZ(0, 5, 0))) }, BIC.OST_Lines);
+            LineInOther = Add(new DetailCurve { OwnerViewId = Other.Id, Location = new LocationCurve(Line.CreateBound(new XYZ(-5, 0, 0), new XYZ(5, 0, 0))) }, BIC.OST_Lines);
+        }
+
+        public T Add<T>(T element, BIC category) where T : Element
+        {
+            Doc.AddElement(element);
+            element.Category = Category.GetCategory(Doc, category);
+            return element;
+        }
+
+        public FamilyInstance Instance(FamilySymbol symbol, XYZ at)
+        {
+            var fi = Add(new FamilyInstance { BoundingBox = Box(at) }, BIC.OST_MechanicalEquipment);
+            fi.Symbol = symbol;
+            return fi;
+        }
+
+        public static BoundingBoxXYZ Box(XYZ min) => new BoundingBoxXYZ { Min = min, Max = min + new XYZ(0.5, 0.5, 0.5) };
+    }
+
+    public class FamilyTreeTests
+    {
+        private readonly QueryModel m = new QueryModel();
+
+        [Fact]
+        public void TreeMapsTypesToInstancesAndCategoriesToTypesAndFamilies()
+        {
+            var tree = new FamilyTreeManager(m.Doc, BIC.OST_MechanicalEquipment);
+            Assert.Equal(new[] { m.A, m.B }, tree.InstancesByType(m.P1));
+            Assert.Equal(new[] { m.C }, tree.InstancesByType<FamilyInstance>(m.P2.Id));
+            Assert.Empty(tree.InstancesByType<FamilyInstance>(m.Plan.Id));
+            Assert.True(tree.HasInstance(m.P2));
+            Assert.Equal(new Element[] { m.A, m.B, m.C }, tree.InstancesByCategory(m.Doc, BIC.OST_MechanicalEquipment));   // the direct shape left out
+            Assert.Equal(new[] { m.P1, m.P2 }, tree.ElementTypes<FamilySymbol>(m.Doc, BIC.OST_MechanicalEquipment));
+            Assert.Equal(new[] { m.Pump }, tree.Families(m.Doc, BIC.OST_MechanicalEquipment));
+            Assert.Same(m.Pump, tree.Family(m.Doc, BIC.OST_MechanicalEquipment, "Pump"));
+            Assert.Empty(tree.Families(m.Doc, BIC.OST_Lines));
+
+            var p3 = m.Add(new FamilySymbol { Name = "P3", Family = m.Pump }, BIC.OST_MechanicalEquipment);
+            var d = m.Instance(p3, XYZ.Zero);
+            Assert.Empty(tree.InstancesByType(p3));
+            tree.Add(new[] { d });
+            Assert.Equal(new[] { d }, tree.InstancesByType(p3));
+        }
+
+        [Fact]
+        public void TreeByViewGroupsTheProvidedElementsByOwnerViewAndCategory()
+        {
+            var provider = new DocumentElementsProvider(m.Doc);
+            provider.WherePasses(new ElementMulticategoryFilter(new List<BIC> { BIC.OST_Lines, BIC.OST_MechanicalEquipment }));
+            provider.WherePasses(new ElementIsElementTypeFilter(true));
+            var tree = new FamilyTreeManager(provider, FamilyTreeManagerInitMode.view);
+            Assert.Equal(new[] { m.LineInPlan }, tree.InstancesByViewId(m.Plan.Id));
+            Assert.Equal(new[] { m.LineInOther }, tree.InstancesByCategoryAndViewId(BIC.OST_Lines, m.Other.Id));
+            Assert.Equal(new Element[] { m.A, m.B, m.C, m.Shape }, tree.InstancesByCategoryAndViewId(BIC.OST_MechanicalEquipment, ElementId.InvalidElementId));
+            Assert.Empty(tree.InstancesByCategoryAndViewId(BIC.OST_MechanicalEquipment, m.Plan.Id));
+        }
+
+        [Fact]
+        public void SymbolInstancesByEditPermission()
+        {
+            m.Doc.ElementsBorrowedByOthers.Add(m.B.Id);
+            Assert.Equal(new[] { m.A }, m.P1.InstancesPermissionToEdit(true));
+            Assert.Equal(new[] { m.B }, m.P1.InstancesPermissionToEdit(false));
+            Assert.Throws<System.ArgumentNullException>(() => ((FamilySymbol)null).Instances());
+        }
+    }
+}
