@@ -21,11 +21,11 @@ namespace Autodesk.Revit.DB
             source = document.Elements.Where(e => ids.Contains(e.Id));
         }
 
-        /// <summary>The elements owned by the view, and the model elements (view-independent, not types).</summary>
+        /// <summary>The elements owned by the view, and the model elements (view-independent; no types, no views).</summary>
         public FilteredElementCollector(Document document, ElementId viewId)
         {
             if (!(document.GetElement(viewId) is View)) throw new ArgumentException("viewId is not a view.");
-            source = document.Elements.Where(e => e.OwnerViewId == viewId || (!e.ViewSpecific && !(e is ElementType)));
+            source = document.Elements.Where(e => e.OwnerViewId == viewId || (!e.ViewSpecific && !(e is ElementType) && !(e is View)));
         }
 
         public FilteredElementCollector WherePasses(ElementFilter filter) { filters.Add(filter); return this; }

@@ -107,7 +107,13 @@ namespace Autodesk.Revit.DB
         public DimensionStyleType StyleType { get; }
     }
 
-    public enum MEPSystemClassification { UndefinedSystemClassification, SupplyAir, ReturnAir, DomesticHotWater, DomesticColdWater }
+    /// <summary>The system kinds of all domains; each duct and pipe system type has the same number here.</summary>
+    public enum MEPSystemClassification
+    {
+        UndefinedSystemClassification = 0,
+        SupplyAir = 1, ReturnAir = 2, ExhaustAir = 3,
+        SupplyHydronic = 4, ReturnHydronic = 5, DomesticColdWater = 6, Sanitary = 7,
+    }
     public partial class MEPSystemType { public MEPSystemClassification SystemClassification { get; set; } }
 
     /// <summary>The MEP side of a family instance.</summary>
@@ -148,20 +154,20 @@ namespace Autodesk.Revit.ApplicationServices
 
 namespace Autodesk.Revit.DB.Mechanical
 {
-    public enum DuctSystemType { UndefinedSystemType, SupplyAir, ReturnAir }
+    public enum DuctSystemType { UndefinedSystemType = 0, SupplyAir = 1, ReturnAir = 2, ExhaustAir = 3 }
     public partial class MechanicalSystem { public DuctSystemType SystemType { get; set; } }
     public partial class Space : SpatialElement { }
 }
 
 namespace Autodesk.Revit.DB.Plumbing
 {
-    public enum PipeSystemType { UndefinedSystemType, DomesticHotWater = 3, DomesticColdWater = 4 }
+    public enum PipeSystemType { UndefinedSystemType = 0, SupplyHydronic = 4, ReturnHydronic = 5, DomesticColdWater = 6, Sanitary = 7 }
     public partial class PipingSystem { public PipeSystemType SystemType { get; set; } }
 }
 
 namespace Autodesk.Revit.DB.Electrical
 {
-    public enum CircuitType { Normal, Internal }
+    public enum CircuitType { Normal, Spare, Space }
     public partial class ElectricalSystem
     {
         public string CircuitNumber { get; set; }
