@@ -12,11 +12,11 @@ namespace Example
         private static void Main()
         {
             var doc = new Document("Example");
-            var wall = doc.AddElement(new FamilyInstance { Name = "Fan coil", Category = Category.GetCategory(doc, BuiltInCategory.OST_MechanicalEquipment) });
+            var fanCoil = doc.AddElement(new FamilyInstance { Name = "Fan coil", Category = Category.GetCategory(doc, BuiltInCategory.OST_MechanicalEquipment) });
 
-            long idValue = ElemId.GetValue(wall.Id);
-            Console.WriteLine($"ElemId: '{wall.Name}' has id {idValue}; found again: {doc.GetElement(ElemId.Create(idValue)).Name}");
-            Console.WriteLine($"ElemId: category value {ElemId.GetCategoryValue(wall.Category.Id)}, valid: {ElemId.IsValid(wall.Id)}");
+            long idValue = ElemId.GetValue(fanCoil.Id);
+            Console.WriteLine($"ElemId: '{fanCoil.Name}' has id {idValue}; found again: {doc.GetElement(ElemId.Create(idValue)).Name}");
+            Console.WriteLine($"ElemId: category value {ElemId.GetCategoryValue(fanCoil.Category.Id)}, valid: {ElemId.IsValid(fanCoil.Id)}");
 
             var grid = new UVGrid(new UV(0, 0), new UV(1, 0), new UV(0, 1), 2.5, 4);
             var cell = grid.GetCell(new UV(6, -1));

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Autodesk.Revit.DB;
 using Welvidor.RevitAPI.Geometry;
 using Xunit;
@@ -54,11 +55,13 @@ namespace Welvidor.RevitAPI.Tests
         [Fact]
         public void ScaledWindowRectangle()
         {
+            float scaling;
+            using (var graphics = System.Drawing.Graphics.FromHwnd(IntPtr.Zero)) scaling = graphics.DpiX / 96;
             var rect = new Rectangle(96, 192, 288, 384);
             var scaled = rect.GetScaledRectangle();
-            Assert.NotSame(rect, scaled);
-            Assert.Equal(96, rect.Left);
-            Assert.Equal(scaled.Right - scaled.Left, (scaled.Bottom - scaled.Top) / 1);
+            Assert.Equal(new[] { 96, 192, 288, 384 }, new[] { rect.Left, rect.Top, rect.Right, rect.Bottom });
+            Assert.Equal(new[] { 96, 192, 288, 384 }, new[] { scaled.Left * scaling, scaled.Top * scaling, scaled.Right * scaling, scaled.Bottom * scaling }.Select(v => (int)Math.Round(v)));
+            Assert.Throws<ArgumentNullException>(() => RectangleExtension.GetScaledRectangle(null));
         }
     }
 }

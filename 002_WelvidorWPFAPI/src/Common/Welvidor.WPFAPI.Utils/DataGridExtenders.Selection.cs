@@ -99,7 +99,7 @@ public partial class SelectorUtils
         ICollectionView view = null;
         void ItemsSourceChangedHandler(object senderArg, EventArgs eArgs)
         {
-            view = selector.ItemsSource as ICollectionView ?? CollectionViewSource.GetDefaultView(selector);
+            view = selector.ItemsSource as ICollectionView ?? CollectionViewSource.GetDefaultView(selector.ItemsSource);
         }
 
         void HandleSelectorSelectionChanged(object senderArg, SelectionChangedEventArgs eSel)

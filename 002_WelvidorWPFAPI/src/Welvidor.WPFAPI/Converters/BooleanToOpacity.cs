@@ -15,7 +15,7 @@ namespace Welvidor.WPFAPI.Converters
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
 			if ((bool)value)
-				return 1;
+				return 1.0;
 			return FalseOpacity;
 		}
 

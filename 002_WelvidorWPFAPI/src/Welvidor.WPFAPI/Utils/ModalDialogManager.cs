@@ -154,7 +154,7 @@ public class ModalDialogManager : Control
         window.ResizeMode = DialogResizeMode;
         window.ShowDialog();
 
-        window.DataContext = null;
+        newWindow.DataContext = null;
     }
 
     void Close()

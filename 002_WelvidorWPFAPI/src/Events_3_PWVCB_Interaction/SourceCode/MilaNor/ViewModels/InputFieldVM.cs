@@ -404,7 +404,8 @@ namespace Welvidor.WPFAPI.ViewModels
         {
             // Ignore empty string input for numerical values
             if (typeof(TInput) != typeof(string) && string.IsNullOrEmpty(val))
-            {   return false;
+            {   this.invalidString = val;
+                return false;
             }
 
             try

@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using Welvidor.WPFAPI.Message;
+using Xunit;
+
+namespace Welvidor.WPFAPI.Tests;
+
+// W1: the messenger. All tests of Messenger.Default stay in this class, so they don't run in parallel.
+public class MessengerTests
+{
+    class TextObserver : Message.IObserver<GenericMessage<string>>
+    {
+        public List<string> Received { get; } = [];
+        public void HandleMessage(GenericMessage<string> msg) => Received.Add(msg.Content);
+    }
+
+    class LengthProvider(int offset) : IProvider<int, string>
+    {
+        public int Provide(string o) => o.Length + offset;
+    }
+
+    [Fact]
+    public void Send_ReachesObserversAndActionsOfThatMessageType_UntilUnregistered()
+    {
+        var observer = new TextObserver();
+        var numbers = new List<int>();
+        Messenger.Default.Register(observer);
+        Messenger.Default.Register<GenericMessage<int>>(observer, m => numbers.Add(m.Content));
+
+        Messenger.Default.Send(new GenericMessage<string>(this, "hello"));
+        Messenger.Default.Send(new GenericMessage<int>(this, 42));
+        Messenger.Default.UnRegister(observer);
+        Messenger.Default.Send(new GenericMessage<string>(this, "gone"));
+        Messenger.Default.Send(new GenericMessage<int>(this, 7));
+
+        Assert.Equal(["hello"], observer.Received);
+        Assert.Equal([42], numbers);
+    }
+
+    [Fact]
+    public void UnRegisterByType_RemovesObserversOfThatTypeOnly()
+    {
+        var observer = new TextObserver();
+        var other = new List<string>();
+        Messenger.Default.Register(observer);
+        Messenger.Default.Register<GenericMessage<string>>(other, m => other.Add(m.Content));
+
+        Messenger.Default.UnRegister<TextObserver>();
+        Messenger.Default.Send(new GenericMessage<string>(this, "x"));
+        Messenger.Default.UnRegister(other);
+
+        Assert.Empty(observer.Received);
+        Assert.Equal(["x"], other);
+    }
+
+    [Fact]
+    public void TryRequest_AsksTheProviderOfThoseTypes_OnlyOneAtATime()
+    {
+        Assert.False(Messenger.Default.TryRequest<int, string>("abc", out _));
+
+        Messenger.Default.Register(new LengthProvider(0));
+        Assert.Throws<InvalidOperationException>(() => Messenger.Default.Register(new LengthProvider(100)));
+        Assert.True(Messenger.Default.TryRequest<int, string>("abc", out var length));
+        Assert.False(Messenger.Default.TryRequest<string, int>(1, out _));
+
+        Messenger.Default.Register(new LengthProvider(100), overWrite: true);
+        Assert.True(Messenger.Default.TryRequest<int, string>("abc", out var replaced));
+
+        Messenger.Default.UnRegister(new LengthProvider(0));
+        Assert.False(Messenger.Default.TryRequest<int, string>("abc", out _));
+        Assert.Equal(3, length);
+        Assert.Equal(103, replaced);
+    }
+}
