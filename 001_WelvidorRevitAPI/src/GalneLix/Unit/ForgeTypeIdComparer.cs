@@ -4,7 +4,6 @@ using Autodesk.Revit.DB;
 using AR = Autodesk.Revit;
 using AU = Autodesk.Revit.UI;
 using ARDB = Autodesk.Revit.DB;
-using ARDBA = Autodesk.Revit.DB.Architecture;
 using ARDBE = Autodesk.Revit.DB.Electrical;
 using ARDBS = Autodesk.Revit.DB.Structure;
 

@@ -2,10 +2,8 @@ using Autodesk.Revit.DB;
 using AR = Autodesk.Revit;
 using AU = Autodesk.Revit.UI;
 using ARDB = Autodesk.Revit.DB;
-using ARDBA = Autodesk.Revit.DB.Architecture;
 using ARDBE = Autodesk.Revit.DB.Electrical;
 using ARDBS = Autodesk.Revit.DB.Structure;
-using ARFA = Autodesk.Revit.Attributes;
 using ARUI = Autodesk.Revit.UI;
 using ARDBM = Autodesk.Revit.DB.Mechanical;
 using ARDBP = Autodesk.Revit.DB.Plumbing;
@@ -22,7 +20,7 @@ namespace Welvidor.RevitAPI.Unit
         /// </summary>
         /// <param name="p">Parameter</param>
         /// <returns>ForgeTypeId for unit of pararameter</returns>
-        public static ForgeTypeId GetUnitTypeId(Parameter p)
+        public static ForgeTypeId GetUnitTypeId(Autodesk.Revit.DB.Parameter p)
         {
             return p.GetUnitTypeId();
         }

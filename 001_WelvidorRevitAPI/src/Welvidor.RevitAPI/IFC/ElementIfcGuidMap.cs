@@ -5,6 +5,7 @@ using Welvidor.RevitAPI.Element;
 
 namespace Welvidor.RevitAPI.IFC
 {
+    using Document = Autodesk.Revit.DB.Document;
     /// <summary>
     /// The ElementIfcGuidMap class defines a map of all element id to their Ifc
     /// unique identifier. The map can be built to all elements in a document, or

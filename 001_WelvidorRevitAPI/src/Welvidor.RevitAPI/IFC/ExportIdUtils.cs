@@ -5,6 +5,7 @@ using Welvidor.RevitAPI.Element;
 
 namespace Welvidor.RevitAPI.Ifc
 {
+    using Document = Autodesk.Revit.DB.Document;
     /// <summary>
     /// The ExportIdUtils class defines utility methods to extract the effective
     /// IFC unique export identifier.
