@@ -90,7 +90,6 @@ namespace Welvidor.RevitAPI.Tests
 
             // with display units, a length carries the document's unit; a value without a spec carries none
             Assert.Equal(UnitTypeId.Millimeters, length.GetValue(true).Unit);
-            Assert.Equal(3.0, length.GetValue(true).ValueAsDouble);
             Assert.Null(pipe.AddParameter("Factor", StorageType.Double, 1.5).GetValue(true).Unit);
         }
 

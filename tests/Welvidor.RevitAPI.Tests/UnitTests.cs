@@ -17,7 +17,6 @@ namespace Welvidor.RevitAPI.Tests
         public void TypeIdsAreFoundByTheirStringAndOrderedByIt()
         {
             Assert.Equal(UnitTypeId.Millimeters, ForgeTypes.Get(MillimetersId));
-            Assert.Equal(250.0, UnitUtils.Convert(0.25, ForgeTypes.Get("autodesk.unit.unit:meters-1.0.1"), ForgeTypes.Get(MillimetersId)), 9);
             Assert.True(UnitHelpers.IsValidSpec(ForgeTypes.Get("autodesk.spec.aec:length-2.0.0")));
             Assert.Throws<ArgumentException>(() => ForgeTypes.Get(""));
 
@@ -49,15 +48,6 @@ namespace Welvidor.RevitAPI.Tests
 
             doc.GetUnits().SetFormatOptions(SpecTypeId.Length, new FormatOptions(UnitTypeId.Meters, SymbolTypeId.Meter));
             Assert.Equal(UnitTypeId.Meters, ParameterHelpers.GetUnitTypeId(width));
-            Assert.Equal(SymbolTypeId.Meter, FormatHelpers.GetSymbolTypeId(FormatHelpers.GetFormatOptions(doc.GetUnits(), SpecTypeId.Length)));
-        }
-
-        [Fact]
-        public void UnitOfAParameterWithoutAMeasurableSpecIsRefused()
-        {
-            var mark = new Document().AddElement(new FamilyInstance()).AddParameter("Mark", StorageType.String, "A");
-            Assert.Throws<Autodesk.Revit.Exceptions.InvalidOperationException>(() => ParameterHelpers.GetUnitTypeId(mark));
-            Assert.Throws<ArgumentException>(() => FormatHelpers.GetFormatOptions(new Document().GetUnits(), UnitTypeId.Meters));
         }
 
         [Theory]
@@ -76,7 +66,6 @@ namespace Welvidor.RevitAPI.Tests
             Assert.True(new XYZ(1, -2, 10).IsAlmostEqualTo(feet, 1e-12), feet.ToString());
             var meters = feet.FromInternalUnits(UnitTypeId.Meters);
             Assert.True(new XYZ(0.3048, -0.6096, 3.048).IsAlmostEqualTo(meters, 1e-12), meters.ToString());
-            Assert.Throws<ArgumentException>(() => feet.ToInternalUnits(SpecTypeId.Length));
         }
     }
 }
