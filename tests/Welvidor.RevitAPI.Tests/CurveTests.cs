@@ -128,7 +128,7 @@ namespace Welvidor.RevitAPI.Tests
             var square = CurveLoop.Create(new List<Curve> { L(0, 0, 1, 0), L(1, 0, 1, 1), L(1, 1, 0, 1), L(0, 1, 0, 0) });
             var box = GeometryCreationUtilities.CreateExtrusionGeometry(new List<CurveLoop> { square }, XYZ.BasisZ, 1);
             var symbol = new GeometryElement(new GeometryObject[] { box, Circle(0, 1, 0, Math.PI) });
-            var instance = new Document().AddElement(new FamilyInstance());
+            var instance = new Autodesk.Revit.DB.Document().AddElement(new FamilyInstance());
             instance.SetGeometry(new GeometryElement(new GeometryObject[] { L(0, 0, 0, 3), new GeometryInstance(symbol, Transform.CreateTranslation(new XYZ(10, 0, 0))) }));
 
             var curves = new CurveArray();

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 
 namespace Welvidor.RevitAPI.Geometry
 {
+    using Document = Autodesk.Revit.DB.Document;
     public static class GridUtils
     {
         public static Tuple<Grid, Grid> AdjacentGrids(Document doc, Grid refGrid, Grid refGrid2, XYZ refPoint)
