@@ -34,8 +34,8 @@ namespace Welvidor.RevitAPI.Tests
             new object[] { "crossing lines", L(0, 0, 4, 4), L(0, 4, 4, 0), new[] { new XYZ(2, 2, 0) } },
             new object[] { "parallel lines", L(0, 0, 4, 0), L(0, 1, 4, 1), new XYZ[0] },
             new object[] { "line short of the other", L(0, 0, 1, 0), L(2, -1, 2, 1), new XYZ[0] },
-            // x² + y² = 25 and y = 3, in the order of the arc's angle
-            new object[] { "arc and line", Circle(0, 5, 0, Math.PI), L(-10, 3, 10, 3), new[] { new XYZ(4, 3, 0), new XYZ(-4, 3, 0) } },
+            // x² + y² = 25 and y = 3, in the order along the line
+            new object[] { "line and arc", L(-10, 3, 10, 3), Circle(0, 5, 0, Math.PI), new[] { new XYZ(-4, 3, 0), new XYZ(4, 3, 0) } },
             new object[] { "arc out of reach of line", Circle(0, 5, 0, Math.PI), L(-10, -3, 10, -3), new XYZ[0] },
             // two circles of radius 5, centres 6 apart: x = 3, y = ±4
             new object[] { "two arcs", Circle(0, 5, -Math.PI / 2, Math.PI / 2), Circle(6, 5, 0, 2 * Math.PI), new[] { new XYZ(3, -4, 0), new XYZ(3, 4, 0) } },

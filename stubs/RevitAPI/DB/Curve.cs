@@ -1,6 +1,7 @@
 // Stand-in for Revit's API (Autodesk.Revit.DB): curves with real math. Revit can't be had here.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
@@ -53,9 +54,15 @@ namespace Autodesk.Revit.DB
             return option == CurveIntersectResultOption.Detailed ? result : new CurveIntersectResult(result.Result, null);
         }
 
-        /// <summary>Detailed intersection; each kind of curve pairs itself with the others it can meet.</summary>
-        protected virtual CurveIntersectResult IntersectCurve(Curve other) =>
-            throw new NotSupportedException($"Intersection of {GetType().Name} and {other.GetType().Name} is not supported by the stand-in.");
+        /// <summary>Detailed intersection; each kind of curve pairs itself with the others it can meet, else the other curve is asked.</summary>
+        protected virtual CurveIntersectResult IntersectCurve(Curve other)
+        {
+            if (other is Line || other.GetType() == GetType())
+                throw new NotSupportedException($"Intersection of {GetType().Name} and {other.GetType().Name} is not supported by the stand-in.");
+            var swapped = other.IntersectCurve(this);
+            return new CurveIntersectResult(swapped.Result, swapped.GetOverlaps()?
+                .Select(o => new CurveOverlapPoint(o.Point, o.SecondParameter, o.FirstParameter)).OrderBy(o => o.FirstParameter).ToList());
+        }
 
         internal bool ContainsRaw(double raw, double tolerance) =>
             !IsBound || (raw >= Math.Min(start, end) - tolerance && raw <= Math.Max(start, end) + tolerance);
