@@ -3,6 +3,8 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitAPI.Element
 {
+    using Document = Autodesk.Revit.DB.Document;
+
     /// <summary>
     /// Connector wrapper containing only identifier information for revit connector
     ///

@@ -168,7 +168,7 @@ namespace Welvidor.RevitAPI.Common
                                 var neighElem = neighConn.Owner;
                                 if (AllowElement(neighElem))
                                 {
-                                    var neighElemConns = neighElem.Connectors;
+                                    var neighElemConns = GetElementConnectors(neighElem)?.ToList();
                                     if (neighElemConns != null && neighElemConns.Count > 0)
                                     {
                                         foreach (var c in neighElemConns)
@@ -398,7 +398,7 @@ namespace Welvidor.RevitAPI.Common
                 }
 
                 element = elem;
-                category = ElemId.GetCategoryValueOrInvalid(element.Category?.Id);
+                category = (long)ElemId.GetCategoryValueOrInvalid(element.Category?.Id);
                 id = ElemId.GetValueOrNull(element.Id) ?? ElemId.GetValue(ElementId.InvalidElementId);
                 connectors = null;
             }
