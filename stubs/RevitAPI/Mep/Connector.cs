@@ -103,7 +103,7 @@ namespace Autodesk.Revit.DB
 
         internal ConnectorManager(Element owner) { Owner = owner; }
 
-        public Element Owner { get; }
+        internal Element Owner { get; }
         public ConnectorSet Connectors => new ConnectorSet(connectors);
 
         /// <summary>Host side: gives the element a connector, numbered in the order they are added.</summary>
