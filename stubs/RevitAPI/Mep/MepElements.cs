@@ -100,13 +100,3 @@ namespace Autodesk.Revit.DB.Electrical
         public FamilyInstance BaseEquipment { get; set; }
     }
 }
-
-namespace Autodesk.Revit.Exceptions
-{
-    public partial class InvalidOperationException : System.InvalidOperationException
-    {
-        public InvalidOperationException(string message) : base(message) { }
-    }
-
-    public partial class ArgumentNullException : System.ArgumentNullException { }
-}

@@ -28,11 +28,3 @@ namespace Autodesk.Revit.DB
         }
     }
 }
-
-namespace Autodesk.Revit.Exceptions
-{
-    public partial class InvalidOperationException : System.InvalidOperationException
-    {
-        public InvalidOperationException(string message) : base(message) { }
-    }
-}
