@@ -3,7 +3,7 @@ using Welvidor.RevitAPI.Element;
 using System;
 using System.Linq;
 
-namespace Welvidor.RevitAPI.Document
+namespace Welvidor.RevitAPI.Documents
 {
     public static class DocumentSetExtension
     {
