@@ -14,16 +14,11 @@ namespace Autodesk.Revit.DB
         private string name;
         private TransactionStatus status = TransactionStatus.Uninitialized;
         private Action restore;
-        private bool disposed;
 
         public Transaction(Document document, string name = "") { this.document = document; this.name = name; }
 
-        public bool IsValidObject => !disposed;
         public string GetName() => name;
-        public void SetName(string name) => this.name = name;
         public TransactionStatus GetStatus() => status;
-        public bool HasStarted() => status != TransactionStatus.Uninitialized;
-        public bool HasEnded() => status == TransactionStatus.Committed || status == TransactionStatus.RolledBack;
 
         public TransactionStatus Start(string name) { this.name = name; return Start(); }
 
@@ -50,7 +45,6 @@ namespace Autodesk.Revit.DB
         public void Dispose()
         {
             if (status == TransactionStatus.Started) RollBack();
-            disposed = true;
         }
     }
 
