@@ -144,8 +144,9 @@ namespace Welvidor.RevitAPI.Tests
             Assert.Same(supplyType, m.Doc.MechanicalSystemType("sa"));
             Assert.Null(m.Doc.PipingSystemType("SA"));
 
-            var panel = m.Add(new FamilyInstance(), BIC.OST_ElectricalEquipment);
-            panel.MEPModel = new MEPModel(panel);
+            var panelType = m.Add(new FamilySymbol(), BIC.OST_ElectricalEquipment);
+            panelType.Connectors.Add(new Connector(ConnectorType.End, Domain.DomainElectrical, ConnectorProfileType.Round, XYZ.Zero, XYZ.BasisX));
+            var panel = m.Doc.NewFamilyInstance(XYZ.Zero, panelType, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
             var c1 = m.Add(new ElectricalSystem { CircuitNumber = "1", BaseEquipment = panel }, BIC.OST_ElectricalCircuit);
             var c2 = m.Add(new ElectricalSystem { CircuitNumber = "2", BaseEquipment = panel, CircuitType = CircuitType.Spare }, BIC.OST_ElectricalCircuit);
             m.Add(new ElectricalSystem(), BIC.OST_ElectricalCircuit);   // no circuit number

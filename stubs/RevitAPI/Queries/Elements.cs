@@ -19,7 +19,6 @@ namespace Autodesk.Revit.DB
         /// <summary>The view that owns a view-specific element (host side: set it), else the invalid id.</summary>
         public ElementId OwnerViewId { get; set; } = ElementId.InvalidElementId;
         public bool ViewSpecific => OwnerViewId != ElementId.InvalidElementId;
-        public Location Location { get; set; }
         public WorksetId WorksetId { get; set; } = new WorksetId(0);
 
         /// <summary>Host side: the element's box in model coordinates.</summary>
@@ -29,18 +28,6 @@ namespace Autodesk.Revit.DB
         public IList<Guid> GetEntitySchemaGuids() => schemaGuids.ToList();
         /// <summary>Host side: the element holds data of the schema.</summary>
         public void AddEntitySchema(Guid schemaGuid) => schemaGuids.Add(schemaGuid);
-    }
-
-    public partial class Location { }
-    public partial class LocationPoint : Location
-    {
-        public LocationPoint(XYZ point) { Point = point; }
-        public XYZ Point { get; set; }
-    }
-    public partial class LocationCurve : Location
-    {
-        public LocationCurve(Curve curve) { Curve = curve; }
-        public Curve Curve { get; set; }
     }
 
     public partial class WorksetId : IEquatable<WorksetId>
@@ -54,19 +41,10 @@ namespace Autodesk.Revit.DB
         public static bool operator !=(WorksetId a, WorksetId b) => !(a == b);
     }
 
-    public partial class CurveArray : IEnumerable
-    {
-        private readonly List<Curve> curves = new List<Curve>();
-        public void Append(Curve curve) => curves.Add(curve);
-        public int Size => curves.Count;
-        public IEnumerator GetEnumerator() => curves.GetEnumerator();
-    }
-
     public partial class FamilyInstance
     {
         public FamilySymbol Symbol { get => Document?.GetElement(GetTypeId()) as FamilySymbol; set => ChangeTypeId(value.Id); }
         public Element Host { get; set; }
-        public MEPModel MEPModel { get; set; }
     }
 
     public partial class FamilySymbol { public Family Family { get; set; } }
@@ -107,31 +85,14 @@ namespace Autodesk.Revit.DB
         public DimensionStyleType StyleType { get; }
     }
 
-    /// <summary>The system kinds of all domains; each duct and pipe system type has the same number here.</summary>
-    public enum MEPSystemClassification
-    {
-        UndefinedSystemClassification = 0,
-        SupplyAir = 1, ReturnAir = 2, ExhaustAir = 3,
-        SupplyHydronic = 4, ReturnHydronic = 5, DomesticColdWater = 6, Sanitary = 7,
-    }
     public partial class MEPSystemType { public MEPSystemClassification SystemClassification { get; set; } }
 
     /// <summary>The MEP side of a family instance.</summary>
     public partial class MEPModel
     {
-        public MEPModel(FamilyInstance owner) { Owner = owner; }
-        internal FamilyInstance Owner { get; }
         /// <summary>The circuits fed from the owner (their base equipment).</summary>
         public ISet<ElectricalSystem> GetElectricalSystems() =>
-            new HashSet<ElectricalSystem>(Owner.Document.Elements.OfType<ElectricalSystem>().Where(s => s.BaseEquipment == Owner));
-    }
-
-    public partial class DocumentSet : IEnumerable
-    {
-        private readonly List<Document> documents = new List<Document>();
-        public void Insert(Document document) { documents.Add(document); }
-        public int Size => documents.Count;
-        public IEnumerator GetEnumerator() => documents.GetEnumerator();
+            new HashSet<ElectricalSystem>(ConnectorManager.Owner.Document.Elements.OfType<ElectricalSystem>().Where(s => s.BaseEquipment == ConnectorManager.Owner));
     }
 
     public partial class Document
@@ -154,25 +115,11 @@ namespace Autodesk.Revit.ApplicationServices
 
 namespace Autodesk.Revit.DB.Mechanical
 {
-    public enum DuctSystemType { UndefinedSystemType = 0, SupplyAir = 1, ReturnAir = 2, ExhaustAir = 3 }
     public partial class MechanicalSystem { public DuctSystemType SystemType { get; set; } }
     public partial class Space : SpatialElement { }
 }
 
 namespace Autodesk.Revit.DB.Plumbing
 {
-    public enum PipeSystemType { UndefinedSystemType = 0, SupplyHydronic = 4, ReturnHydronic = 5, DomesticColdWater = 6, Sanitary = 7 }
     public partial class PipingSystem { public PipeSystemType SystemType { get; set; } }
-}
-
-namespace Autodesk.Revit.DB.Electrical
-{
-    public enum CircuitType { Normal, Spare, Space }
-    public partial class ElectricalSystem
-    {
-        public string CircuitNumber { get; set; }
-        public CircuitType CircuitType { get; set; }
-        /// <summary>The panel that feeds the circuit.</summary>
-        public FamilyInstance BaseEquipment { get; set; }
-    }
 }
