@@ -75,9 +75,11 @@ namespace Welvidor.RevitAPI.Tests
         public void InstancesInASearchCircleMeetTheCylinderNotJustItsOutline()
         {
             var duct = m.Add(new Duct { BoundingBox = new BoundingBoxXYZ { Min = new XYZ(-20, -0.5, 1), Max = new XYZ(20, 0.5, 2) } }, BIC.OST_MechanicalEquipment);
+            // a low slab around the circle, off its centre: only the cylinder's sides pass through its box
+            var slab = m.Add(new Duct { BoundingBox = new BoundingBoxXYZ { Min = new XYZ(-20, -20, 2), Max = new XYZ(50, 20, 4) } }, BIC.OST_MechanicalEquipment);
             var circle = new Cylinder(XYZ.Zero, 10, 10);
-            Same(new Element[] { m.A, duct }, m.Doc.ElementInstancesInSearchCircle(circle, BIC.OST_MechanicalEquipment));
-            Same(new Element[] { m.A, duct }, m.Doc.ElementInstancesInSearchCircle(m.Plan, circle, new List<BIC> { BIC.OST_MechanicalEquipment }));
+            Same(new Element[] { m.A, duct, slab }, m.Doc.ElementInstancesInSearchCircle(circle, BIC.OST_MechanicalEquipment));
+            Same(new Element[] { m.A, duct, slab }, m.Doc.ElementInstancesInSearchCircle(m.Plan, circle, new List<BIC> { BIC.OST_MechanicalEquipment }));
             Assert.Empty(m.Doc.ElementInstancesInSearchCircle(new Cylinder(XYZ.Zero, 0, 10), BIC.OST_MechanicalEquipment));
         }
 

@@ -110,7 +110,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>Elements whose bounding box meets the solid: a box corner or its centre inside the solid,
-    /// a solid vertex inside the box, or a box edge through a face of the solid.</summary>
+    /// a box edge through a face of the solid, or an edge of the solid through the box.</summary>
     public partial class ElementIntersectsSolidFilter : ElementFilter
     {
         private readonly Solid solid;
@@ -119,17 +119,38 @@ namespace Autodesk.Revit.DB
         internal override bool Passes(Element element)
         {
             if (!(element.get_BoundingBox(null) is BoundingBoxXYZ b)) return false;
-            var box = new Outline(b.Min, b.Max);
             var corners = Enumerable.Range(0, 8).Select(i => new XYZ(
                 (i & 1) == 0 ? b.Min.X : b.Max.X, (i & 2) == 0 ? b.Min.Y : b.Max.Y, (i & 4) == 0 ? b.Min.Z : b.Max.Z)).ToList();
             if (corners.Any(solid.Contains) || solid.Contains((b.Min + b.Max) / 2)) return true;
             var faces = solid.Faces.Cast<PlanarFace>().ToList();
-            if (faces.SelectMany(f => f.Vertices).Any(v => box.Contains(v, 1e-9))) return true;
+            foreach (var f in faces)
+                for (int i = 0; i < f.Vertices.Count; i++)
+                    if (SegmentMeetsBox(f.Vertices[i], f.Vertices[(i + 1) % f.Vertices.Count], b)) return true;
             // the 12 edges join corners that differ in one coordinate
             for (int i = 0; i < 8; i++)
                 foreach (int bit in new[] { 1, 2, 4 })
                     if ((i & bit) == 0 && faces.Any(f => Crosses(f, corners[i], corners[i | bit]))) return true;
             return false;
+        }
+
+        /// <summary>Clips the segment by the box's three slabs.</summary>
+        private static bool SegmentMeetsBox(XYZ a, XYZ b, BoundingBoxXYZ box)
+        {
+            double t0 = 0, t1 = 1;
+            for (int k = 0; k < 3; k++)
+            {
+                double d = b[k] - a[k];
+                if (Math.Abs(d) < 1e-12)
+                {
+                    if (a[k] < box.Min[k] || a[k] > box.Max[k]) return false;
+                    continue;
+                }
+                double u = (box.Min[k] - a[k]) / d, v = (box.Max[k] - a[k]) / d;
+                t0 = Math.Max(t0, Math.Min(u, v));
+                t1 = Math.Min(t1, Math.Max(u, v));
+                if (t0 > t1) return false;
+            }
+            return true;
         }
 
         private static bool Crosses(PlanarFace face, XYZ a, XYZ b)
