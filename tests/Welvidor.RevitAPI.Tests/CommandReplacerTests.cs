@@ -5,7 +5,7 @@ using Autodesk.Revit.UI;
 using Welvidor.RevitAPI.Application.CommandReplacer;
 using Xunit;
 
-namespace Welvidor.RevitAPI.Tests
+namespace Welvidor.Tests.RevitAPI
 {
     public class CommandReplacerTests
     {

@@ -5,7 +5,7 @@ using Autodesk.Revit.UI;
 using Welvidor.RevitAPI.Communication;
 using Xunit;
 
-namespace Welvidor.RevitAPI.Tests
+namespace Welvidor.Tests.RevitAPI
 {
     public class ExternalTaskTests
     {

@@ -10,7 +10,7 @@ using Welvidor.RevitAPI.Common;
 using Welvidor.RevitAPI.Element;
 using Xunit;
 
-namespace Welvidor.RevitAPI.Tests
+namespace Welvidor.Tests.RevitAPI
 {
     using Element = Autodesk.Revit.DB.Element;
 

@@ -5,7 +5,7 @@ using Welvidor.RevitAPI.Ifc;
 using Welvidor.RevitAPI.Parameter;
 using Xunit;
 
-namespace Welvidor.RevitAPI.Tests
+namespace Welvidor.Tests.RevitAPI
 {
     using Document = Autodesk.Revit.DB.Document;
 

@@ -4,7 +4,7 @@ using Autodesk.Revit.DB;
 using Welvidor.RevitAPI.Geometry;
 using Xunit;
 
-namespace Welvidor.RevitAPI.Tests
+namespace Welvidor.Tests.RevitAPI
 {
     public class SolidTests
     {

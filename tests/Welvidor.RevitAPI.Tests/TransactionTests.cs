@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Welvidor.RevitAPI.Common;
-using Welvidor.RevitAPI.Documents;
+using Welvidor.RevitAPI.Document;
 using Xunit;
 
-namespace Welvidor.RevitAPI.Tests
+namespace Welvidor.Tests.RevitAPI
 {
     public class TransactionTests
     {

@@ -5,7 +5,7 @@ using Welvidor.RevitAPI.Geometry;
 using Welvidor.RevitAPI.Unit;
 using Xunit;
 
-namespace Welvidor.RevitAPI.Tests
+namespace Welvidor.Tests.RevitAPI
 {
     using Document = Autodesk.Revit.DB.Document;
 

@@ -4,6 +4,8 @@ using System;
 
 namespace Welvidor.RevitAPI.Common
 {
+    using Document = Autodesk.Revit.DB.Document;
+
     public class DocumentWrapper : IDisposable
     {
         Document doc;

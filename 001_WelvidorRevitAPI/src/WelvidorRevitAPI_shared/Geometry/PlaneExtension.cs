@@ -3,6 +3,8 @@ using System;
 
 namespace Welvidor.RevitAPI.Geometry
 {
+    using Document = Autodesk.Revit.DB.Document;
+
     public static class PlaneExtension
     {
         public static Plane Create(XYZ normal, XYZ point, Document doc)

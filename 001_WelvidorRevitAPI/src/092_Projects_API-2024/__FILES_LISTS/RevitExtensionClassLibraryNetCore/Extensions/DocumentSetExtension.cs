@@ -3,7 +3,7 @@ using Welvidor.RevitAPI.Element;
 using System;
 using System.Linq;
 
-namespace Welvidor.RevitAPI.Documents
+namespace Welvidor.RevitAPI.Document
 {
     public static class DocumentSetExtension
     {

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Welvidor.RevitAPI.Documents
+namespace Welvidor.RevitAPI.Document
 {
     /// <summary>
     /// A transaction group that is linked between multiple documents and uses single class for starting/committing transactions in each document.
