@@ -167,7 +167,7 @@ namespace Welvidor.RevitAPI.Element {
       if (!ShowUI(allowedViews, templateViews, out res))
         return true;
 
-      if (res!.ViewSelectionType == ViewSelectionType.Filtered) {
+      if (res!.ViewSelectionType == ViewSelectionType.automatic) {
         bool result = false;
         try {
           StartProgress();

@@ -6,6 +6,9 @@ using Autodesk.Revit.UI;
 
 namespace Welvidor.RevitAPI.Element
 {
+    using Document = Autodesk.Revit.DB.Document;
+    using View = Autodesk.Revit.DB.View;
+
     public class ElementsTemporaryGraphicOverride : IDisposable
     {
         public ElementsTemporaryGraphicOverride(OverrideType ot , Color c, View v, List<Autodesk.Revit.DB.Element> elements) : this(ot, v)
@@ -43,10 +46,7 @@ namespace Welvidor.RevitAPI.Element
 
                 if (doc?.IsValidObject != true) continue;
 
-                using (Transaction t = new Transaction(doc, "Graphic override"))
                 {
-                    t.Start();
-
                     var uiDoc = new UIDocument(doc);
 
                     uiDoc.GetOpenUIViews()
@@ -58,8 +58,6 @@ namespace Welvidor.RevitAPI.Element
                             var gro = new ElementsTemporaryGraphicOverride (ot, c, view, elemGroup.ToList());
                             overrides.Add(gro);
                         });
-
-                    t.Commit();
                 }
             }
 
