@@ -5,10 +5,11 @@ using Autodesk.Revit.UI;
 using Welvidor.RevitAPI.Element;
 using Welvidor.RevitAPI.View;
 using Xunit;
-using View = Autodesk.Revit.DB.View;
 
 namespace Welvidor.RevitAPI.Tests
 {
+    using View = Autodesk.Revit.DB.View;
+
     public class ZoomTests
     {
         // the add-in's side: its view picker answers what the test sets
