@@ -11,11 +11,8 @@ using Welvidor.RevitAPI.Geometry;
 using Xunit;
 using BIC = Autodesk.Revit.DB.BuiltInCategory;
 
-namespace Welvidor.RevitAPI.Tests
+namespace Welvidor.Tests.RevitAPI
 {
-    using Document = Autodesk.Revit.DB.Document;
-    using Element = Autodesk.Revit.DB.Element;
-
     public class ElementQueryTests
     {
         private readonly QueryModel m = new QueryModel();
@@ -74,9 +71,9 @@ namespace Welvidor.RevitAPI.Tests
         [Fact]
         public void InstancesInASearchCircleMeetTheCylinderNotJustItsOutline()
         {
-            var duct = m.Add(new Duct { BoundingBox = new BoundingBoxXYZ { Min = new XYZ(-20, -0.5, 1), Max = new XYZ(20, 0.5, 2) } }, BIC.OST_MechanicalEquipment);
+            var duct = m.Add(new Duct(), BIC.OST_MechanicalEquipment, new XYZ(-20, -0.5, 1), new XYZ(20, 0.5, 2));
             // a low slab around the circle, off its centre: only the cylinder's sides pass through its box
-            var slab = m.Add(new Duct { BoundingBox = new BoundingBoxXYZ { Min = new XYZ(-20, -20, 2), Max = new XYZ(50, 20, 4) } }, BIC.OST_MechanicalEquipment);
+            var slab = m.Add(new Duct(), BIC.OST_MechanicalEquipment, new XYZ(-20, -20, 2), new XYZ(50, 20, 4));
             var circle = new Cylinder(XYZ.Zero, 10, 10);
             Same(new Element[] { m.A, duct, slab }, m.Doc.ElementInstancesInSearchCircle(circle, BIC.OST_MechanicalEquipment));
             Same(new Element[] { m.A, duct, slab }, m.Doc.ElementInstancesInSearchCircle(m.Plan, circle, new List<BIC> { BIC.OST_MechanicalEquipment }));

@@ -6,11 +6,8 @@ using Welvidor.RevitAPI.Element.Providers;
 using Xunit;
 using BIC = Autodesk.Revit.DB.BuiltInCategory;
 
-namespace Welvidor.RevitAPI.Tests
+namespace Welvidor.Tests.RevitAPI
 {
-    using Document = Autodesk.Revit.DB.Document;
-    using Element = Autodesk.Revit.DB.Element;
-
     /// <summary>A small model: pumps of two types (one family), a direct shape, two plan views with a line in each.</summary>
     internal class QueryModel
     {
@@ -30,31 +27,32 @@ namespace Welvidor.RevitAPI.Tests
             A = Instance(P1, new XYZ(2, 2, 1));    // inside the search circle of radius 10 about the origin
             B = Instance(P1, new XYZ(8, 8, 1));    // inside its outline, outside the circle
             C = Instance(P2, new XYZ(30, 0, 1));   // far away
-            Shape = Add(new DirectShape { BoundingBox = Box(new XYZ(2, 3, 1)) }, BIC.OST_MechanicalEquipment);
+            Shape = Add(new DirectShape(), BIC.OST_MechanicalEquipment, new XYZ(2, 3, 1));
             var viewType = Add(new ElementType { Name = "Floor Plan" }, BIC.OST_Views);
             Plan = Add(new ViewPlan { Name = "L1", ViewType = ViewType.FloorPlan }, BIC.OST_Views);
             Other = Add(new ViewPlan { Name = "L2", ViewType = ViewType.FloorPlan }, BIC.OST_Views);
             Plan.ChangeTypeId(viewType.Id);
             Other.ChangeTypeId(viewType.Id);
+            foreach (var view in new[] { Plan, Other }) view.GetViewRange().SetOffset(PlanViewPlane.TopClipPlane, 20);   // shows 0 to 20 ft up
             LineInPlan = Add(new DetailCurve { OwnerViewId = Plan.Id, Location = new LocationCurve(Line.CreateBound(new XYZ(0, -5, 0), new XYZ(0, 5, 0))) }, BIC.OST_Lines);
             LineInOther = Add(new DetailCurve { OwnerViewId = Other.Id, Location = new LocationCurve(Line.CreateBound(new XYZ(-5, 0, 0), new XYZ(5, 0, 0))) }, BIC.OST_Lines);
         }
 
-        public T Add<T>(T element, BIC category) where T : Element
+        /// <summary>Puts the element in the model, in the category, with a box from min to max (half a foot wide if no max).</summary>
+        public T Add<T>(T element, BIC category, XYZ min = null, XYZ max = null) where T : Element
         {
             Doc.AddElement(element);
             element.Category = Category.GetCategory(Doc, category);
+            if (min != null) element.SetBoundingBox(new BoundingBoxXYZ { Min = min, Max = max ?? min + new XYZ(0.5, 0.5, 0.5) });
             return element;
         }
 
         public FamilyInstance Instance(FamilySymbol symbol, XYZ at)
         {
-            var fi = Add(new FamilyInstance { BoundingBox = Box(at) }, BIC.OST_MechanicalEquipment);
+            var fi = Add(new FamilyInstance(), BIC.OST_MechanicalEquipment, at);
             fi.Symbol = symbol;
             return fi;
         }
-
-        public static BoundingBoxXYZ Box(XYZ min) => new BoundingBoxXYZ { Min = min, Max = min + new XYZ(0.5, 0.5, 0.5) };
     }
 
     public class FamilyTreeTests

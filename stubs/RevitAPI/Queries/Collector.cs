@@ -21,11 +21,11 @@ namespace Autodesk.Revit.DB
             source = document.Elements.Where(e => ids.Contains(e.Id));
         }
 
-        /// <summary>The elements owned by the view, and the model elements (view-independent; no types, no views).</summary>
+        /// <summary>The elements that the view shows.</summary>
         public FilteredElementCollector(Document document, ElementId viewId)
         {
-            if (!(document.GetElement(viewId) is View)) throw new ArgumentException("viewId is not a view.");
-            source = document.Elements.Where(e => e.OwnerViewId == viewId || (!e.ViewSpecific && !(e is ElementType) && !(e is View)));
+            if (!(document.GetElement(viewId) is View view)) throw new ArgumentException("viewId is not a view.");
+            source = document.Elements.Where(view.Shows);
         }
 
         public FilteredElementCollector WherePasses(ElementFilter filter) { filters.Add(filter); return this; }

@@ -16,14 +16,8 @@ namespace Autodesk.Revit.DB
         public ElementId GetTypeId() => typeId;
         public ElementId ChangeTypeId(ElementId typeId) { this.typeId = typeId; return Id; }
 
-        /// <summary>The view that owns a view-specific element (host side: set it), else the invalid id.</summary>
-        public ElementId OwnerViewId { get; set; } = ElementId.InvalidElementId;
         public bool ViewSpecific => OwnerViewId != ElementId.InvalidElementId;
         public WorksetId WorksetId { get; set; } = new WorksetId(0);
-
-        /// <summary>Host side: the element's box in model coordinates.</summary>
-        public BoundingBoxXYZ BoundingBox { get; set; }
-        public BoundingBoxXYZ get_BoundingBox(View view) => BoundingBox;
 
         public IList<Guid> GetEntitySchemaGuids() => schemaGuids.ToList();
         /// <summary>Host side: the element holds data of the schema.</summary>
@@ -50,7 +44,6 @@ namespace Autodesk.Revit.DB
     public partial class FamilySymbol { public Family Family { get; set; } }
     public partial class HostObject : Element { }
     public partial class SpatialElement : Element { }
-    public partial class DirectShape : Element { }
 
     public partial class Group : Element
     {
@@ -59,12 +52,10 @@ namespace Autodesk.Revit.DB
         public ICollection<ElementId> GetMemberIds() => MemberIds.ToList();
     }
 
-    public enum ViewType { Undefined, FloorPlan, CeilingPlan, Section, ThreeD, DraftingView, Internal, ProjectBrowser, SystemBrowser }
     public enum ViewDiscipline { Mechanical, Plumbing }
 
     public partial class View
     {
-        public ViewType ViewType { get; set; }
         public bool IsTemplate { get; set; }
     }
 

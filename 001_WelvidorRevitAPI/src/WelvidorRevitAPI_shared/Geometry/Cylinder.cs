@@ -4,6 +4,8 @@ using System.Collections.Generic;
 
 namespace Welvidor.RevitAPI.Geometry
 {
+    using Document = Autodesk.Revit.DB.Document;
+
     /// <summary>
     /// Vertical search cylinder: a circle in plan raised over a height
     /// </summary>
