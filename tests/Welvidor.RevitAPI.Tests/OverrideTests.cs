@@ -6,7 +6,7 @@ using Autodesk.Revit.UI;
 using Welvidor.RevitAPI.Element;
 using Xunit;
 
-namespace Welvidor.RevitAPI.Tests
+namespace Welvidor.Tests.RevitAPI
 {
     public class OverrideTests
     {

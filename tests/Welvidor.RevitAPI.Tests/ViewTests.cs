@@ -7,7 +7,7 @@ using Welvidor.RevitAPI.View;
 using Xunit;
 using DBB = Welvidor.RevitAPI.Geometry.BoundingBox;
 
-namespace Welvidor.RevitAPI.Tests
+namespace Welvidor.Tests.RevitAPI
 {
     public class ViewTests
     {

@@ -6,7 +6,7 @@ using Welvidor.RevitAPI.Element;
 using Welvidor.RevitAPI.View;
 using Xunit;
 
-namespace Welvidor.RevitAPI.Tests
+namespace Welvidor.Tests.RevitAPI
 {
     using View = Autodesk.Revit.DB.View;
 

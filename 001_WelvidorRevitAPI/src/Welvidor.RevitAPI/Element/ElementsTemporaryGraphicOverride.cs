@@ -46,7 +46,10 @@ namespace Welvidor.RevitAPI.Element
 
                 if (doc?.IsValidObject != true) continue;
 
+                using (TransactionGroup t = new TransactionGroup(doc, "Graphic override"))
                 {
+                    t.Start();
+
                     var uiDoc = new UIDocument(doc);
 
                     uiDoc.GetOpenUIViews()
@@ -58,6 +61,8 @@ namespace Welvidor.RevitAPI.Element
                             var gro = new ElementsTemporaryGraphicOverride (ot, c, view, elemGroup.ToList());
                             overrides.Add(gro);
                         });
+
+                    t.Commit();
                 }
             }
 
