@@ -24,7 +24,7 @@ namespace Welvidor.RevitAPI.Element
             this.projectId = projectId ?? string.Empty;
             this.uniqueId = uniqueId;
             this.elementId = ElementId.InvalidElementId;
-            this.Scope = string.IsNullOrEmpty(this.projectId) ? ObjectIdScope.Private : ObjectIdScope.Shared;
+            this.Scope = string.IsNullOrEmpty(this.projectId) ? ObjectIdScope.Private : ObjectIdScope.Global;
 
             this.hashCodeCache = 0;
         }
@@ -38,7 +38,7 @@ namespace Welvidor.RevitAPI.Element
         public ObjectId(string projectId, string uniqueId, bool isLocal)
         : this(projectId, uniqueId)
         {
-            this.Scope = isLocal || string.IsNullOrEmpty(this.projectId) ? ObjectIdScope.Private : ObjectIdScope.Shared;
+            this.Scope = string.IsNullOrEmpty(this.projectId) ? ObjectIdScope.Private : isLocal ? ObjectIdScope.Local : ObjectIdScope.Global;
         }
 
         /// <summary>

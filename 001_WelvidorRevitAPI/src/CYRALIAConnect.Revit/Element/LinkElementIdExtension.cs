@@ -11,12 +11,12 @@ namespace Welvidor.RevitAPI.Element
             if (lid == null) throw new ArgumentException("lid is null");
 
             
-            if (!lid.HostElementId.IsNullOrInvalid())
+            if (!ElemId.IsNullOrInvalid(lid.HostElementId))
             {
                 return Tuple.Create(doc, lid.HostElementId);
             }
             
-            if (!lid.LinkedElementId.IsNullOrInvalid() && !lid.LinkInstanceId.IsNullOrInvalid())
+            if (!ElemId.IsNullOrInvalid(lid.LinkedElementId) && !ElemId.IsNullOrInvalid(lid.LinkInstanceId))
             {
                 var elem = doc.GetElement(lid.LinkInstanceId);
                 if (elem != null && elem.IsValidObject && elem is RevitLinkInstance rli)

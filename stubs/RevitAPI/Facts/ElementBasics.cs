@@ -1,0 +1,46 @@
+// Stand-in for Revit's API (Autodesk.Revit.DB): the least of the element basics that the element queries area owns
+// (level, owner view, type id, location, symbol, family, elevation), kept apart so that duplicates can be dropped.
+// Revit can't be had here.
+namespace Autodesk.Revit.DB
+{
+    public partial class Element
+    {
+        private ElementId typeId = ElementId.InvalidElementId;
+
+        public ElementId LevelId { get; set; } = ElementId.InvalidElementId;
+        public ElementId OwnerViewId { get; set; } = ElementId.InvalidElementId;
+        public Location Location { get; set; }
+
+        public ElementId GetTypeId() => typeId;
+        public void ChangeTypeId(ElementId typeId) => this.typeId = typeId;
+    }
+
+    public partial class Location { }
+
+    public partial class LocationPoint : Location
+    {
+        public LocationPoint(XYZ point) { Point = point; }
+        public XYZ Point { get; }
+    }
+
+    public partial class LocationCurve : Location
+    {
+        public LocationCurve(Curve curve) { Curve = curve; }
+        public Curve Curve { get; }
+    }
+
+    public partial class FamilyInstance
+    {
+        public FamilySymbol Symbol { get; set; }
+    }
+
+    public partial class FamilySymbol
+    {
+        public Family Family { get; set; }
+    }
+
+    public partial class Level
+    {
+        public double Elevation { get; set; }
+    }
+}
