@@ -485,7 +485,7 @@ public static class ElementExtensions
                 }
 
                 // Fetch view from element id
-                Autodesk.Revit.DB.View view = element.Document.FetchElement<Autodesk.Revit.DB.View>(vid);
+                Autodesk.Revit.DB.View view = element.Document.GetElement(vid) as Autodesk.Revit.DB.View;
                 if (view == null)
                 {
                     return null;
@@ -537,7 +537,7 @@ public static class ElementExtensions
             if (elemId != null &&
                 elemId != Autodesk.Revit.DB.ElementId.InvalidElementId)
             {
-                Autodesk.Revit.DB.Element lvlElem = element.Document.FetchElement<Autodesk.Revit.DB.Element>(elemId);
+                Autodesk.Revit.DB.Element lvlElem = element.Document.GetElement(elemId);
                 return (Autodesk.Revit.DB.Level)lvlElem;
             }
         }

@@ -3,6 +3,8 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitAPI.Element
 {
+    using Document = Autodesk.Revit.DB.Document;
+
     public static class LinkElementIdExtension
     {
         public static Tuple<Document, ElementId> GetElementInfo(this LinkElementId lid, Document doc)

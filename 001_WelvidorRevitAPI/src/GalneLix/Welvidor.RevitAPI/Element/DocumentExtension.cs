@@ -11,6 +11,8 @@ using Autodesk.Revit.DB.IFC;
 namespace Welvidor.RevitAPI.Element
 {
     using Element = Autodesk.Revit.DB.Element;
+    using Document = Autodesk.Revit.DB.Document;
+    using View = Autodesk.Revit.DB.View;
 
     public static class DocumentExtension
     {
@@ -663,7 +665,7 @@ namespace Welvidor.RevitAPI.Element
             {
                 return null;
             }
-            List<Level> levels = ElementIterGeneric.Elements<Level>(doc);
+            List<Level> levels = ElementIter.Levels(doc);
             foreach(Level lvl in levels)
             {
                 if(lvl.IsValidObject && levelUniqueId.Equals(lvl.UniqueId))
@@ -762,7 +764,7 @@ namespace Welvidor.RevitAPI.Element
         public static Dictionary<ElementId, Level> GetLevelToStoreyLevelMap(this Document doc)
         {
             var levelToStoreyLevelMap = new Dictionary<ElementId, Level>();
-            List<Level> lvls = ElementIterGeneric.Elements<Level>(doc);
+            List<Level> lvls = ElementIter.Levels(doc);
             foreach (Level l in lvls)
             {
                 Level guessed_storey = LevelExtension.GetStoreyLevel(l, lvls);

@@ -5,6 +5,7 @@ using Autodesk.Revit.DB;
 namespace Welvidor.RevitAPI.Element
 {
     using Element = Autodesk.Revit.DB.Element;
+    using Document = Autodesk.Revit.DB.Document;
 
     public struct ElementReference : IEquatable<ElementReference>
     {
