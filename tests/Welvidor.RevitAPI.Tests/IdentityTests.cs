@@ -101,7 +101,7 @@ namespace Welvidor.RevitAPI.Tests
             Assert.Equal("L1", doc.GetElementName(level.UniqueId));
             Assert.Equal(ElementId.InvalidElementId, doc.GetElementId("nope"));
             Assert.Equal("", doc.GetUniqueId(new ElementId(1)));
-            Assert.Equal(doc.GlobalId(), doc.GlobalId());
+            Assert.NotEqual(doc.GetGBXMLDocumentId(), doc.GlobalId());
             Assert.NotEqual(doc.GlobalId(), link.GlobalId());
         }
 #endif

@@ -53,8 +53,6 @@ namespace Autodesk.Revit.DB
         public PhaseArray Phases => new PhaseArray(Elements.OfType<Phase>());
 
         public Guid GetGBXMLDocumentId() => projectGuid;
-
-        internal Guid ProjectGuid => projectGuid;
     }
 
     public partial class ModelPath
@@ -169,7 +167,7 @@ namespace Autodesk.Revit.DB.IFC
         /// <summary>The IFC GUID (22 characters) of the project, site or building, made from the document's own GUID.</summary>
         public static string CreateProjectLevelGUID(Document document, IFCProjectLevelGUIDType guidType)
         {
-            byte[] bytes = document.ProjectGuid.ToByteArray();
+            byte[] bytes = document.GetGBXMLDocumentId().ToByteArray();
             bytes[15] ^= (byte)(guidType + 1);
             // the 128 bits of the GUID's written form, 6 bits a character, the first character taking the top 2 bits
             string hex = new Guid(bytes).ToString("N");
