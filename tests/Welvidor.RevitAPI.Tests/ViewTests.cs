@@ -16,8 +16,8 @@ namespace Welvidor.Tests.RevitAPI
 
         public ViewTests()
         {
-            l1 = doc.AddElement(new Level { ProjectElevation = 10 });
-            l2 = doc.AddElement(new Level { ProjectElevation = 30 });
+            l1 = doc.AddElement(new Level { Elevation = 10 });
+            l2 = doc.AddElement(new Level { Elevation = 30 });
         }
 
         // a plan on the level, cut 4 ft above it, seen down to the level itself, unlimited above
