@@ -3,6 +3,8 @@ using Autodesk.Revit.Exceptions;
 
 namespace Welvidor.RevitAPI.Element
 {
+    using Document = Autodesk.Revit.DB.Document;
+
     public static class ImageTypeHelpers
     {
         public static ImageType Create(Document doc, string imgPath)

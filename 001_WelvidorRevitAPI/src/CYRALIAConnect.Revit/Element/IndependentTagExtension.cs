@@ -6,6 +6,8 @@ using System.Linq;
 
 namespace Welvidor.RevitAPI.Element
 {
+    using Document = Autodesk.Revit.DB.Document;
+
     public static class IndependentTagExtension
     {
         public static bool HasTagLeaderElbow(this IndependentTag tag, Reference hostReference)

@@ -5,6 +5,8 @@ using System.Linq;
 
 namespace Welvidor.RevitAPI.Element
 {
+    using Document = Autodesk.Revit.DB.Document;
+
     public static class Mass
     {
         public static List<ElementId> GetMassElementIds(Document document, List<string> massTypeNamesOrUIds)

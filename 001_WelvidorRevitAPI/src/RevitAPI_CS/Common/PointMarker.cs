@@ -2,6 +2,8 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitAPI.Common
 {
+    using View = Autodesk.Revit.DB.View;
+
     public class PointMarker
     {
         View view;

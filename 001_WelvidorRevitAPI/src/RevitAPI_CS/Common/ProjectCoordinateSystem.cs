@@ -2,6 +2,8 @@ using Autodesk.Revit.DB;
 
 namespace Welvidor.RevitAPI.Common
 {
+    using Document = Autodesk.Revit.DB.Document;
+
     public class ProjectCoordinateSystem
     {
         public enum Type

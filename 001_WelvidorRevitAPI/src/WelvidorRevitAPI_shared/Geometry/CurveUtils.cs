@@ -4,6 +4,8 @@ using System.Collections.Generic;
 
 namespace Welvidor.RevitAPI.Geometry
 {
+    using View = Autodesk.Revit.DB.View;
+
     public static class CurveUtils
     {
         

@@ -5,6 +5,8 @@ using System.Linq;
 
 namespace Welvidor.RevitAPI.Geometry
 {
+    using Document = Autodesk.Revit.DB.Document;
+
     /// <summary>
     /// LINE STYLES
     /// </summary>
