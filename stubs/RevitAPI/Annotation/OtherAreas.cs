@@ -1,5 +1,5 @@
 // Stand-in for Revit's API: the least of other areas' types that line styles, markers and dimensions call
-// (arcs, view type and directions, the active view, transactions, the application's tolerance). The areas that own
+// (arcs, view type and directions, transactions, the application's tolerance). The areas that own
 // them may hold fuller ones: keep theirs at merge. Revit can't be had here.
 using System;
 
@@ -68,9 +68,6 @@ namespace Autodesk.Revit.DB
     public partial class Document
     {
         private Autodesk.Revit.ApplicationServices.Application application;
-
-        /// <summary>Host side: the view the user works in.</summary>
-        public View ActiveView { get; set; }
 
         public Autodesk.Revit.ApplicationServices.Application Application => application ??= new Autodesk.Revit.ApplicationServices.Application();
     }

@@ -24,8 +24,8 @@ namespace Welvidor.RevitAPI.Common
                         t.Start();
                     var pt = point;
                     var radius = UnitUtils.ConvertToInternalUnits(radius_mm, UnitTypeId.Millimeters);
-                    var arc = Arc.Create(pt, radius, 0, 2 * System.Math.PI, doc.ActiveView.RightDirection, doc.ActiveView.UpDirection);
-                    var circle = doc.Create.NewDetailCurve(doc.ActiveView, arc);
+                    var arc = Arc.Create(pt, radius, 0, 2 * System.Math.PI, view.RightDirection, view.UpDirection);
+                    var circle = doc.Create.NewDetailCurve(view, arc);
                     if (createTransaction)
                         t.Commit();
                     return circle;
