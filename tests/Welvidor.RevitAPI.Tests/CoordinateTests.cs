@@ -6,6 +6,8 @@ using CoordinateType = Welvidor.RevitAPI.Common.ProjectCoordinateSystem.Type;
 
 namespace Welvidor.RevitAPI.Tests
 {
+    using Document = Autodesk.Revit.DB.Document;
+
     public class CoordinateTests
     {
         private const double TrueNorth = Math.PI / 6;
@@ -60,7 +62,7 @@ namespace Welvidor.RevitAPI.Tests
         }
 
         [Fact]
-        public void SharedTransformWithoutTrueNorthMovesBasePointToItsSharedPosition()
+        public void SharedTransformWithoutTrueNorthMovesBasePointToItsSharedPositionAndNoDocumentHasNoPosition()
         {
             var doc = NewSite();
             var basePoint = BasePoint.GetProjectBasePoint(doc);
@@ -68,11 +70,6 @@ namespace Welvidor.RevitAPI.Tests
 
             Near(basePoint.SharedPosition, transform.OfPoint(basePoint.Position));
             Assert.True(transform.BasisX.IsAlmostEqualTo(XYZ.BasisX));
-        }
-
-        [Fact]
-        public void ProjectPositionOfNothingIsNull()
-        {
             Assert.Null(ProjectCoordinateSystem.ProjectPosition((Document)null, XYZ.Zero));
             Assert.Null(ProjectCoordinateSystem.ProjectPosition((ProjectLocation)null, XYZ.Zero));
         }

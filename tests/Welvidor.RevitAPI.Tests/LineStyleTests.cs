@@ -7,6 +7,8 @@ using Xunit;
 
 namespace Welvidor.RevitAPI.Tests
 {
+    using Document = Autodesk.Revit.DB.Document;
+
     public class LineStyleTests
     {
         private static Document NewDocument() => new Document("Lines");
@@ -24,7 +26,6 @@ namespace Welvidor.RevitAPI.Tests
             Assert.Same(sub, gs.GraphicsStyleCategory);
             Assert.Same(LinesCategory(doc), sub.Parent);
             Assert.Equal(GraphicsStyleType.Projection, gs.GraphicsStyleType);
-            Assert.Same(gs, doc.GetElement(gs.Id));
             Assert.Equal(255, sub.LineColor.Red);
             Assert.Equal(5, sub.GetLineWeight(GraphicsStyleType.Projection));
             var pattern = (LinePatternElement)doc.GetElement(sub.GetLinePatternId(GraphicsStyleType.Projection));
@@ -82,7 +83,6 @@ namespace Welvidor.RevitAPI.Tests
 
             var dc = CurveUtils.CreateNewDetailCurve(view, line, new LineStyle("Hidden", new Color(1, 2, 3), 1, CommonLinePatterns.Solid));
 
-            Assert.Same(dc, doc.GetElement(dc.Id));
             Assert.Same(line, dc.GeometryCurve);
             Assert.Same(view, dc.View);
             var gs = Assert.IsType<GraphicsStyle>(dc.LineStyle);

@@ -141,17 +141,19 @@ namespace Autodesk.Revit.DB
 
     public partial class Reference
     {
-        public Reference(Element element) { ElementId = element.Id; }
+        private readonly Element element;
+        private Element linked;
 
-        public ElementId ElementId { get; private set; }
-        public ElementId LinkedElementId { get; private set; } = ElementId.InvalidElementId;
+        public Reference(Element element) { this.element = element; }
+
+        public ElementId ElementId => element.Id;
+        public ElementId LinkedElementId => linked?.Id ?? ElementId.InvalidElementId;
 
         /// <summary>A reference into a linked document can't change what it points to.</summary>
-        public bool IsReadOnly => LinkedElementId != ElementId.InvalidElementId;
+        public bool IsReadOnly => linked != null;
 
         /// <summary>This reference, seen from the host document through a link instance.</summary>
-        public Reference CreateLinkReference(RevitLinkInstance linkInstance) =>
-            new Reference(linkInstance) { LinkedElementId = ElementId };
+        public Reference CreateLinkReference(RevitLinkInstance linkInstance) => new Reference(linkInstance) { linked = element };
     }
 
     public partial class ReferenceArray : System.Collections.IEnumerable
@@ -228,6 +230,12 @@ namespace Autodesk.Revit.Creation
             var curves = profile.Cast<Reference>().Select(r => (document.GetElement(r.ElementId) as ModelCurve)?.GeometryCurve).ToList();
             if (curves.Count == 0 || curves.Any(c => c == null)) throw new System.ArgumentException("The profile holds a reference that is not to a model curve.");
             var loop = CurveLoopPoints(curves) ?? throw new System.ArgumentException("The profile curves don't form one closed loop.");
+            // Newell's normal of the loop: every point must lie in the plane through the first with that normal
+            var normal = XYZ.Zero;
+            for (int i = 0; i < loop.Count; i++) normal += loop[i].CrossProduct(loop[(i + 1) % loop.Count]);
+            if (normal.IsZeroLength() || loop.Any(p => System.Math.Abs((p - loop[0]).DotProduct(normal.Normalize())) > 1e-6))
+                throw new System.ArgumentException("The profile is not planar.");
+            if (System.Math.Abs(normal.Normalize().DotProduct(direction.Normalize())) < 1e-9) throw new System.ArgumentException("The direction lies in the profile's plane.");
             var form = new Form { IsSolid = isSolid };
             form.Profiles.Add(loop);
             form.Profiles.Add(loop.Select(p => p + direction).ToList());

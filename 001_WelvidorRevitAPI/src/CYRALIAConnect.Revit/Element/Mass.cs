@@ -61,7 +61,7 @@ namespace Welvidor.RevitAPI.Element
                         if (lc2 != null)
                         {
                             if (lc2.Curve is Arc arc)
-                                lc2.Rotate(Line.CreateBound(arc.Center, XYZ.BasisZ), 90 * Math.PI / 180);
+                                lc2.Rotate(Line.CreateBound(arc.Center, arc.Center + XYZ.BasisZ), 90 * Math.PI / 180);
                         }
                         ra.Append(line.GeometryCurve.Reference);
                     }
