@@ -48,11 +48,6 @@ namespace Autodesk.Revit.DB
         public View View { get; internal set; }
     }
 
-    public partial class ModelCurve
-    {
-        public SketchPlane SketchPlane { get; internal set; }
-    }
-
     public partial class SketchPlane : Element
     {
         public Plane GetPlane() => plane;
@@ -65,7 +60,6 @@ namespace Autodesk.Revit.DB
     public partial class Form : Element
     {
         internal List<List<XYZ>> Profiles { get; } = new List<List<XYZ>>();
-        public bool IsSolid { get; internal set; }
         public int ProfileCount => Profiles.Count;
     }
 
@@ -112,9 +106,8 @@ namespace Autodesk.Revit.DB
         public ReferenceArray References { get; internal set; }
         public DimensionType DimensionType { get; internal set; }
         public Curve Curve { get; internal set; }
-        public View View { get; internal set; }
 
-        internal static T Make<T>(Document document, View view, Curve curve, IEnumerable<Reference> references, DimensionType type) where T : Dimension, new()
+        internal static T Make<T>(Document document, Curve curve, IEnumerable<Reference> references, DimensionType type) where T : Dimension, new()
         {
             var refs = new ReferenceArray();
             foreach (var r in references)
@@ -122,7 +115,7 @@ namespace Autodesk.Revit.DB
                 if (document.GetElement(r.ElementId) == null) throw new System.ArgumentException("A reference is not to an element of the document.");
                 refs.Append(r);
             }
-            return document.AddElement(new T { References = refs, DimensionType = type, Curve = curve, View = view, Name = type.Name });
+            return document.AddElement(new T { References = refs, DimensionType = type, Curve = curve, Name = type.Name });
         }
     }
 
@@ -135,7 +128,7 @@ namespace Autodesk.Revit.DB
             var lines = references.Select(r => (document.GetElement(r.ElementId) as CurveElement)?.GeometryCurve as Line).ToList();
             if (lines.Count != 2 || lines.Any(l => l == null) || lines[0].Direction.CrossProduct(lines[1].Direction).IsZeroLength())
                 throw new ArgumentsInconsistentException("An angular dimension needs references to two lines that are not parallel.");
-            return Make<AngularDimension>(document, dbView, arc, references, dimensionStyle);
+            return Make<AngularDimension>(document, arc, references, dimensionStyle);
         }
     }
 
@@ -160,7 +153,6 @@ namespace Autodesk.Revit.DB
     {
         private readonly List<Reference> references = new List<Reference>();
         public int Size => references.Count;
-        public bool IsEmpty => references.Count == 0;
         public void Append(Reference reference) => references.Add(reference);
         public void Clear() => references.Clear();
         public Reference get_Item(int index) => references[index];
@@ -201,7 +193,6 @@ namespace Autodesk.Revit.Creation
             return document.AddElement(new ModelCurve
             {
                 GeometryCurve = geometryCurve,
-                SketchPlane = sketchPlane,
                 Category = Category.GetCategory(document, BuiltInCategory.OST_Lines),
             });
         }
@@ -211,7 +202,7 @@ namespace Autodesk.Revit.Creation
             if (references.Size < 2) throw new System.ArgumentException("A dimension needs at least two references.");
             if (dimensionType.StyleType != DimensionStyleType.Linear && dimensionType.StyleType != DimensionStyleType.LinearFixed)
                 throw new System.ArgumentException("The dimension type is not linear.");
-            return Dimension.Make<Dimension>(document, view, line, references.Cast<Reference>(), dimensionType);
+            return Dimension.Make<Dimension>(document, line, references.Cast<Reference>(), dimensionType);
         }
     }
 
@@ -236,7 +227,7 @@ namespace Autodesk.Revit.Creation
             if (normal.IsZeroLength() || loop.Any(p => System.Math.Abs((p - loop[0]).DotProduct(normal.Normalize())) > 1e-6))
                 throw new System.ArgumentException("The profile is not planar.");
             if (System.Math.Abs(normal.Normalize().DotProduct(direction.Normalize())) < 1e-9) throw new System.ArgumentException("The direction lies in the profile's plane.");
-            var form = new Form { IsSolid = isSolid };
+            var form = new Form();
             form.Profiles.Add(loop);
             form.Profiles.Add(loop.Select(p => p + direction).ToList());
             return document.AddElement(form);

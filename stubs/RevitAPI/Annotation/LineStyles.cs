@@ -53,9 +53,7 @@ namespace Autodesk.Revit.DB
     public partial class CategoryNameMap : IEnumerable
     {
         private readonly SortedDictionary<string, Category> map = new SortedDictionary<string, Category>();
-        public int Size => map.Count;
         public bool Contains(string key) => map.ContainsKey(key);
-        public Category get_Item(string key) => map.TryGetValue(key, out var c) ? c : null;
         public bool Insert(string key, Category item) { if (map.ContainsKey(key)) return false; map[key] = item; return true; }
         public IEnumerator GetEnumerator() => map.Values.GetEnumerator();
     }

@@ -93,8 +93,6 @@ namespace Autodesk.Revit.DB
             return status = TransactionStatus.Committed;
         }
 
-        public TransactionStatus GetStatus() => status;
-
         public void Dispose() { if (status == TransactionStatus.Started) status = TransactionStatus.RolledBack; }
     }
 }
