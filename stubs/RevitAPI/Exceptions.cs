@@ -4,8 +4,11 @@ namespace Autodesk.Revit.Exceptions
 {
     public partial class InvalidOperationException : System.InvalidOperationException
     {
+        public InvalidOperationException() { }
         public InvalidOperationException(string message) : base(message) { }
     }
+
+    public partial class ArgumentOutOfRangeException : System.ArgumentOutOfRangeException { }
 
     public partial class ArgumentNullException : System.ArgumentNullException { }
 }

@@ -115,11 +115,6 @@ namespace Autodesk.Revit.DB
         public void SetOffset(PlanViewPlane plane, double offset) => offsets[plane] = offset;
     }
 
-    public partial class Level
-    {
-        public double ProjectElevation { get; set; }
-    }
-
     public partial class SketchPlane : Element
     {
         private Plane plane;
@@ -140,17 +135,8 @@ namespace Autodesk.Revit.DB
     {
         private BoundingBoxXYZ boundingBox;
 
-        public ElementId OwnerViewId { get; set; } = ElementId.InvalidElementId;
         public BoundingBoxXYZ get_BoundingBox(View view) => boundingBox;
         /// <summary>Host side: the element's box in the model.</summary>
         public void SetBoundingBox(BoundingBoxXYZ box) => boundingBox = box;
-    }
-}
-
-namespace Autodesk.Revit.DB
-{
-    public partial class ElementId
-    {
-        public int Compare(ElementId id) => Value.CompareTo(id.Value);
     }
 }

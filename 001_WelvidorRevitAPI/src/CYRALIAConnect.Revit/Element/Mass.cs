@@ -5,6 +5,8 @@ using System.Linq;
 
 namespace Welvidor.RevitAPI.Element
 {
+    using Document = Autodesk.Revit.DB.Document;
+
     public static class Mass
     {
         public static List<ElementId> GetMassElementIds(Document document, List<string> massTypeNamesOrUIds)
@@ -59,7 +61,7 @@ namespace Welvidor.RevitAPI.Element
                         if (lc2 != null)
                         {
                             if (lc2.Curve is Arc arc)
-                                lc2.Rotate(Line.CreateBound(arc.Center, XYZ.BasisZ), 90 * Math.PI / 180);
+                                lc2.Rotate(Line.CreateBound(arc.Center, arc.Center + XYZ.BasisZ), 90 * Math.PI / 180);
                         }
                         ra.Append(line.GeometryCurve.Reference);
                     }
