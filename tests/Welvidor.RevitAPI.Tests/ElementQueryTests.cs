@@ -102,8 +102,8 @@ namespace Welvidor.Tests.RevitAPI
             var grid = m.Add(new Grid(), BIC.OST_Grids);
             var linked = new QueryModel();
             var otherGrid = linked.Add(new Grid(), BIC.OST_Grids);
-            var app = new Autodesk.Revit.ApplicationServices.Application();
-            foreach (var d in new[] { m.Doc, linked.Doc }) { app.Documents.Insert(d); d.Application = app; }
+            m.Doc.Application.Documents.Insert(m.Doc);
+            m.Doc.Application.Documents.Insert(linked.Doc);
             Assert.Equal(new[] { level }, ElementIter.Levels(m.Doc));
             Assert.Equal(new[] { grid, otherGrid }, m.Doc.Grids());
         }
@@ -169,7 +169,7 @@ namespace Welvidor.Tests.RevitAPI
         [Fact]
         public void GraphicsStylesArrowAndDimensionTypes()
         {
-            var style = m.Add(new GraphicsStyle { GraphicsStyleCategory = Category.GetCategory(m.Doc, BIC.OST_Lines) }, BIC.OST_Lines);
+            var style = m.Add(new GraphicsStyle(Category.GetCategory(m.Doc, BIC.OST_Lines)), BIC.OST_Lines);
             Assert.Same(style, m.Doc.SeekGraphicStyle(BIC.OST_Lines));
             Assert.Null(m.Doc.SeekGraphicStyle(BIC.OST_Grids));
 

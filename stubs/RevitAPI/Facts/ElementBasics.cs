@@ -31,7 +31,10 @@ namespace Autodesk.Revit.DB
 
     public partial class FamilyInstance
     {
-        public FamilySymbol Symbol { get; set; }
+        private FamilySymbol symbol;
+
+        /// <summary>The instance's type; setting it changes the type id too.</summary>
+        public FamilySymbol Symbol { get => symbol; set { symbol = value; ChangeTypeId(value?.Id ?? ElementId.InvalidElementId); } }
     }
 
     public partial class FamilySymbol

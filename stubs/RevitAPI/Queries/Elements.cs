@@ -10,11 +10,7 @@ namespace Autodesk.Revit.DB
 {
     public partial class Element
     {
-        private ElementId typeId = ElementId.InvalidElementId;
         private readonly HashSet<Guid> schemaGuids = new HashSet<Guid>();
-
-        public ElementId GetTypeId() => typeId;
-        public ElementId ChangeTypeId(ElementId typeId) { this.typeId = typeId; return Id; }
 
         public bool ViewSpecific => OwnerViewId != ElementId.InvalidElementId;
         public WorksetId WorksetId { get; set; } = new WorksetId(0);
@@ -24,26 +20,7 @@ namespace Autodesk.Revit.DB
         public void AddEntitySchema(Guid schemaGuid) => schemaGuids.Add(schemaGuid);
     }
 
-    public partial class WorksetId : IEquatable<WorksetId>
-    {
-        public WorksetId(int id) { IntegerValue = id; }
-        public int IntegerValue { get; }
-        public bool Equals(WorksetId other) => other is not null && other.IntegerValue == IntegerValue;
-        public override bool Equals(object obj) => Equals(obj as WorksetId);
-        public override int GetHashCode() => IntegerValue;
-        public static bool operator ==(WorksetId a, WorksetId b) => a is null ? b is null : a.Equals(b);
-        public static bool operator !=(WorksetId a, WorksetId b) => !(a == b);
-    }
-
-    public partial class FamilyInstance
-    {
-        public FamilySymbol Symbol { get => Document?.GetElement(GetTypeId()) as FamilySymbol; set => ChangeTypeId(value.Id); }
-        public Element Host { get; set; }
-    }
-
-    public partial class FamilySymbol { public Family Family { get; set; } }
     public partial class HostObject : Element { }
-    public partial class SpatialElement : Element { }
 
     public partial class Group : Element
     {
@@ -59,10 +36,14 @@ namespace Autodesk.Revit.DB
         public bool IsTemplate { get; set; }
     }
 
-    public partial class GraphicsStyle { public Category GraphicsStyleCategory { get; set; } }
+    public partial class GraphicsStyle
+    {
+        public GraphicsStyle() { }
+        /// <summary>Host side: the style of a category's lines.</summary>
+        public GraphicsStyle(Category graphicsStyleCategory) { GraphicsStyleCategory = graphicsStyleCategory; }
+    }
 
     public enum ElementTypeGroup { LinearDimensionType, AngularDimensionType }
-    public enum DimensionStyleType { Linear, Angular, LinearFixed }
 
     public partial class ElementType
     {
@@ -72,8 +53,8 @@ namespace Autodesk.Revit.DB
 
     public partial class DimensionType : ElementType
     {
-        public DimensionType(DimensionStyleType styleType, ElementTypeGroup typeGroup) { StyleType = styleType; this.typeGroup = typeGroup; }
-        public DimensionStyleType StyleType { get; }
+        /// <summary>Host side: a dimension type of the style, in a group of element types.</summary>
+        public DimensionType(DimensionStyleType styleType, ElementTypeGroup typeGroup) : this(styleType) { this.typeGroup = typeGroup; }
     }
 
     public partial class MEPSystemType { public MEPSystemClassification SystemClassification { get; set; } }
@@ -88,8 +69,6 @@ namespace Autodesk.Revit.DB
 
     public partial class Document
     {
-        public ApplicationServices.Application Application { get; set; }
-
         /// <summary>Host side: elements that another user holds in a workshared model.</summary>
         public ISet<ElementId> ElementsBorrowedByOthers { get; } = new HashSet<ElementId>();
         public bool PermissionToEditElement(ElementId id) => !ElementsBorrowedByOthers.Contains(id);
@@ -107,7 +86,6 @@ namespace Autodesk.Revit.ApplicationServices
 namespace Autodesk.Revit.DB.Mechanical
 {
     public partial class MechanicalSystem { public DuctSystemType SystemType { get; set; } }
-    public partial class Space : SpatialElement { }
 }
 
 namespace Autodesk.Revit.DB.Plumbing
