@@ -24,14 +24,6 @@ namespace Autodesk.Revit.DB
         internal MEPModel(FamilyInstance owner) { ConnectorManager = new ConnectorManager(owner); }
 
         public ConnectorManager ConnectorManager { get; }
-
-        /// <summary>The circuits that the instance is in or that it feeds as their panel.</summary>
-        public ISet<ElectricalSystem> GetAllElectricalSystems()
-        {
-            var owner = ConnectorManager.Owner;
-            return new HashSet<ElectricalSystem>(owner.Document.Elements.OfType<ElectricalSystem>()
-                .Where(s => s.BaseEquipment == owner || s.Members.Contains(owner)));
-        }
     }
 
     public partial class FamilyInstance

@@ -1,7 +1,6 @@
 // Stand-in for Revit's API: what the element queries read of elements, types, views, systems and the document.
 // Plain state set on the host side (public setters where Revit would set it itself). Revit can't be had here.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB.Electrical;
@@ -62,9 +61,13 @@ namespace Autodesk.Revit.DB
     /// <summary>The MEP side of a family instance.</summary>
     public partial class MEPModel
     {
-        /// <summary>The circuits fed from the owner (their base equipment).</summary>
-        public ISet<ElectricalSystem> GetElectricalSystems() =>
-            new HashSet<ElectricalSystem>(ConnectorManager.Owner.Document.Elements.OfType<ElectricalSystem>().Where(s => s.BaseEquipment == ConnectorManager.Owner));
+        /// <summary>The circuits that the instance is in or that it feeds as their panel.</summary>
+        public ISet<ElectricalSystem> GetElectricalSystems()
+        {
+            var owner = ConnectorManager.Owner;
+            return new HashSet<ElectricalSystem>(owner.Document.Elements.OfType<ElectricalSystem>()
+                .Where(s => s.BaseEquipment == owner || s.Members.Contains(owner)));
+        }
     }
 
     public partial class Document
