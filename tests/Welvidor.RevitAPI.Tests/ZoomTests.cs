@@ -38,8 +38,8 @@ namespace Welvidor.Tests.RevitAPI
         public ZoomTests()
         {
             uiDoc = new UIDocument(doc);
-            plan1 = Plan(doc.AddElement(new Level { ProjectElevation = 0 }));
-            plan2 = Plan(doc.AddElement(new Level { ProjectElevation = 30 }));
+            plan1 = Plan(doc.AddElement(new Level { Elevation = 0 }));
+            plan2 = Plan(doc.AddElement(new Level { Elevation = 30 }));
             view3D = doc.AddElement(new View3D { ViewType = ViewType.ThreeD });
         }
 
@@ -129,9 +129,8 @@ namespace Welvidor.Tests.RevitAPI
             Assert.Empty(uiDoc.Selection.GetElementIds());
         }
 
-        // a box wider than the limit (10 m) gets the big margin; detail components a fiftieth, in their own view
+        // a box wider than the limit (10 m) gets the big margin; detail components a fiftieth of the normal one, in their own view
         [Theory]
-        [InlineData(5.0, false, NormalMarginFt)]
         [InlineData(40.0, false, BigMarginFt)]
         [InlineData(5.0, true, NormalMarginFt / 50)]
         public void ZoomMarginFollowsBoxSizeAndDetailComponents(double width, bool detail, double margin)

@@ -10,8 +10,10 @@ using static Welvidor.RevitAPI.Common.SelectionExtension;
 using static Welvidor.RevitAPI.View.ViewExtensions;
 
 namespace Welvidor.RevitAPI.Element {
+  using Document = Autodesk.Revit.DB.Document;
   using Element = Autodesk.Revit.DB.Element;
   using View = Autodesk.Revit.DB.View;
+  using Application = System.Windows.Forms.Application;
 
   /// <summary>
   /// The <c>ZoomManager</c> class is an abstract class that provides public and public virtual methods for zooming
