@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Autodesk.Revit.DB;
+using Welvidor.RevitAPI.Annotation;
 using Welvidor.RevitAPI.Element;
 using Xunit;
 
@@ -40,9 +41,6 @@ namespace Welvidor.Tests.RevitAPI
             }
         }
 
-// Dimensions and tags: Annotation/DimensionInstance.cs waits for devtest/GeometryUtils.cs (issue 7) and
-// IndependentTagExtension.cs for LinkElementIdExtension.cs (issue 4). Passed on a check build with those in.
-#if WITH_ISSUES_4_AND_7
         private const double StandardTextSize = 3.0 / 32 / 12;
 
         private static (Document doc, View plan, ElementType arrow) NewPlan()
@@ -69,7 +67,7 @@ namespace Welvidor.Tests.RevitAPI
         {
             var (doc, plan, arrow) = NewPlan();
             var refs = References(doc, plan, Line.CreateBound(XYZ.Zero, new XYZ(0, 10, 0)), Line.CreateBound(new XYZ(10, 0, 0), new XYZ(10, 10, 0)));
-            var dim = new Annotation.DimensionInstance(doc, new XYZ(0, 5, 0), new XYZ(10, 5, 0));
+            var dim = new DimensionInstance(doc, new XYZ(0, 5, 0), new XYZ(10, 5, 0));
 
             Assert.True(dim.CreateLinear(plan, refs, DimensionStyleType.Linear, "Linear blue", "Arrow 30"));
 
@@ -93,7 +91,7 @@ namespace Welvidor.Tests.RevitAPI
         {
             var (doc, plan, _) = NewPlan();
             var refs = References(doc, plan, Line.CreateBound(XYZ.Zero, new XYZ(10, 0, 0)), Line.CreateBound(XYZ.Zero, new XYZ(10, 10, 0)));
-            var dim = new Annotation.DimensionInstance(doc, XYZ.Zero, new XYZ(5, 0, 0));
+            var dim = new DimensionInstance(doc, XYZ.Zero, new XYZ(5, 0, 0));
 
             Assert.True(dim.CreateAngular(plan, refs, 45, "Angle", "Arrow 30"));
 
@@ -108,13 +106,13 @@ namespace Welvidor.Tests.RevitAPI
         {
             var (doc, plan, _) = NewPlan();
             var parallel = References(doc, plan, Line.CreateBound(XYZ.Zero, new XYZ(10, 0, 0)), Line.CreateBound(new XYZ(0, 5, 0), new XYZ(10, 5, 0)));
-            var dim = new Annotation.DimensionInstance(doc, XYZ.Zero, new XYZ(5, 0, 0));
+            var dim = new DimensionInstance(doc, XYZ.Zero, new XYZ(5, 0, 0));
 
             Assert.False(dim.CreateAngular(plan, parallel, 0, "Angle", "Arrow 30"));
             Assert.False(dim.CreateAngular(plan, parallel, 30, "Angle", "Arrow 30"));
-            Assert.False(new Annotation.DimensionInstance(doc, XYZ.Zero, new XYZ(0.001, 0, 0)).CreateLinear(plan, parallel, DimensionStyleType.Linear, "L", "Arrow 30"));
+            Assert.False(new DimensionInstance(doc, XYZ.Zero, new XYZ(0.001, 0, 0)).CreateLinear(plan, parallel, DimensionStyleType.Linear, "L", "Arrow 30"));
             Assert.False(dim.CreateLinear(plan, parallel, DimensionStyleType.LinearFixed, "L", "Arrow 30"));   // no type of that style
-            Assert.Throws<ArgumentException>(() => dim.CreateLinear(plan, parallel, DimensionStyleType.Angular, "L", "Arrow 30"));
+            Assert.Throws<ArgumentException>(() => { dim.CreateLinear(plan, parallel, DimensionStyleType.Angular, "L", "Arrow 30"); });
             Assert.False(dim.Created);
         }
 
@@ -125,7 +123,7 @@ namespace Welvidor.Tests.RevitAPI
             var duct = doc.AddElement(new FamilyInstance());
             var linkDoc = new Document("Link");
             var linked = linkDoc.AddElement(new FamilyInstance());
-            var link = doc.AddElement(new RevitLinkInstance { LinkDocument = linkDoc });
+            var link = doc.AddElement(new RevitLinkInstance(linkDoc));
             var local = new Reference(duct);
             var remote = new Reference(linked).CreateLinkReference(link);
             var tag = doc.AddElement(new IndependentTag(local, remote));
@@ -142,6 +140,5 @@ namespace Welvidor.Tests.RevitAPI
             Assert.Equal(new[] { Tuple.Create(doc, duct.Id), Tuple.Create(linkDoc, linked.Id) }, tag.GetAllTaggedElementIds());
             Assert.Throws<ArgumentException>(() => IndependentTagExtension.GetAllTaggedElementIds(null));
         }
-#endif
     }
 }

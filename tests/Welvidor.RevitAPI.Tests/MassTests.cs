@@ -1,6 +1,3 @@
-// Masses: CYRALIAConnect.Revit/Element/Mass.cs waits for ElementIter and the element filters (issue 4), the
-// curves' LocationCurve and Curve.CreateTransformed (issues 4 and 7). Passed on a check build with those in.
-#if WITH_ISSUES_4_AND_7
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,25 +11,21 @@ namespace Welvidor.Tests.RevitAPI
 
     public class MassTests
     {
-        private static FamilyInstance AddMass(Document doc, FamilySymbol type) =>
-            doc.AddElement(new FamilyInstance { Symbol = type, Category = Category.GetCategory(doc, BuiltInCategory.OST_Mass) });
-
         [Fact]
         public void MassIdsByUniqueIdOrTypeName()
         {
             var doc = new Document("Masses");
-            FamilySymbol Type(string name)
+            var box = doc.AddElement(new FamilySymbol { Name = "Box" });
+            FamilyInstance Add(FamilySymbol type, BuiltInCategory category = BuiltInCategory.OST_Mass)
             {
-                var t = doc.AddElement(new FamilySymbol { Name = name });
-                t.AddParameter(BuiltInParameter.SYMBOL_NAME_PARAM, StorageType.String, name);
-                return t;
+                var instance = doc.AddElement(new FamilyInstance { Symbol = type, Category = Category.GetCategory(doc, category) });
+                instance.AddParameter(BuiltInParameter.SYMBOL_NAME_PARAM, StorageType.String, type.Name);   // the type's name, as the host shows it
+                return instance;
             }
-            var box = Type("Box");
-            var cylinder = Type("Cylinder");
-            var box1 = AddMass(doc, box);
-            var box2 = AddMass(doc, box);
-            var cyl = AddMass(doc, cylinder);
-            doc.AddElement(new FamilyInstance { Symbol = box });   // not a mass
+            var box1 = Add(box);
+            var box2 = Add(box);
+            var cyl = Add(doc.AddElement(new FamilySymbol { Name = "Cylinder" }));
+            Add(box, BuiltInCategory.OST_MechanicalEquipment);   // not a mass
 
             var ids = Mass.GetMassElementIds(doc, new List<string> { cyl.UniqueId, "Box", "Pyramid" });
 
@@ -87,7 +80,8 @@ namespace Welvidor.Tests.RevitAPI
         {
             var doc = new Document("Levels");
             var levels = new[] { 0.0, 10, 20 }.Select(e => doc.AddElement(new Level { Elevation = e })).ToList();
-            var mass = doc.AddElement(new FamilyInstance { BoundingBox = new BoundingBoxXYZ { Min = new XYZ(0, 0, bottom), Max = new XYZ(5, 5, bottom + height) } });
+            var mass = doc.AddElement(new FamilyInstance());
+            mass.SetBoundingBox(new BoundingBoxXYZ { Min = new XYZ(0, 0, bottom), Max = new XYZ(5, 5, bottom + height) });
             mass.AddParameter(BuiltInParameter.ELEM_ELEVATION_AT_BOTTOM_PARAM, StorageType.Double, bottom);
 
             Assert.Equal(0, Mass.DetermineLevelsAndOffsets(mass, levels, out var top, out var bot, out var topOff, out var botOff));
@@ -100,4 +94,3 @@ namespace Welvidor.Tests.RevitAPI
         }
     }
 }
-#endif

@@ -15,16 +15,27 @@ namespace Autodesk.Revit.DB
 
     public partial class CurveElement
     {
-        private Curve geometryCurve;
-
+        /// <summary>The curve, kept as the element's location.</summary>
         public Curve GeometryCurve
         {
-            get => geometryCurve;
-            set { geometryCurve = value; value.Reference = new Reference(this); }
+            get => (Location as LocationCurve)?.Curve;
+            set { value.Reference = new Reference(this); Location = new LocationCurve(value); }
         }
 
         /// <summary>The graphics style the curve is drawn in.</summary>
         public Element LineStyle { get; set; }
+    }
+
+    public partial class LocationCurve
+    {
+        /// <summary>Turns the curve about the axis line by the angle (radians, counter-clockwise seen down the axis).</summary>
+        public bool Rotate(Line axis, double angle)
+        {
+            var turned = Curve.CreateTransformed(Transform.CreateRotationAtPoint(axis.Direction, angle, axis.GetEndPoint(0)));
+            turned.Reference = Curve.Reference;
+            Curve = turned;
+            return true;
+        }
     }
 
     public partial class DetailCurve

@@ -191,6 +191,36 @@ namespace Autodesk.Revit.DB
             element.GetOrderedParameters().Any(p => p.Id == parameterId && p.StorageType == StorageType.ElementId && p.AsElementId() == value);
     }
 
+    /// <summary>Passes elements whose string parameter (by id) matches the given string by the evaluator.</summary>
+    public partial class FilterStringRule : FilterRule
+    {
+        private readonly ParameterValueProvider provider;
+        private readonly FilterStringRuleEvaluator evaluator;
+        private readonly string ruleString;
+        public FilterStringRule(ParameterValueProvider valueProvider, FilterStringRuleEvaluator evaluator, string ruleString)
+        {
+            provider = valueProvider; this.evaluator = evaluator; this.ruleString = ruleString;
+        }
+        internal override bool Passes(Element element) =>
+            element.GetOrderedParameters().Any(p => p.Id == provider.Parameter && p.StorageType == StorageType.String && evaluator.Evaluate(p.AsString(), ruleString));
+    }
+
+    public partial class ParameterValueProvider
+    {
+        public ParameterValueProvider(ElementId parameter) { Parameter = parameter; }
+        public ElementId Parameter { get; }
+    }
+
+    public abstract partial class FilterStringRuleEvaluator
+    {
+        internal abstract bool Evaluate(string value, string ruleString);
+    }
+
+    public partial class FilterStringEquals : FilterStringRuleEvaluator
+    {
+        internal override bool Evaluate(string value, string ruleString) => value == ruleString;
+    }
+
     public static partial class ParameterFilterRuleFactory
     {
         public static FilterRule CreateEqualsRule(ElementId parameter, ElementId value) => new FilterElementIdRule(parameter, value);
