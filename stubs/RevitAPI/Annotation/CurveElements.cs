@@ -1,5 +1,6 @@
-// Stand-in for Revit's API (Autodesk.Revit.DB, .Creation): detail and model curves, sketch planes, dimensions and
-// the family document's extrusion forms, made by the creation calls the project makes. Revit can't be had here.
+// Stand-in for Revit's API (Autodesk.Revit.DB, .Creation): detail and model curves (their curve is their location
+// curve, which turns about an axis), sketch planes, dimensions and the family document's extrusion forms, made by the
+// creation calls the project makes. Revit can't be had here.
 using System;
 using System.Collections.Generic;
 using System.Linq;
