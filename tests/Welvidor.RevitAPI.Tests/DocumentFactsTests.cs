@@ -37,7 +37,6 @@ namespace Welvidor.Tests.RevitAPI
             Assert.Same(levels[2], new Level { Elevation = -5 }.GetStoreyLevel(levels.Skip(1)));
             Assert.Null(levels[1].GetStoreyLevel(new[] { levels[1], levels[4] }));
         }
-#if WITH_DOCUMENT_EXTENSION
 
         [Theory]
         [InlineData(7.5, false, "L6")]
@@ -188,6 +187,5 @@ namespace Welvidor.Tests.RevitAPI
             Assert.Throws<ArgumentNullException>(() => family.NewFamilyInstance(Line.CreateBound(XYZ.Zero, XYZ.BasisX), symbol, level, st));
             Assert.Throws<ArgumentNullException>(() => family.NewFamilyInstance(XYZ.Zero, symbol, level, level, st));
         }
-#endif
     }
 }

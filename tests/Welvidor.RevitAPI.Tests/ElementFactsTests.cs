@@ -27,7 +27,6 @@ namespace Welvidor.Tests.RevitAPI
             Assert.Empty(newPhase.FindSpaces(null));
             Assert.Empty(new Phase().FindSpaces(spaces));
         }
-#if WITH_DOCUMENT_EXTENSION
 
         private static Category Cat(Document doc, BuiltInCategory bic) => Category.GetCategory(doc, bic);
 
@@ -102,6 +101,5 @@ namespace Welvidor.Tests.RevitAPI
             var symbol = doc.AddElement(new FamilySymbol { Family = family });
             Assert.Equal(expected, doc.AddElement(new FamilyInstance { Symbol = symbol }).PartType());
         }
-#endif
     }
 }

@@ -72,7 +72,6 @@ namespace Welvidor.Tests.RevitAPI
             Assert.False(comparer.Equals(wall, linked) || comparer.Equals(wall, null));
             Assert.Equal(2, new Element[] { wall, linked, wall }.Distinct(comparer).Count());
         }
-#if WITH_DOCUMENT_EXTENSION
 
         [Fact]
         public void ElementFoundAgainByObjectIdUniqueIdAndLink()
@@ -104,6 +103,5 @@ namespace Welvidor.Tests.RevitAPI
             Assert.NotEqual(doc.GetGBXMLDocumentId(), doc.GlobalId());
             Assert.NotEqual(doc.GlobalId(), link.GlobalId());
         }
-#endif
     }
 }

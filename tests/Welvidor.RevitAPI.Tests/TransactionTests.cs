@@ -110,8 +110,6 @@ namespace Welvidor.Tests.RevitAPI
             Assert.Null(wrapper.Document);
             Assert.Throws<InvalidOperationException>(() => new Transaction(doc, "After close").Start());
         }
-#if DOCUMENT_SET_EXTENSION
-        // DocumentSetExtension needs DocumentExtension (IsModelInCloudSafe, GetCloudModelPathSafe), which issue 5 brings in.
         [Fact]
         public void ExecuteRunsTheFunctionInEachDocumentsTransaction()
         {
@@ -157,6 +155,5 @@ namespace Welvidor.Tests.RevitAPI
             Assert.Same(models[1].Doc, SetOf(models).Find("b.rvt", null));
             Assert.Null(SetOf(models).Find("c.rvt", null));
         }
-#endif
     }
 }
