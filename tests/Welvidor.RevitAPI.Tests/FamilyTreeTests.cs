@@ -96,7 +96,8 @@ namespace Welvidor.Tests.RevitAPI
         [Fact]
         public void SymbolInstancesByEditPermission()
         {
-            m.Doc.ElementsBorrowedByOthers.Add(m.B.Id);
+            m.Doc.EnableWorksharing("Levels", "Main");
+            m.Doc.SetElementOwner(m.B.Id, "colleague");
             Assert.Equal(new[] { m.A }, m.P1.InstancesPermissionToEdit(true));
             Assert.Equal(new[] { m.B }, m.P1.InstancesPermissionToEdit(false));
             Assert.Throws<System.ArgumentNullException>(() => ((FamilySymbol)null).Instances());

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Welvidor.RevitAPI.Ifc;
+using Welvidor.RevitAPI.IFC;
 using Welvidor.RevitAPI.Parameter;
 using Xunit;
 
@@ -139,6 +140,19 @@ namespace Welvidor.Tests.RevitAPI
             Assert.Equal(3, ids.Distinct().Count());
             Assert.Equal(ids[0], ExportIdUtils.GetBuiltInExportId(doc, ExportIdType.Project));
             Assert.NotEqual(ids[0], ExportIdUtils.GetBuiltInExportId(new Document(), ExportIdType.Project));
+        }
+
+        [Fact]
+        public void ElementFoundByItsIfcGuidInTheMapOfItsCategory()
+        {
+            var doc = new Document();
+            var lamp = doc.AddElement(new FamilyInstance { Category = Category.GetCategory(doc, BuiltInCategory.OST_LightingFixtures) });
+            var fan = doc.AddElement(new FamilyInstance { Category = Category.GetCategory(doc, BuiltInCategory.OST_MechanicalEquipment) });
+
+            var lamps = new ElementIfcGuidMap(doc, BuiltInCategory.OST_LightingFixtures);
+            Assert.Same(lamp, lamps.GetElement(IfcGuid.IfcGUID(lamp)));
+            Assert.Null(lamps.GetElementId(IfcGuid.IfcGUID(fan)));
+            Assert.Equal(fan.Id, new ElementIfcGuidMap(doc).GetElementId(IfcGuid.IfcGUID(fan)));
         }
     }
 }

@@ -48,7 +48,7 @@ namespace Autodesk.Revit.Creation
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, XYZ referenceDirection, Element host, StructuralType structuralType) =>
             Place(symbol, new LocationPoint(location), host);
 
-        /// <summary>Adds an instance of the symbol; its level is the one given, else its host's.</summary>
+        /// <summary>Adds an instance of the symbol; its level is the one given, else its host's; a point-placed one gets the symbol's connectors.</summary>
         private protected FamilyInstance Place(FamilySymbol symbol, Location location, Element host = null, Level level = null, View view = null)
         {
             if (!symbol.IsActive) throw new ArgumentException("The symbol is not active.", nameof(symbol));
@@ -57,6 +57,11 @@ namespace Autodesk.Revit.Creation
             instance.ChangeTypeId(symbol.Id);
             instance.LevelId = level?.Id ?? host?.LevelId ?? ElementId.InvalidElementId;
             instance.OwnerViewId = view?.Id ?? ElementId.InvalidElementId;
+            if (symbol.Connectors.Count > 0 && location is LocationPoint at)
+            {
+                instance.MEPModel = new MEPModel(instance);
+                foreach (var c in symbol.Connectors) instance.MEPModel.ConnectorManager.Add(c.CopyMovedBy(at.Point));
+            }
             return instance;
         }
     }

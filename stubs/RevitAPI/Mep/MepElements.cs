@@ -42,17 +42,6 @@ namespace Autodesk.Revit.DB
 
     public partial class Document
     {
-        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Structure.StructuralType structuralType)
-        {
-            var instance = AddElement(new FamilyInstance { Location = new LocationPoint(location), Category = symbol.Category });
-            if (symbol.Connectors.Count > 0)
-            {
-                instance.MEPModel = new MEPModel(instance);
-                foreach (var c in symbol.Connectors) instance.MEPModel.ConnectorManager.Add(c.CopyMovedBy(location));
-            }
-            return instance;
-        }
-
         /// <summary>Nothing to bring up to date: the stand-in keeps no derived state.</summary>
         public void Regenerate() { }
     }

@@ -72,10 +72,6 @@ namespace Autodesk.Revit.DB
 
     public partial class Document
     {
-        /// <summary>Host side: elements that another user holds in a workshared model.</summary>
-        public ISet<ElementId> ElementsBorrowedByOthers { get; } = new HashSet<ElementId>();
-        public bool PermissionToEditElement(ElementId id) => !ElementsBorrowedByOthers.Contains(id);
-
         public bool IsDefaultElementTypeIdValid(ElementTypeGroup defaultTypeId, ElementId typeId) =>
             GetElement(typeId) is ElementType t && t.GetElementTypeGroup() == defaultTypeId;
     }
