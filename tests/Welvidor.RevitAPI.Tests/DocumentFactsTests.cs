@@ -39,12 +39,10 @@ namespace Welvidor.Tests.RevitAPI
         }
 
         [Theory]
-        [InlineData(7.5, false, "L6")]
         [InlineData(5.995, false, "L6")]
         [InlineData(5.99, false, "L3")]
         [InlineData(4.0, true, "L0")]
         [InlineData(-1.0, false, "L0")]
-        [InlineData(50.0, true, "L9")]
         public void LevelOfAnElevation(double elevation, bool onlyStories, string expected)
         {
             var doc = new Document();

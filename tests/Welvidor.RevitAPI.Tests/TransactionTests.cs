@@ -148,12 +148,14 @@ namespace Welvidor.Tests.RevitAPI
         }
 
         [Fact]
-        public void FindGivesTheDocumentOfAPath()
+        public void FindGivesTheDocumentOfAPathOrCloudModel()
         {
             var models = new[] { new Model("a.rvt"), new Model("b.rvt") };
 
             Assert.Same(models[1].Doc, SetOf(models).Find("b.rvt", null));
             Assert.Null(SetOf(models).Find("c.rvt", null));
+            models.ToList().ForEach(m => m.Doc.IsModelInCloud = true);
+            Assert.Same(models[1].Doc, SetOf(models).Find("", models[1].Doc.GetCloudModelPath()));
         }
     }
 }

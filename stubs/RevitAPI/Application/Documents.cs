@@ -24,8 +24,8 @@ namespace Autodesk.Revit.DB
     {
         private readonly Guid projectGuid, modelGuid;
 
-        /// <summary>Host side: the path of a model in the cloud, by its project's and its own GUID.</summary>
-        public ModelPath(Guid projectGuid, Guid modelGuid) { this.projectGuid = projectGuid; this.modelGuid = modelGuid; }
+        /// <summary>The path of a model in the cloud, by its project's and its own GUID.</summary>
+        internal ModelPath(string path, Guid projectGuid, Guid modelGuid) : this(path) { this.projectGuid = projectGuid; this.modelGuid = modelGuid; }
 
         public Guid GetProjectGUID() => projectGuid;
         public Guid GetModelGUID() => modelGuid;

@@ -15,6 +15,7 @@ namespace Autodesk.Revit.DB
         private readonly Guid projectGuid = Guid.NewGuid();
         private WorksetTable worksetTable;
         private string centralPathName;
+        private ModelPath cloudModelPath;
 
         public bool IsWorkshared => worksetTable != null;
         public bool IsFamilyDocument { get; set; }
@@ -40,8 +41,9 @@ namespace Autodesk.Revit.DB
         public ModelPath GetWorksharingCentralModelPath() =>
             IsWorkshared ? new ModelPath(centralPathName) : throw new InvalidOperationException("The document is not workshared.");
 
+        /// <summary>A cloud model's path, with the project and model GUIDs it gets when first asked.</summary>
         public ModelPath GetCloudModelPath() =>
-            IsModelInCloud ? new ModelPath(PathName) : throw new InvalidOperationException("The document is not a cloud model.");
+            IsModelInCloud ? cloudModelPath ??= new ModelPath(PathName, Guid.NewGuid(), Guid.NewGuid()) : throw new InvalidOperationException("The document is not a cloud model.");
 
         public WorksetTable GetWorksetTable() => worksetTable ?? throw new InvalidOperationException("The document is not workshared.");
 
