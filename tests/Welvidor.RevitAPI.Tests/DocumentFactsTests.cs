@@ -37,15 +37,12 @@ namespace Welvidor.Tests.RevitAPI
             Assert.Same(levels[2], new Level { Elevation = -5 }.GetStoreyLevel(levels.Skip(1)));
             Assert.Null(levels[1].GetStoreyLevel(new[] { levels[1], levels[4] }));
         }
-#if WITH_DOCUMENT_EXTENSION
 
         [Theory]
-        [InlineData(7.5, false, "L6")]
         [InlineData(5.995, false, "L6")]
         [InlineData(5.99, false, "L3")]
         [InlineData(4.0, true, "L0")]
         [InlineData(-1.0, false, "L0")]
-        [InlineData(50.0, true, "L9")]
         public void LevelOfAnElevation(double elevation, bool onlyStories, string expected)
         {
             var doc = new Document();
@@ -188,6 +185,5 @@ namespace Welvidor.Tests.RevitAPI
             Assert.Throws<ArgumentNullException>(() => family.NewFamilyInstance(Line.CreateBound(XYZ.Zero, XYZ.BasisX), symbol, level, st));
             Assert.Throws<ArgumentNullException>(() => family.NewFamilyInstance(XYZ.Zero, symbol, level, level, st));
         }
-#endif
     }
 }

@@ -110,8 +110,6 @@ namespace Welvidor.Tests.RevitAPI
             Assert.Null(wrapper.Document);
             Assert.Throws<InvalidOperationException>(() => new Transaction(doc, "After close").Start());
         }
-#if DOCUMENT_SET_EXTENSION
-        // DocumentSetExtension needs DocumentExtension (IsModelInCloudSafe, GetCloudModelPathSafe), which issue 5 brings in.
         [Fact]
         public void ExecuteRunsTheFunctionInEachDocumentsTransaction()
         {
@@ -150,13 +148,14 @@ namespace Welvidor.Tests.RevitAPI
         }
 
         [Fact]
-        public void FindGivesTheDocumentOfAPath()
+        public void FindGivesTheDocumentOfAPathOrCloudModel()
         {
             var models = new[] { new Model("a.rvt"), new Model("b.rvt") };
 
             Assert.Same(models[1].Doc, SetOf(models).Find("b.rvt", null));
             Assert.Null(SetOf(models).Find("c.rvt", null));
+            models.ToList().ForEach(m => m.Doc.IsModelInCloud = true);
+            Assert.Same(models[1].Doc, SetOf(models).Find("", models[1].Doc.GetCloudModelPath()));
         }
-#endif
     }
 }
