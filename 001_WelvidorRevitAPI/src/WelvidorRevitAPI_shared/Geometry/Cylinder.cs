@@ -12,11 +12,6 @@ namespace Welvidor.RevitAPI.Geometry
     public class Cylinder
     {
         /// <summary>
-        /// Number of straight sides of the polygon that stands for the circle
-        /// </summary>
-        private const int Sides = 72;
-
-        /// <summary>
         /// Vertical search cylinder with the circle's centre at its bottom
         /// </summary>
         public Cylinder(XYZ center, double radius, double height)
@@ -55,7 +50,7 @@ namespace Welvidor.RevitAPI.Geometry
         }
 
         /// <summary>
-        /// Solid of the cylinder (the circle as a polygon inscribed in it), or null if it has no volume
+        /// Solid of the cylinder, or null if it has no volume
         /// </summary>
         public Solid CreateSolid(Document document)
         {
@@ -64,19 +59,8 @@ namespace Welvidor.RevitAPI.Geometry
                 return null;
             }
 
-            List<Curve> sides = new List<Curve>();
-            for (int i = 0; i < Sides; i++)
-            {
-                sides.Add(Line.CreateBound(PointOnCircle(i), PointOnCircle(i + 1)));
-            }
-
-            return GeometryCreationUtilities.CreateExtrusionGeometry(new List<CurveLoop> { CurveLoop.Create(sides) }, XYZ.BasisZ, Height);
-        }
-
-        private XYZ PointOnCircle(int i)
-        {
-            double angle = 2 * Math.PI * i / Sides;
-            return Center + new XYZ(Radius * Math.Cos(angle), Radius * Math.Sin(angle), 0);
+            Curve circle = Arc.Create(Center, Radius, 0, 2 * Math.PI, XYZ.BasisX, XYZ.BasisY);
+            return GeometryCreationUtilities.CreateExtrusionGeometry(new List<CurveLoop> { CurveLoop.Create(new List<Curve> { circle }) }, XYZ.BasisZ, Height);
         }
     }
 }
