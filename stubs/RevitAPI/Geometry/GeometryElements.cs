@@ -86,12 +86,7 @@ namespace Autodesk.Revit.DB
             double s0 = line.GetEndParameter(0), s1 = line.GetEndParameter(1);
             var cuts = new List<double> { s0, s1 };
             foreach (var f in faces)
-            {
-                double denom = f.FaceNormal.DotProduct(line.Direction);
-                if (Math.Abs(denom) < 1e-12) continue;
-                double s = f.FaceNormal.DotProduct(f.Origin - line.Origin) / denom;
-                if (s > s0 && s < s1 && f.Project(line.Origin + line.Direction * s)?.Distance < 1e-9) cuts.Add(s);
-            }
+                if (f.CrossingParameter(line.Origin, line.Direction) is double s && s > s0 && s < s1) cuts.Add(s);
             cuts.Sort();
             bool wantInside = (options ?? new SolidCurveIntersectionOptions()).ResultType == SolidCurveIntersectionMode.CurveSegmentsInside;
             var pieces = new List<(double from, double to, bool inside)>();

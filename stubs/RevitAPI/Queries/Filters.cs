@@ -153,13 +153,7 @@ namespace Autodesk.Revit.DB
             return true;
         }
 
-        private static bool Crosses(PlanarFace face, XYZ a, XYZ b)
-        {
-            double denom = face.FaceNormal.DotProduct(b - a);
-            if (Math.Abs(denom) < 1e-12) return false;
-            double t = face.FaceNormal.DotProduct(face.Origin - a) / denom;
-            return t >= 0 && t <= 1 && face.Project(a + (b - a) * t) != null;
-        }
+        private static bool Crosses(PlanarFace face, XYZ a, XYZ b) => face.CrossingParameter(a, b - a) is double t && t >= 0 && t <= 1;
     }
 
     /// <summary>Elements that hold data of the given extensible storage schema.</summary>
