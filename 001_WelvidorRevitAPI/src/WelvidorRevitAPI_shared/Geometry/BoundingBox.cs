@@ -7,7 +7,7 @@ namespace Welvidor.RevitAPI.Geometry
     /// <summary>
     /// An axis-aligned box in model coordinates.
     /// </summary>
-    public partial class BoundingBox
+    public class BoundingBox
     {
         /// <summary>
         /// The box spanned by two points, in any order.
