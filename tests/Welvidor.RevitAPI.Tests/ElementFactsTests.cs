@@ -1,4 +1,5 @@
 using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Structure;
 using Welvidor.RevitAPI.Element;
@@ -60,6 +61,9 @@ namespace Welvidor.Tests.RevitAPI
             Assert.True(middle.IsAlmostEqualTo(pipe.LocationPoint()) && middle.IsAlmostEqualTo(insulation.LocationPoint()));
             Assert.True(new XYZ(1, 1, 10).IsAlmostEqualTo(valve.LocationPoint()));
             Assert.True(new XYZ(5, 6, 7).IsAlmostEqualTo(part.LocationPoint()));
+            var wire = doc.AddElement(new Wire { Category = Cat(doc, BuiltInCategory.OST_Wire), WiringType = WiringType.Chamfer });
+            wire.SetGeometry(new GeometryElement(new[] { PolyLine.Create(new[] { XYZ.Zero, new XYZ(1, 2, 0), new XYZ(4, 2, 0), new XYZ(8, 2, 0), new XYZ(10, 0, 0) }) }));
+            Assert.True(new XYZ(4, 2, 0).IsAlmostEqualTo(wire.LocationPoint()));   // the vertex nearest the chord's middle
             Assert.Same(((LocationCurve)pipe.Location).Curve, pipe.LocationCurve());
             Assert.Null(valve.LocationCurve());
 

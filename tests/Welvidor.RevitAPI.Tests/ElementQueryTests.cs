@@ -36,6 +36,11 @@ namespace Welvidor.Tests.RevitAPI
             Assert.Same(m.C, m.Doc.FirstInstanceOfType(m.P2));
             Assert.Same(m.A, m.Doc.FirstInstanceOfFamily(m.Pump));
             Assert.Same(m.C, m.Doc.FamilyInstance(BIC.OST_MechanicalEquipment, "pump", "p2"));
+            var round = m.Add(new ElementType { Name = "Round" }, BIC.OST_DuctCurves);
+            var duct = m.Add(new Duct(), BIC.OST_DuctCurves, new XYZ(0, 0, 1));
+            duct.ChangeTypeId(round.Id);
+            Same(new[] { duct }, m.Doc.ElementInstances(round));
+            Same(new[] { duct }, m.Doc.ElementInstances(round, m.Plan.Id));
         }
 
         [Fact]
@@ -102,7 +107,6 @@ namespace Welvidor.Tests.RevitAPI
             var grid = m.Add(new Grid(), BIC.OST_Grids);
             var linked = new QueryModel();
             var otherGrid = linked.Add(new Grid(), BIC.OST_Grids);
-            m.Doc.Application.Documents.Insert(m.Doc);
             m.Doc.Application.Documents.Insert(linked.Doc);
             Assert.Equal(new[] { level }, ElementIter.Levels(m.Doc));
             Assert.Equal(new[] { grid, otherGrid }, m.Doc.Grids());

@@ -29,7 +29,6 @@ namespace Welvidor.Tests.RevitAPI
         public void NearestGridCrossingAndAdjacentGrids(double x, double y, string nearest, string adjacent)
         {
             var doc = new Document();
-            doc.Application.Documents.Insert(doc);
             Grid G(string name, double x0, double y0, double x1, double y1) => doc.AddElement(
                 new Grid { Name = name, Curve = L(x0, y0, x1, y1), Category = Category.GetCategory(doc, BuiltInCategory.OST_Grids) });
             var grids = new List<Grid> { G("A", 0, -5, 0, 25), G("B", 10, -5, 10, 25), G("C", 20, -5, 20, 25),

@@ -35,6 +35,7 @@ namespace Welvidor.Tests.RevitAPI
             Assert.Equal(new[] { "-1000001", FireRating.ToString(), "Mark" }, new[] { elevation.Identifier(), rating.Identifier(), mark.Identifier() });
             Assert.True(elevation.IsBuiltIn());
             Assert.False(mark.IsBuiltIn());
+            Assert.False(rating.IsBuiltIn());
             ((InternalDefinition)mark.Definition).Visible = false;
             Assert.False(mark.IsVisible());
             Assert.True(elevation.IsVisible());

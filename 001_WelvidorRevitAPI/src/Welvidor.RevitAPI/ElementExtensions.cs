@@ -334,7 +334,7 @@ public static class ElementExtensions
                             mid = arc.GetCoordinate(1);
                             for (int i = 1; i < arc.NumberOfCoordinates - 1; i++)
                             {
-                                if (candidate.DistanceTo(arc.GetCoordinate(i)) < mid.DistanceTo(arc.GetCoordinate(i)))
+                                if (candidate.DistanceTo(arc.GetCoordinate(i)) < candidate.DistanceTo(mid))
                                 {
                                     mid = arc.GetCoordinate(i);
                                 }

@@ -1,4 +1,5 @@
 // Stand-in for Revit's API: the document's application and its tolerance, which line styles and markers read.
+// As in Revit, a document is one of its application's open documents.
 // Revit can't be had here.
 namespace Autodesk.Revit.DB
 {
@@ -6,7 +7,18 @@ namespace Autodesk.Revit.DB
     {
         private Autodesk.Revit.ApplicationServices.Application application;
 
-        public Autodesk.Revit.ApplicationServices.Application Application => application ??= new Autodesk.Revit.ApplicationServices.Application();
+        public Autodesk.Revit.ApplicationServices.Application Application
+        {
+            get
+            {
+                if (application == null)
+                {
+                    application = new Autodesk.Revit.ApplicationServices.Application();
+                    application.Documents.Insert(this);
+                }
+                return application;
+            }
+        }
     }
 }
 

@@ -16,7 +16,7 @@ namespace Autodesk.Revit.DB
     public partial class ViewSection : View { }
     public partial class ViewDrafting : View { }
     public partial class GraphicsStyle : Element { }
-    public partial class MEPCurve : Element { }
+    public partial class MEPCurve : HostObject { }
     public partial class MEPSystem : Element { }
     public partial class MEPSystemType : ElementType { }
     public partial class CurveElement : Element { }

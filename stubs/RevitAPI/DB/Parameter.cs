@@ -1,5 +1,6 @@
 // Stand-in for Revit's API (Autodesk.Revit.DB): parameters that hold a definition, a storage type and a value.
 // Host side: Element.AddParameter puts a parameter on an element, as Revit's families and projects would.
+// As in Revit, a parameter read from an element has an InternalDefinition; a shared one carries its GUID itself.
 // Revit can't be had here.
 using System;
 using System.Collections.Generic;
@@ -20,30 +21,26 @@ namespace Autodesk.Revit.DB
         public BuiltInParameter BuiltInParameter { get; }
     }
 
-    public partial class ExternalDefinition : Definition
-    {
-        internal ExternalDefinition(string name, Guid guid) { Name = name; GUID = guid; }
-        public Guid GUID { get; }
-    }
-
     public partial class Parameter
     {
         private object value;
+        private readonly Guid? guid;
 
-        internal Parameter(Element element, Definition definition, StorageType storageType, object value)
+        internal Parameter(Element element, Definition definition, StorageType storageType, object value, Guid? guid)
         {
             Element = element;
             Definition = definition;
             StorageType = storageType;
             this.value = value;
+            this.guid = guid;
         }
 
         public Element Element { get; }
         public Definition Definition { get; }
         public StorageType StorageType { get; }
         public bool IsReadOnly { get; set; }
-        public bool IsShared => Definition is ExternalDefinition;
-        public Guid GUID => Definition is ExternalDefinition e ? e.GUID : throw new InvalidOperationException("The parameter is not shared.");
+        public bool IsShared => guid != null;
+        public Guid GUID => guid ?? throw new InvalidOperationException("The parameter is not shared.");
         public ElementId Id => Definition is InternalDefinition d && d.BuiltInParameter != BuiltInParameter.INVALID ? new ElementId(d.BuiltInParameter) : new ElementId(-(long)(Definition.Name.GetHashCode() & 0x7fffffff) - 3000000000L);
         public bool HasValue => value != null;
 
@@ -80,11 +77,11 @@ namespace Autodesk.Revit.DB
 
         /// <summary>Host side: gives the element a shared parameter.</summary>
         public Parameter AddParameter(string name, Guid guid, StorageType storageType, object value) =>
-            AddParameter(new ExternalDefinition(name, guid), storageType, value);
+            AddParameter(new InternalDefinition(name, BuiltInParameter.INVALID), storageType, value, guid);
 
-        private Parameter AddParameter(Definition definition, StorageType storageType, object value)
+        private Parameter AddParameter(Definition definition, StorageType storageType, object value, Guid? guid = null)
         {
-            var p = new Parameter(this, definition, storageType, value);
+            var p = new Parameter(this, definition, storageType, value, guid);
             parameters.Add(p);
             return p;
         }
@@ -94,7 +91,7 @@ namespace Autodesk.Revit.DB
         public Parameter get_Parameter(BuiltInParameter parameterId) =>
             parameters.FirstOrDefault(p => p.Definition is InternalDefinition d && d.BuiltInParameter == parameterId && parameterId != BuiltInParameter.INVALID);
 
-        public Parameter get_Parameter(Guid guid) => parameters.FirstOrDefault(p => p.Definition is ExternalDefinition d && d.GUID == guid);
+        public Parameter get_Parameter(Guid guid) => parameters.FirstOrDefault(p => p.IsShared && p.GUID == guid);
 
         public Parameter get_Parameter(Definition definition) => parameters.FirstOrDefault(p => p.Definition == definition);
 
