@@ -84,7 +84,7 @@ namespace Autodesk.Revit.DB
                     StorageType.ElementId => p.AsElementId(),
                     _ => null,
                 };
-                target.AddParameter(p.Definition, p.StorageType, value);
+                target.AddParameter(p.Definition, p.StorageType, value, p.SharedGuid);
             }
         }
     }

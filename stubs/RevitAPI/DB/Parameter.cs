@@ -24,7 +24,6 @@ namespace Autodesk.Revit.DB
     public partial class Parameter
     {
         private object value;
-        private readonly Guid? guid;
 
         internal Parameter(Element element, Definition definition, StorageType storageType, object value, Guid? guid)
         {
@@ -32,15 +31,16 @@ namespace Autodesk.Revit.DB
             Definition = definition;
             StorageType = storageType;
             this.value = value;
-            this.guid = guid;
+            SharedGuid = guid;
         }
 
         public Element Element { get; }
         public Definition Definition { get; }
         public StorageType StorageType { get; }
         public bool IsReadOnly { get; set; }
-        public bool IsShared => guid != null;
-        public Guid GUID => guid ?? throw new InvalidOperationException("The parameter is not shared.");
+        internal Guid? SharedGuid { get; }
+        public bool IsShared => SharedGuid != null;
+        public Guid GUID => SharedGuid ?? throw new InvalidOperationException("The parameter is not shared.");
         public ElementId Id => Definition is InternalDefinition d && d.BuiltInParameter != BuiltInParameter.INVALID ? new ElementId(d.BuiltInParameter) : new ElementId(-(long)(Definition.Name.GetHashCode() & 0x7fffffff) - 3000000000L);
         public bool HasValue => value != null;
 
