@@ -4,7 +4,6 @@ namespace Autodesk.Revit.Exceptions
 {
     public partial class InvalidOperationException : System.InvalidOperationException
     {
-        public InvalidOperationException() { }
         public InvalidOperationException(string message) : base(message) { }
     }
 

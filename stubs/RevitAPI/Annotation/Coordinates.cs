@@ -24,18 +24,17 @@ namespace Autodesk.Revit.DB
         /// <summary>The shared position of the internal origin.</summary>
         private ProjectPosition origin = new ProjectPosition(0, 0, 0, 0);
 
-        private Transform Rotation => Transform.CreateRotation(XYZ.BasisZ, origin.Angle);
+        private static Transform Rotation(double angle) => Transform.CreateRotation(XYZ.BasisZ, angle);
 
         public ProjectPosition GetProjectPosition(XYZ point)
         {
-            var p = Rotation.OfPoint(point);
+            var p = Rotation(origin.Angle).OfPoint(point);
             return new ProjectPosition(origin.EastWest + p.X, origin.NorthSouth + p.Y, origin.Elevation + p.Z, origin.Angle);
         }
 
         public void SetProjectPosition(XYZ point, ProjectPosition position)
         {
-            origin = new ProjectPosition(0, 0, 0, position.Angle);
-            var p = Rotation.OfPoint(point);
+            var p = Rotation(position.Angle).OfPoint(point);
             origin = new ProjectPosition(position.EastWest - p.X, position.NorthSouth - p.Y, position.Elevation - p.Z, position.Angle);
         }
     }

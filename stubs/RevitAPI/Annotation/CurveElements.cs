@@ -200,12 +200,11 @@ namespace Autodesk.Revit.Creation
             var curves = profile.Cast<Reference>().Select(r => (document.GetElement(r.ElementId) as ModelCurve)?.GeometryCurve).ToList();
             if (curves.Count == 0 || curves.Any(c => c == null)) throw new System.ArgumentException("The profile holds a reference that is not to a model curve.");
             var loop = CurveLoopPoints(curves) ?? throw new System.ArgumentException("The profile curves don't form one closed loop.");
-            // Newell's normal of the loop: every point must lie in the plane through the first with that normal
-            var normal = XYZ.Zero;
-            for (int i = 0; i < loop.Count; i++) normal += loop[i].CrossProduct(loop[(i + 1) % loop.Count]);
-            if (normal.IsZeroLength() || loop.Any(p => System.Math.Abs((p - loop[0]).DotProduct(normal.Normalize())) > 1e-6))
+            // every point must lie in the plane through the first with the loop's normal
+            var normal = PlanarFace.NormalOf(loop);
+            if (normal.IsZeroLength() || loop.Any(p => System.Math.Abs((p - loop[0]).DotProduct(normal)) > 1e-6))
                 throw new System.ArgumentException("The profile is not planar.");
-            if (System.Math.Abs(normal.Normalize().DotProduct(direction.Normalize())) < 1e-9) throw new System.ArgumentException("The direction lies in the profile's plane.");
+            if (System.Math.Abs(normal.DotProduct(direction.Normalize())) < 1e-9) throw new System.ArgumentException("The direction lies in the profile's plane.");
             var form = new Form();
             form.Profiles.Add(loop);
             form.Profiles.Add(loop.Select(p => p + direction).ToList());

@@ -14,8 +14,6 @@ namespace Autodesk.Revit.DB
         private Settings settings;
 
         public Settings Settings => settings ??= new Settings(this);
-
-        internal ElementId NewElementId() => new ElementId(nextId++);
     }
 
     public partial class Settings

@@ -42,7 +42,6 @@ namespace Autodesk.Revit.DB
         public XYZ GetEndPoint(int index) => IsBound ? PointAt(GetEndParameter(index)) : throw new InvalidOperationException("The curve is unbound.");
 
         public double ComputeRawParameter(double normalized) => start + (end - start) * normalized;
-        public double ComputeNormalizedParameter(double raw) => (raw - start) / (end - start);
 
         public XYZ Evaluate(double parameter, bool normalized) => PointAt(normalized ? ComputeRawParameter(parameter) : parameter);
 

@@ -21,12 +21,14 @@ namespace Autodesk.Revit.DB
         /// <summary>Host side: puts an element into the document, giving it an id and a unique id.</summary>
         public T AddElement<T>(T element) where T : Element
         {
-            element.Id = new ElementId(nextId++);
+            element.Id = NewElementId();
             element.UniqueId = Guid.NewGuid().ToString() + "-" + element.Id.Value.ToString("x8");
             element.Document = this;
             elements.Add(element.Id.Value, element);
             return element;
         }
+
+        internal ElementId NewElementId() => new ElementId(nextId++);
 
         /// <summary>All elements of the document, in the order they were added.</summary>
         internal IEnumerable<Element> Elements => elements.Values;

@@ -91,12 +91,10 @@ namespace Autodesk.Revit.DB
         public Parameter get_Parameter(BuiltInParameter parameterId) =>
             parameters.FirstOrDefault(p => p.Definition is InternalDefinition d && d.BuiltInParameter == parameterId && parameterId != BuiltInParameter.INVALID);
 
-        public Parameter get_Parameter(Guid guid) => parameters.FirstOrDefault(p => p.IsShared && p.GUID == guid);
+        public Parameter get_Parameter(Guid guid) => parameters.FirstOrDefault(p => p.SharedGuid == guid);
 
         public Parameter get_Parameter(Definition definition) => parameters.FirstOrDefault(p => p.Definition == definition);
 
         public Parameter LookupParameter(string name) => parameters.FirstOrDefault(p => p.Definition.Name == name);
-
-        public IList<Parameter> GetParameters(string name) => parameters.Where(p => p.Definition.Name == name).ToList();
     }
 }

@@ -23,9 +23,6 @@ namespace Autodesk.Revit.DB
         public XYZ BasisZ { get => basis[2]; set => basis[2] = value; }
 
         public XYZ get_Basis(int i) => basis[i];
-        public void set_Basis(int i, XYZ value) => basis[i] = value;
-
-        public bool IsIdentity => Origin.IsZeroLength() && BasisX.IsAlmostEqualTo(XYZ.BasisX) && BasisY.IsAlmostEqualTo(XYZ.BasisY) && BasisZ.IsAlmostEqualTo(XYZ.BasisZ);
 
         public XYZ OfVector(XYZ v) => BasisX * v.X + BasisY * v.Y + BasisZ * v.Z;
         public XYZ OfPoint(XYZ p) => OfVector(p) + Origin;
@@ -81,13 +78,11 @@ namespace Autodesk.Revit.DB
             Normal = normal.Normalize();
             Origin = origin;
             XVec = xVec.Normalize();
-            YVec = Normal.CrossProduct(XVec);
         }
 
         public XYZ Normal { get; }
         public XYZ Origin { get; }
         public XYZ XVec { get; }
-        public XYZ YVec { get; }
 
         public static Plane CreateByNormalAndOrigin(XYZ normal, XYZ origin)
         {

@@ -28,12 +28,10 @@ namespace Autodesk.Revit.DB
         public XYZ Negate() => new XYZ(-X, -Y, -Z);
         public double GetLength() => Math.Sqrt(X * X + Y * Y + Z * Z);
         public bool IsZeroLength() => GetLength() < Tolerance;
-        public bool IsUnitLength() => Math.Abs(GetLength() - 1) < Tolerance;
         public XYZ Normalize() { var l = GetLength(); return l < Tolerance ? Zero : Divide(l); }
         public double DistanceTo(XYZ o) => Subtract(o).GetLength();
         public double DotProduct(XYZ o) => X * o.X + Y * o.Y + Z * o.Z;
         public XYZ CrossProduct(XYZ o) => new XYZ(Y * o.Z - Z * o.Y, Z * o.X - X * o.Z, X * o.Y - Y * o.X);
-        public double AngleTo(XYZ o) => Math.Atan2(CrossProduct(o).GetLength(), DotProduct(o));
         public bool IsAlmostEqualTo(XYZ o) => IsAlmostEqualTo(o, Tolerance);
         public bool IsAlmostEqualTo(XYZ o, double tolerance) =>
             Math.Abs(X - o.X) <= tolerance && Math.Abs(Y - o.Y) <= tolerance && Math.Abs(Z - o.Z) <= tolerance;

@@ -54,7 +54,6 @@ namespace Autodesk.Revit.Creation
             if (!symbol.IsActive) throw new ArgumentException("The symbol is not active.", nameof(symbol));
             if (symbol.Document != document) throw new ArgumentException("The symbol is not in this document.", nameof(symbol));
             var instance = document.AddElement(new FamilyInstance { Symbol = symbol, Category = symbol.Category, Location = location, Host = host });
-            instance.ChangeTypeId(symbol.Id);
             instance.LevelId = level?.Id ?? host?.LevelId ?? ElementId.InvalidElementId;
             instance.OwnerViewId = view?.Id ?? ElementId.InvalidElementId;
             if (symbol.Connectors.Count > 0 && location is LocationPoint at)

@@ -73,9 +73,12 @@ namespace Autodesk.Revit.DB
         public virtual IntersectionResult Project(XYZ point)
         {
             const int samples = 360;
-            double step = (end - start) / samples, best = start;
+            double step = (end - start) / samples, best = start, bestDistance = PointAt(start).DistanceTo(point);
             for (int i = 0; i <= samples; i++)
-                if (PointAt(start + i * step).DistanceTo(point) < PointAt(best).DistanceTo(point)) best = start + i * step;
+            {
+                double t = start + i * step, d = PointAt(t).DistanceTo(point);
+                if (d < bestDistance) { best = t; bestDistance = d; }
+            }
             double lo = Math.Max(Math.Min(start, end), best - Math.Abs(step)), hi = Math.Min(Math.Max(start, end), best + Math.Abs(step));
             for (int i = 0; i < 100; i++)
             {

@@ -70,8 +70,6 @@ namespace Autodesk.Revit.DB.Electrical
 {
     public enum CircuitType { Normal, Spare, Space }
 
-    public partial class Wire : MEPCurve { }
-
     public partial class ElectricalSystem
     {
         public ElectricalSystemType SystemType { get; set; }

@@ -15,17 +15,14 @@ namespace Autodesk.Revit.DB
 
         public FilteredElementCollector(Document document) { source = document.Elements; }
 
-        public FilteredElementCollector(Document document, ICollection<ElementId> elementIds)
-        {
-            var ids = new HashSet<ElementId>(elementIds);
-            source = document.Elements.Where(e => ids.Contains(e.Id));
-        }
+        public FilteredElementCollector(Document document, ICollection<ElementId> elementIds) : this(document) =>
+            filters.Add(new ElementIdSetFilter(elementIds));
 
         /// <summary>The elements that the view shows.</summary>
         public FilteredElementCollector(Document document, ElementId viewId)
         {
             if (!(document.GetElement(viewId) is View view)) throw new ArgumentException("viewId is not a view.");
-            source = document.Elements.Where(view.Shows);
+            source = view.Shown(document.Elements);
         }
 
         public FilteredElementCollector WherePasses(ElementFilter filter) { filters.Add(filter); return this; }

@@ -11,7 +11,6 @@ namespace Autodesk.Revit.DB
     {
         private readonly HashSet<Guid> schemaGuids = new HashSet<Guid>();
 
-        public bool ViewSpecific => OwnerViewId != ElementId.InvalidElementId;
         public WorksetId WorksetId { get; set; } = new WorksetId(0);
 
         public IList<Guid> GetEntitySchemaGuids() => schemaGuids.ToList();

@@ -11,8 +11,6 @@ namespace Autodesk.Revit.DB
 
     public partial class Document
     {
-        internal Guid ExportEpisode { get; } = Guid.NewGuid();
-
         /// <summary>The project information (host side: settable; none in a new document).</summary>
         public ProjectInfo ProjectInformation { get; set; }
     }
@@ -25,7 +23,7 @@ namespace Autodesk.Revit.DB.IFC
         public static Guid GetExportId(Document document, ElementId elementId)
         {
             var element = document.GetElement(elementId);
-            var bytes = (element != null ? new Guid(element.UniqueId.Substring(0, 36)) : document.ExportEpisode).ToByteArray();
+            var bytes = (element != null ? new Guid(element.UniqueId.Substring(0, 36)) : document.GetGBXMLDocumentId()).ToByteArray();
             var id = (uint)elementId.Value;
             for (int i = 0; i < 4; i++) bytes[15 - i] ^= (byte)(id >> (8 * i));
             return new Guid(bytes);

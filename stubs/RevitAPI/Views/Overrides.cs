@@ -50,8 +50,3 @@ namespace Autodesk.Revit.DB
         }
     }
 }
-
-namespace Autodesk.Revit.ApplicationServices
-{
-    public partial class Application { }
-}

@@ -29,15 +29,18 @@ namespace Autodesk.Revit.DB
         public void SetNonControlledTemplateParameterIds(ICollection<ElementId> ids) => nonControlledTemplateParameterIds = ids.ToList();
 
         /// <summary>
-        /// Whether the view shows the element: its own elements; and model elements (not views) whose boxes meet the
-        /// view's range, except in a drafting view.
+        /// The elements the view shows: its own elements; and model elements (not views) whose boxes meet the
+        /// view's range (worked out once a pass), except in a drafting view.
         /// </summary>
-        internal bool Shows(Element element)
+        internal IEnumerable<Element> Shown(IEnumerable<Element> elements)
         {
-            if (element.OwnerViewId == Id) return true;
-            if (element.OwnerViewId != ElementId.InvalidElementId || element is View || ViewType == ViewType.DraftingView) return false;
-            BoundingBoxXYZ box = element.get_BoundingBox(null);
-            return box != null && Range().Intersects(InModel(box), 0);
+            Outline range = null;
+            foreach (var element in elements)
+            {
+                if (element.OwnerViewId == Id) yield return element;
+                else if (element.OwnerViewId == ElementId.InvalidElementId && !(element is View) && ViewType != ViewType.DraftingView
+                    && element.get_BoundingBox(null) is BoundingBoxXYZ box && (range ??= Range()).Intersects(InModel(box), 0)) yield return element;
+            }
         }
 
         /// <summary>The part of the model the view shows: its crop box when active, else all.</summary>
@@ -65,7 +68,6 @@ namespace Autodesk.Revit.DB
         private PlanViewRange viewRange = new PlanViewRange();
 
         public PlanViewRange GetViewRange() => viewRange;
-        public void SetViewRange(PlanViewRange range) => viewRange = range;
 
         /// <summary>The crop box (when active) across, and heights from the lowest to the highest plane of the view range.</summary>
         internal override Outline Range()
@@ -127,8 +129,6 @@ namespace Autodesk.Revit.DB
     {
         public static Plane CreateByOriginAndBasis(XYZ origin, XYZ basisX, XYZ basisY) => new Plane(basisX.CrossProduct(basisY), origin, basisX);
     }
-
-    public partial class DirectShape : Element { }
 
     // Element members that views read (owner view, box); the element queries define them too.
     public partial class Element
