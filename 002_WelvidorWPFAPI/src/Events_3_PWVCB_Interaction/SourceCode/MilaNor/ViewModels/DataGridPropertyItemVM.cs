@@ -137,11 +137,10 @@ namespace Welvidor.WPFAPI.ViewModels
         }
 
         /// <summary>
-        /// The property value as bool.
+        /// The property value as bool (BoolEdit sets it).
         /// </summary>
         public bool ValueBool
         {   get { return this.PropertyValue(() => ValueBool); }
-            set { this.SetPropertyValue(() => ValueBool, value); }
         }
 
         /// <summary>
