@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using Welvidor.WPFAPI.Message;
 using Xunit;
 
@@ -19,6 +20,11 @@ public class MessengerTests
         public int Provide(string o) => o.Length + offset;
     }
 
+    class ObservingLengthProvider : TextObserver, IProvider<int, string>
+    {
+        public int Provide(string o) => o.Length;
+    }
+
     [Fact]
     public void Send_ReachesObserversAndActionsOfThatMessageType_UntilUnregistered()
     {
@@ -35,6 +41,27 @@ public class MessengerTests
 
         Assert.Equal(["hello"], observer.Received);
         Assert.Equal([42], numbers);
+    }
+
+    [Fact]
+    public void RegisteringAnObserversOwnMethod_StillLetsTheObserverBeCollected()
+    {
+        var observer = RegisterOwnMethodAndSend();
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
+        GC.Collect();
+
+        Assert.False(observer.IsAlive);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    WeakReference RegisterOwnMethodAndSend()
+    {
+        var observer = new TextObserver();
+        Messenger.Default.Register<GenericMessage<string>>(observer, observer.HandleMessage);
+        Messenger.Default.Send(new GenericMessage<string>(this, "held"));
+        Assert.Equal(["held"], observer.Received);
+        return new WeakReference(observer);
     }
 
     [Fact]
@@ -68,6 +95,12 @@ public class MessengerTests
 
         Messenger.Default.UnRegister(new LengthProvider(0));
         Assert.False(Messenger.Default.TryRequest<int, string>("abc", out _));
+
+        var observing = new ObservingLengthProvider();
+        Messenger.Default.Register<int, string>(observing);
+        Assert.True(Messenger.Default.TryRequest<int, string>("abcd", out var observed));
+        Messenger.Default.UnRegister<int, string>(observing);
+        Assert.Equal(4, observed);
         Assert.Equal(3, length);
         Assert.Equal(103, replaced);
     }

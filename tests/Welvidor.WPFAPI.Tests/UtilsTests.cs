@@ -25,6 +25,16 @@ public class UtilsTests
         Assert.Throws<ArgumentNullException>(() => items.AddRange(null));
     }
 
+    // W7: a loaded assembly is found by its file name
+    [Theory]
+    [InlineData("Welvidor.WPFAPI", true)]
+    [InlineData("Welvidor.WPFAPI.dll", true)]
+    [InlineData("NotLoaded.dll", false)]
+    public void IsModuleLoaded_FindsALoadedAssemblyByName(string file, bool loaded)
+    {
+        Assert.Equal(loaded, AssemblyUtils.IsModuleLoaded(file));
+    }
+
     // W2: the relay command
     [Fact]
     public void RelayCommand_RunsTheAction_WhenItsConditionHolds()

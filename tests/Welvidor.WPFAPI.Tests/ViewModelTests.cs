@@ -47,6 +47,22 @@ public class ViewModelTests
     }
 
     [Fact]
+    public void InputField_Clone_KeepsTheRangeAndSettings()
+    {
+        var field = InputFieldVM<double>.CreateForDouble(null, 0, 10);
+        field.DefaultValue = 5;
+        field.IsEnabled = false;
+        field.ValueString = "11";
+
+        var clone = (InputFieldVM<double>)field.Clone();
+
+        Assert.Equal(11, clone.Value);
+        Assert.False(clone.ValidateValue(out _));
+        Assert.Equal(5, clone.DefaultValue);
+        Assert.False(clone.IsEnabled);
+    }
+
+    [Fact]
     public void InputField_CommittingAnEmptyText_RestoresTheDefault()
     {
         var field = new InputFieldVM<int>("not a number", 7);

@@ -10,10 +10,7 @@ public static class AssemblyUtils
     public static string GetAssemblyDirectory(Assembly assembly = null)
     {
         assembly ??= Assembly.GetCallingAssembly();
-        var codeBase = assembly.Location;
-        var uri = new UriBuilder(codeBase);
-        var path = Uri.UnescapeDataString(uri.Path);
-        return Path.GetDirectoryName(path);
+        return Path.GetDirectoryName(assembly.Location);
     }
 
     public static Version GetVersion(Assembly assembly = null)
@@ -44,11 +41,12 @@ public static class AssemblyUtils
             return path;
         }
 
-        return GetFullPath(path);
+        return GetFullPath(path, Assembly.GetCallingAssembly());
     }
 
     public static string GetFullPath(string subpath, Assembly assembly = null)
     {
+        assembly ??= Assembly.GetCallingAssembly();
         return Path.GetFullPath(Path.Combine(GetAssemblyDirectory(assembly), subpath));
     }
 
@@ -65,9 +63,9 @@ public static class AssemblyUtils
 
         if (file.Contains('\\'))
         {
-            return File.Exists(file1) && assemblies.Exists(a => a.Location == file1);
+            return File.Exists(file1) && assemblies.Exists(a => !a.IsDynamic && a.Location == file1);
         }
 
-        return assemblies.Exists(a => a.GetName().Name == name);
+        return assemblies.Exists(a => a.GetName().Name == name || a.GetName().Name == Path.GetFileNameWithoutExtension(name));
     }
 }

@@ -58,7 +58,7 @@ namespace Welvidor.WPFAPI.Message
 			var types = x.GetType().GetInterfaces();
 			foreach (var t in types)
 			{
-				if (t.IsGenericType)
+				if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(IProvider<,>))
 					list.AddRange(t.GetGenericArguments());
 			}
 			return list.ToArray();

@@ -70,7 +70,7 @@ namespace Welvidor.WPFAPI.Message
 				if (!wr.IsAlive) return;
 
 				var o = wr.Target as IObserver<TMsg>;
-				o.HandleMessage(m);
+				o?.HandleMessage(m);
 			}
 			actions.Add(wr, act);
 		}
@@ -84,11 +84,16 @@ namespace Welvidor.WPFAPI.Message
 		public void Register<TMsg>(object observer, Action<TMsg> act) where TMsg : MessageBase
 		{
 			var wr = new WeakReference(observer);
+			//an action on the observer itself is kept by its method only, as the action would keep the observer alive
+			var method = act.Target == observer ? act.Method : null;
+			if (method != null)
+				act = null;
 
 			void action(object msg)
 			{
-				if (wr.IsAlive && msg is TMsg castMsg)
-					act(castMsg);
+				var target = wr.Target;
+				if (target != null && msg is TMsg castMsg)
+					(act ?? (Action<TMsg>)Delegate.CreateDelegate(typeof(Action<TMsg>), target, method))(castMsg);
 			}
 
 			actions.Add(wr, action);
@@ -130,7 +135,7 @@ namespace Welvidor.WPFAPI.Message
 
 		public void UnRegister<T>() where T : IMessageTarget
 		{
-			var referencesToRemove = actions.Keys.Where(wr => wr == null || wr.IsAlive ? wr.Target.GetType() == typeof(T) : true);
+			var referencesToRemove = actions.Keys.Where(wr => wr == null || wr.IsAlive ? wr.Target?.GetType() == typeof(T) : true);
 			if (referencesToRemove != null)
 			{
 				referencesToRemove.ToList().ForEach(key => actions.Remove(key));

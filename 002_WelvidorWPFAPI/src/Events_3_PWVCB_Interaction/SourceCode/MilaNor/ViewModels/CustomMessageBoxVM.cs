@@ -116,9 +116,9 @@ namespace Welvidor.WPFAPI.ViewModels
             set { this.SetPropertyValue(() => this.ImageVisibility, value); }
         }
 
-        public Visibility ImageSource
-        { get { return this.PropertyValue(() => this.ImageVisibility); }
-          set { this.SetPropertyValue(() => this.ImageVisibility, value); }
+        public System.Windows.Media.ImageSource ImageSource
+        { get { return this.PropertyValue(() => this.ImageSource); }
+          set { this.SetPropertyValue(() => this.ImageSource, value); }
         }
 
         public RelayCommand CloseNoCommand

@@ -272,7 +272,11 @@ namespace Welvidor.WPFAPI.ViewModels
         }
 
         public virtual object Clone()
-        {   var cloned = new InputFieldVM<TInput>(this.FormatErrorMessage.Clone().ToString(), this.ValueValidation);
+        {   var cloned = new InputFieldVM<TInput>(this.FormatErrorMessage?.Clone().ToString(), this.ValueValidation);
+            cloned.ValidationRule = this.ValidationRule;
+            cloned.DefaultValue = this.DefaultValue;
+            cloned.IsEnabled = this.IsEnabled;
+            cloned.InformFormatError = this.InformFormatError;
             var clonable = this.Value as ICloneable;
             if (clonable != null)
             {   cloned.SetPropertyValue(() => cloned.Value, (TInput)clonable.Clone());
@@ -328,8 +332,10 @@ namespace Welvidor.WPFAPI.ViewModels
             if (this.ValueValidation != null)
             {
                 // Propagate err string only for formatting.
+                var ruleErrStr = errStr;
                 if (this.ValueValidation(this.Value, out errStr) == false || !ret)
-                {   ret = false;
+                {   errStr = ret ? errStr : ruleErrStr;
+                    ret = false;
                 }
             }
 
