@@ -2,6 +2,7 @@ using Welvidor.WPFAPI.ViewModels.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -35,6 +36,7 @@ public static partial class DataGridExtenders
             return;
         }
 
+        grid.SelectionChanged -= HandleDataGridSelectionChanged;
         if (e.NewValue is ISelectionObserverVM)
         {
             grid.SelectionChanged += HandleDataGridSelectionChanged;
@@ -42,6 +44,10 @@ public static partial class DataGridExtenders
             // Use Uid to store the SelectionObserver for this DataGrid instance.
             // DataGrid.Uid must be set to a unique value in the XAML.
             Observers[grid.Uid] = (ISelectionObserverVM)e.NewValue;
+        }
+        else
+        {
+            Observers.Remove(grid.Uid);
         }
     }
 
@@ -82,6 +88,8 @@ public partial class SelectorUtils
 
     #endregion
 
+    private static readonly ConditionalWeakTable<Selector, Tuple<EventHandler, SelectionChangedEventHandler>> SynchronizationHandlers = new();
+
     private static void OnHandleCurrentItemSynchronization(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
         if (d is not Selector selector)
@@ -120,16 +128,21 @@ public partial class SelectorUtils
 
         if (itemSourceChanged)
         {
+            // Take the view of the current ItemsSource
+            ItemsSourceChangedHandler(selector, EventArgs.Empty);
             // Monitor changes of the ItemsSource property
             TypeDescriptor.GetProperties(selector)["ItemsSource"].AddValueChanged(selector, ItemsSourceChangedHandler);
             // Monitor changes of the selection
             selector.SelectionChanged += HandleSelectorSelectionChanged;
+            // Keep the handlers, so that they can be removed
+            SynchronizationHandlers.Add(selector, Tuple.Create<EventHandler, SelectionChangedEventHandler>(ItemsSourceChangedHandler, HandleSelectorSelectionChanged));
         }
-        else
+        else if (SynchronizationHandlers.TryGetValue(selector, out var handlers))
         {
             // Remove event handlers
-            TypeDescriptor.GetProperties(selector)["ItemsSource"].RemoveValueChanged(selector, ItemsSourceChangedHandler);
-            selector.SelectionChanged -= HandleSelectorSelectionChanged;
+            SynchronizationHandlers.Remove(selector);
+            TypeDescriptor.GetProperties(selector)["ItemsSource"].RemoveValueChanged(selector, handlers.Item1);
+            selector.SelectionChanged -= handlers.Item2;
         }
     }
 }

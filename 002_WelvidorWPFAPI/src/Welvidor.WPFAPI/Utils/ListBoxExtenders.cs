@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -86,10 +87,13 @@ public class ListBoxExtenders : DependencyObject
         var value = (AutoScrollToCurrentItem)e.NewValue;
         if (value == AutoScrollToCurrentItem.Enabled)
         {
+            listBox.SelectionChanged -= OnAutoScrollToCurrentItem;
             listBox.SelectionChanged += OnAutoScrollToCurrentItem;
+            listBox.PreviewMouseLeftButtonDown -= OnPreviewMouseLeftButtonDown;
         }
         else if (value == AutoScrollToCurrentItem.DisableOnUserAction)
         {
+            listBox.SelectionChanged -= OnAutoScrollToCurrentItem;
             listBox.SelectionChanged += OnAutoScrollToCurrentItem;
             listBox.PreviewMouseLeftButtonDown += OnPreviewMouseLeftButtonDown;
         }
@@ -110,6 +114,8 @@ public class ListBoxExtenders : DependencyObject
         if (!listBoxItem.IsSelected)
         {
             userChanged = true;
+            // The click changes the selection while it is handled, or not at all.
+            listBoxItem.Dispatcher.BeginInvoke(new Action(() => userChanged = false), DispatcherPriority.Input);
         }
     }
 
@@ -162,10 +168,15 @@ public class ListBoxExtenders : DependencyObject
         {
             return;
         }
+        listView.SelectionChanged -= HandleListBoxSelectionChanged;
         if (e.NewValue is ISelectionObserverVM observer)
         {
             listView.SelectionChanged += HandleListBoxSelectionChanged;
             Observers[listView.Uid] = observer;
+        }
+        else
+        {
+            Observers.Remove(listView.Uid);
         }
     }
     #endregion
@@ -185,11 +196,18 @@ public class ListBoxExtenders : DependencyObject
         element.SetValue(SmartSelectionObserverProperty, value);
     }
 
+    static readonly ConditionalWeakTable<ListBox, SelectionChangedEventHandler> SmartSelectionHandlers = new();
+
     static void OnSmartSelectionObserverChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
         if (d is not ListBox listView)
         {
             return;
+        }
+        if (SmartSelectionHandlers.TryGetValue(listView, out var oldHandler))
+        {
+            listView.SelectionChanged -= oldHandler;
+            SmartSelectionHandlers.Remove(listView);
         }
         if(e.NewValue is ISelectionObserverVM observer)
         {
@@ -202,10 +220,12 @@ public class ListBoxExtenders : DependencyObject
                 timer.IsEnabled = false;
                 observer.SelectionHasChanged = true;
             };
-            listView.SelectionChanged += (_, _) =>
+            SelectionChangedEventHandler handler = (_, _) =>
             {
                 timer.Start();
             };
+            listView.SelectionChanged += handler;
+            SmartSelectionHandlers.Add(listView, handler);
         }
     }
 

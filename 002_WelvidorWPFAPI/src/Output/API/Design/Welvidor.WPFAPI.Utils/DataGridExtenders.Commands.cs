@@ -9,6 +9,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
+using System.Windows.Threading;
 
 namespace Welvidor.WPFAPI.Utils;
 
@@ -71,10 +72,13 @@ public static partial class DataGridExtenders
         var mode = (AutoScrollToCurrentItem)e.NewValue;
         if (mode == AutoScrollToCurrentItem.Enabled)
         {
+            grid.SelectionChanged -= OnAutoScrollToCurrentItem;
             grid.SelectionChanged += OnAutoScrollToCurrentItem;
+            grid.PreviewMouseLeftButtonDown -= OnPreviewMouseLeftButtonDown;
         }
         else if (mode == AutoScrollToCurrentItem.DisableOnUserAction)
         {
+            grid.SelectionChanged -= OnAutoScrollToCurrentItem;
             grid.SelectionChanged += OnAutoScrollToCurrentItem;
             grid.PreviewMouseLeftButtonDown += OnPreviewMouseLeftButtonDown;
         }
@@ -120,6 +124,8 @@ public static partial class DataGridExtenders
             if (!row.IsSelected)
             {
                 userChanged = true;
+                // The click changes the selection while it is handled, or not at all.
+                row.Dispatcher.BeginInvoke(new Action(() => userChanged = false), DispatcherPriority.Input);
             }
         }
     }
