@@ -57,6 +57,9 @@ namespace Welvidor.Tests.RevitAPI
             var sorted = new List<DimensionData> { large, new DimensionData(1, 5), small };
             sorted.Sort(new DimensionDataComparer());
             Assert.Equal(new[] { "1x4", "1x5", "3x2" }, sorted.ConvertAll(d => d.ToString()));
+            var mixed = new List<DimensionData> { new DimensionData(10), new DimensionData(1, 1), new DimensionData(2) };
+            mixed.Sort(new DimensionDataComparer());
+            Assert.Equal(new[] { "2", "10", "1x1" }, mixed.ConvertAll(d => d.ToString()));
 
             var ducts = new List<IDimensional> { new Duct { Dimensions = large }, new Duct { Dimensions = small } };
             ducts.Sort(DimensionComparer.Normal);

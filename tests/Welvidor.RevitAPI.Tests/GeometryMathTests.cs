@@ -23,9 +23,10 @@ namespace Welvidor.Tests.RevitAPI
             Near(new XYZ(-9, 2, 3), new XYZ(1, 2, 3).TransformTo(move));
             Near(new XYZ(1, 2, 3), new XYZ(1, 2, 3).TransformFrom(move, isRotationalOnly: true));
 
-            // a quarter turn about Z at (1,0,0), counter-clockwise and clockwise
+            // a quarter turn about Z at (1,0,0), counter-clockwise and clockwise; three quarters go on the same way
             Near(new XYZ(1, -1, 0), new XYZ(2, 0, 0).RotateOnPlane(new XYZ(1, 0, 0), XYZ.BasisZ, Math.PI / 2, false));
             Near(new XYZ(1, 1, 0), new XYZ(2, 0, 0).RotateOnPlane(new XYZ(1, 0, 0), XYZ.BasisZ, Math.PI / 2, true));
+            Near(new XYZ(1, 1, 0), new XYZ(2, 0, 0).RotateOnPlane(new XYZ(1, 0, 0), XYZ.BasisZ, 3 * Math.PI / 2, false));
 
             var plane = PlaneExtension.Create(XYZ.BasisZ, new XYZ(0, 0, 2));
             Near(new XYZ(3, 4, 2), plane.ProjectTo(new XYZ(3, 4, 9)));

@@ -110,7 +110,9 @@ namespace Welvidor.Tests.RevitAPI
         public void NearEqualityKeepsStorageTypesAndNullsApart()
         {
             Assert.True(ParameterValue.AreAlmostEqual(new ParameterValue(1.0), new ParameterValue(1.0)));
-            Assert.False(ParameterValue.AreAlmostEqual(new ParameterValue(1.0), new ParameterValue(1.0 + 1e-12)));
+            Assert.True(ParameterValue.AreAlmostEqual(new ParameterValue(1.0), new ParameterValue(1.0 + 1e-12)));
+            Assert.True(new ParameterValue(0.1 + 0.2).IsAlmostEqual(new ParameterValue(0.3)));
+            Assert.False(new ParameterValue(1.0).IsAlmostEqual(new ParameterValue(1.001)));
             Assert.False(ParameterValue.AreAlmostEqual(new ParameterValue(1.0), new ParameterValue(1), 1));
             Assert.True(ParameterValue.AreAlmostEqual(new ParameterValue("a"), new ParameterValue("a"), 0));
             Assert.True(ParameterValue.AreAlmostEqual(null, null, 1));

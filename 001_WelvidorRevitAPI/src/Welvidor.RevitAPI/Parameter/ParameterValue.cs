@@ -250,7 +250,7 @@ namespace Welvidor.RevitAPI.Parameter
         /// <returns>True if both ParameterValue objects are almost equals</returns>
         public static bool AreAlmostEqual(ParameterValue o1, ParameterValue o2)
         {
-            return AreAlmostEqual(o1, o2, double.Epsilon);
+            return AreAlmostEqual(o1, o2, CYRALIAConnectConsts.Eps);
         }
 
         /// <summary>
@@ -394,7 +394,7 @@ namespace Welvidor.RevitAPI.Parameter
         /// <returns>True if both ParameterValue objects are almost equals</returns>
         public bool IsAlmostEqual(ParameterValue o)
         {
-            return IsAlmostEqual(o, double.Epsilon);
+            return IsAlmostEqual(o, CYRALIAConnectConsts.Eps);
         }
 
         /// <summary>

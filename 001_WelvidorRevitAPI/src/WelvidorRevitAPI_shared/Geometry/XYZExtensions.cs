@@ -107,11 +107,11 @@ namespace Welvidor.RevitAPI.Geometry
             {
                 angle = -angle;
             }
-            // check if normal is upside down
+            // check if the angle goes beyond half a turn
             if (Math.Abs(angle) > Math.PI)
             {
-                // upside then rotate backward
-                angle = -angle;
+                // then rotate the other way round by the rest of the turn
+                angle -= Math.Sign(angle) * 2 * Math.PI;
             }
             // look down on the defined XYZ normal raidal line derived in the directional vector of (xyz)
             Transform rotationTransform = Transform.CreateRotationAtPoint(planeNormal, angle, rotationOrigin);

@@ -324,7 +324,7 @@ namespace Welvidor.RevitAPI.Common
 
         public int Compare(DimensionData a, DimensionData b)
         {
-            if (a.IsRound())
+            if (a.IsRound() && b.IsRound())
             {
                 return a.CompareTo(b);
             }
