@@ -72,12 +72,17 @@ namespace Welvidor.Tests.RevitAPI
             Assert.Equal(new[] { m.Pump }, tree.Families(m.Doc, BIC.OST_MechanicalEquipment));
             Assert.Same(m.Pump, tree.Family(m.Doc, BIC.OST_MechanicalEquipment, "Pump"));
             Assert.Empty(tree.Families(m.Doc, BIC.OST_Lines));
+            Assert.Equal(new[] { m.LineInPlan, m.LineInOther }, new FamilyTreeManager(m.Doc, BIC.OST_Lines).InstancesByCategory(m.Doc, BIC.OST_Lines));   // lines have no type
+            var all = new FamilyTreeManager(new DocumentElementsProvider(m.Doc));   // all elements of the document, the family without a category too
+            Assert.Equal(new[] { m.A, m.B }, all.InstancesByType(m.P1));
+            Assert.Equal(new Element[] { m.A, m.B, m.C, m.Shape }, all.InstancesByCategory(m.Doc, BIC.OST_MechanicalEquipment));
 
             var p3 = m.Add(new FamilySymbol { Name = "P3", Family = m.Pump }, BIC.OST_MechanicalEquipment);
             var d = m.Instance(p3, XYZ.Zero);
             Assert.Empty(tree.InstancesByType(p3));
             tree.Add(new[] { d });
             Assert.Equal(new[] { d }, tree.InstancesByType(p3));
+            Assert.Equal(new Element[] { m.A, m.B, m.C, d }, tree.InstancesByCategory(m.Doc, BIC.OST_MechanicalEquipment));
         }
 
         [Fact]
@@ -91,6 +96,7 @@ namespace Welvidor.Tests.RevitAPI
             Assert.Equal(new[] { m.LineInOther }, tree.InstancesByCategoryAndViewId(BIC.OST_Lines, m.Other.Id));
             Assert.Equal(new Element[] { m.A, m.B, m.C, m.Shape }, tree.InstancesByCategoryAndViewId(BIC.OST_MechanicalEquipment, ElementId.InvalidElementId));
             Assert.Empty(tree.InstancesByCategoryAndViewId(BIC.OST_MechanicalEquipment, m.Plan.Id));
+            Assert.Equal(new[] { m.LineInPlan }, new FamilyTreeManager(new DocumentElementsProvider(m.Doc), FamilyTreeManagerInitMode.view).InstancesByViewId(m.Plan.Id));
         }
 
         [Fact]

@@ -297,11 +297,11 @@ namespace Welvidor.RevitAPI.Element
                 return result;
             }
 
-            //Since a BIC contains element types, iterate
-            foreach (ElementType item in typeDict[cat])
+            //Since a BIC contains element types (and elements without a type, keyed by their own id), iterate
+            foreach (Element item in typeDict[cat])
             {
-                //Craft a collection of element type instances
-                var instances = InstancesByType(item);
+                //Craft a collection of element type instances; an element without a type is its own instance
+                var instances = item is ElementType ? InstancesByType((ElementType)item) : new List<Element> { item };
 
                 //Append iteration result to the collection
                 if (instances.Count > 0)
@@ -442,7 +442,7 @@ namespace Welvidor.RevitAPI.Element
             foreach (ElementId elemId in elemDict.Keys)
             {
                 Element elem = doc.GetElement(elemId);
-                var cat = ElemId.GetCategoryValue(elem.Category.Id);
+                var cat = ElemId.GetCategoryValueOrInvalid(elem.Category?.Id);   // an element may have no category
 
                 if (!typeDict.ContainsKey(cat))
                 {
@@ -478,6 +478,10 @@ namespace Welvidor.RevitAPI.Element
         /// <param name="elements"></param>
         private void FetchTypeAndInstanceElementDictionary(IEnumerable<Element> elements)
         {
+            // the category dictionaries are built again with these elements on the next query
+            typeDict = null;
+            familyDict = null;
+
             foreach (var item in elements)
             {
                 ElementId typeId = item.GetTypeId();
@@ -511,7 +515,7 @@ namespace Welvidor.RevitAPI.Element
             foreach (var item in elements)
             {
                 ElementId viewId = item.OwnerViewId;
-                BuiltInCategory cat = ElemId.GetCategoryValue(item.Category.Id);
+                BuiltInCategory cat = ElemId.GetCategoryValueOrInvalid(item.Category?.Id);   // an element may have no category
 
                 if (!ElemId.IsNullOrInvalid(viewId))      // element id view mapping
                 {

@@ -17,6 +17,8 @@ namespace Welvidor.RevitAPI.Element.Providers
         public DocumentElementsProvider(Autodesk.Revit.DB.Document document)
         {
             collector = new FilteredElementCollector(document);
+            // a collector is iterated only through a filter: types or not types passes every element
+            collector.WherePasses(new LogicalOrFilter(new List<ElementFilter> { new ElementIsElementTypeFilter(false), new ElementIsElementTypeFilter(true) }));
         }
 
         /// <summary>

@@ -431,7 +431,7 @@ namespace Welvidor.RevitAPI.Element
             }
 
             searchCollection = document.ElementInstancesIntersecting(outline, category, allowDirectShapes);
-            if (searchCollection.Count <= 1)
+            if (searchCollection.Count == 0)
             {
                 return searchCollection;
             }
@@ -501,7 +501,7 @@ namespace Welvidor.RevitAPI.Element
 
             searchCollection = document.ElementInstancesIntersecting(view, outline, categories, allowDirectShapes);
 
-            if (searchCollection.Count <= 1)
+            if (searchCollection.Count == 0)
             {
                 return searchCollection;
             }
@@ -752,7 +752,7 @@ namespace Welvidor.RevitAPI.Element
         /// <returns>Список запрашиваемых линий</returns>
         public static List<Autodesk.Revit.DB.Element> ElementInstancesIntersecting(this Document document, CurveArray curveArray , BuiltInCategory category, ElementId viewId)
         {
-            List<Autodesk.Revit.DB.Element> filteredCategoryInstances = document.ElementInstances(category, viewId);
+            List<Autodesk.Revit.DB.Element> filteredCategoryInstances = document.ElementInstances(new List<BuiltInCategory> { category }, viewId);
 
             IEnumerable<Autodesk.Revit.DB.Element> linesOnLevel = filteredCategoryInstances.Where(element => element.Location is LocationCurve);
             IEnumerable<Autodesk.Revit.DB.Element> intersectingLines = linesOnLevel
@@ -1896,7 +1896,7 @@ namespace Welvidor.RevitAPI.Element
                 .WherePasses(
                     new ElementParameterFilter(
                         ParameterFilterRuleFactory
-                        .CreateEqualsRule(new ElementId(BuiltInParameter.SYMBOL_FAMILY_AND_TYPE_NAMES_PARAM), pipingSystemTypeId))).Cast<PipingSystem>();
+                        .CreateEqualsRule(new ElementId(BuiltInParameter.RBS_PIPING_SYSTEM_TYPE_PARAM), pipingSystemTypeId))).Cast<PipingSystem>();
 
             List<PipingSystem> typeList = new List<PipingSystem>(sysElementTypes);
 
