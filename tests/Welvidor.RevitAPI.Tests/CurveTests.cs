@@ -83,12 +83,18 @@ namespace Welvidor.Tests.RevitAPI
         }
 
         [Fact]
-        public void BoundingBoxOfRectangularLoop()
+        public void BoundingBoxOfCurveLoop()
         {
             var loop = CurveLoop.Create(new List<Curve> { L(1, 0, 5, 0), L(5, 0, 5, 2), L(5, 2, 1, 2), L(1, 2, 1, 0) });
             var box = GeometryUtils.Get_BoundingBox(loop);
             Near(new XYZ(1, 0, 0), box.Min);
             Near(new XYZ(5, 2, 0), box.Max);
+
+            // three quarters of a circle of radius 2, closed through its centre: it reaches x = -2 and y = 2
+            var pie = CurveLoop.Create(new List<Curve> { Circle(0, 2, 0, 1.5 * Math.PI), L(0, -2, 0, 0), L(0, 0, 2, 0) });
+            box = GeometryUtils.Get_BoundingBox(pie);
+            Near(new XYZ(-2, -2, 0), box.Min);
+            Near(new XYZ(2, 2, 0), box.Max);
         }
 
         [Theory]

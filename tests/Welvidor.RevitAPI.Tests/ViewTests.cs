@@ -102,6 +102,11 @@ namespace Welvidor.Tests.RevitAPI
             view3D.SetSectionBox(new BoundingBoxXYZ { Min = XYZ.Zero, Max = new XYZ(10, 10, 10) });
             Assert.True(view3D.ContainsPoints(new List<XYZ> { new XYZ(5, 5, 5) }));
             Assert.False(view3D.ContainsPoints(new List<XYZ> { new XYZ(5, 5, 20) }));
+
+            // the same box moved 20 ft up covers z 20..30
+            view3D.SetSectionBox(new BoundingBoxXYZ { Min = XYZ.Zero, Max = new XYZ(10, 10, 10), Transform = Transform.CreateTranslation(new XYZ(0, 0, 20)) });
+            Assert.True(view3D.ContainsPoints(new List<XYZ> { new XYZ(5, 5, 25) }));
+            Assert.False(view3D.ContainsPoints(new List<XYZ> { new XYZ(5, 5, 5) }));
         }
 
         [Fact]

@@ -177,7 +177,7 @@ namespace Welvidor.RevitAPI.Annotation
                 return false;
             }
 
-            return true;
+            return references.Size > 0;
         }
 
         /// <summary>
@@ -230,7 +230,7 @@ namespace Welvidor.RevitAPI.Annotation
                         Document.Regenerate();
                     }
 
-                    return true;
+                    return references.Size > 0;
 
                 default:
                     throw new ArgumentException("Dimension style type not linear or linear fixed.");

@@ -40,6 +40,17 @@ namespace Welvidor.RevitAPI.Geometry
                 if (curve.Evaluate(0.5, true).X > maxX) maxX = curve.Evaluate(0.5, true).X;
                 if (curve.Evaluate(0.5, true).Y > maxY) maxY = curve.Evaluate(0.5, true).Y;
                 if (curve.Evaluate(0.5, true).Z > maxZ) maxZ = curve.Evaluate(0.5, true).Z;
+
+                //along the curve, so that an arc's extremes count too
+                foreach (var pt in curve.Tessellate())
+                {
+                    if (pt.X < minX) minX = pt.X;
+                    if (pt.Y < minY) minY = pt.Y;
+                    if (pt.Z < minZ) minZ = pt.Z;
+                    if (pt.X > maxX) maxX = pt.X;
+                    if (pt.Y > maxY) maxY = pt.Y;
+                    if (pt.Z > maxZ) maxZ = pt.Z;
+                }
             }
 
             bbXyz.Min = new XYZ(minX, minY, minZ);
@@ -152,7 +163,7 @@ namespace Welvidor.RevitAPI.Geometry
                 var geomInstance = geomObj as GeometryInstance;
                 if (geomInstance != null)
                 {
-                    var geomElem = geomInstance.GetInstanceGeometry(geomInstance.Transform);
+                    var geomElem = geomInstance.GetInstanceGeometry();
                     GeometryUtils.CurvesAndSolidsFromInstance(geomElem, ref curves, ref solids);
                 }
             }

@@ -44,8 +44,11 @@ namespace Autodesk.Revit.DB
         internal GeometryElement SymbolGeometry { get; }
         public Transform Transform { get; }
 
-        /// <summary>The symbol's geometry placed by the given transform.</summary>
-        public GeometryElement GetInstanceGeometry(Transform transform) => SymbolGeometry.GetTransformed(transform);
+        /// <summary>The symbol's geometry placed by the instance's transform, in the coordinates of the instance's parent.</summary>
+        public GeometryElement GetInstanceGeometry() => SymbolGeometry.GetTransformed(Transform);
+
+        /// <summary>The instance's geometry (as GetInstanceGeometry()) moved further by the given transform.</summary>
+        public GeometryElement GetInstanceGeometry(Transform transform) => SymbolGeometry.GetTransformed(transform * Transform);
     }
 
     public partial class Element

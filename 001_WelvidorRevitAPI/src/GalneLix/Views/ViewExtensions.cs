@@ -37,7 +37,7 @@ namespace Welvidor.RevitAPI.View
             XYZ rightDir = view.RightDirection;//look right horizontally
             double hypo = Math.Sqrt(Math.Pow((screenPt.X - rect.Left), 2) +
                 Math.Pow((screenPt.Y - rect.Bottom), 2));//hypotenuse value in screen coordinates
-            double angle = Math.Acos((Math.Abs(screenPt.X - rect.Left)) / hypo);//This is to figure out
+            double angle = hypo == 0 ? 0 : Math.Acos((Math.Abs(screenPt.X - rect.Left)) / hypo);//This is to figure out
                                                                                 //the Angle of new y-axis rotation
                                                                                 //around z axis at bottomleft
                                                                                 //corner is default, not
@@ -386,8 +386,9 @@ namespace Welvidor.RevitAPI.View
 
             DBB transformbbox = bbox.BoundingBoxInCs(viewTransform);
 
-            DBB modifiedBBox = new DBB(new XYZ(transformbbox.Min.X, transformbbox.Min.Y, bbox.Min.Z),
-                new XYZ(transformbbox.Max.X, transformbbox.Max.Y, bbox.Max.Z));
+            //a plan's heights are elevations already; other boxes' heights are in their own coordinates
+            DBB modifiedBBox = new DBB(new XYZ(transformbbox.Min.X, transformbbox.Min.Y, view is ViewPlan ? bbox.Min.Z : transformbbox.Min.Z),
+                new XYZ(transformbbox.Max.X, transformbbox.Max.Y, view is ViewPlan ? bbox.Max.Z : transformbbox.Max.Z));
 
             return modifiedBBox;
         }

@@ -27,7 +27,7 @@ namespace Welvidor.RevitAPI.Geometry
         public static Category FindSubCategory(Document document, BuiltInCategory category, string subCategoryName)
         {
             Category cat = document.Settings.Categories.get_Item(category);
-            return (cat?.SubCategories).Cast<Category>().Where(sc => string.Equals(sc?.Name, subCategoryName)).FirstOrDefault();
+            return cat?.SubCategories.Cast<Category>().Where(sc => string.Equals(sc?.Name, subCategoryName)).FirstOrDefault();
         }
 
         public static GraphicsStyle CreateGraphicsStyle(Document document, BuiltInCategory category, string subCategoryName, Color color, GraphicsStyleType type)
