@@ -67,6 +67,11 @@ namespace Welvidor.Tests.RevitAPI
 
             Assert.Equal("monitor 5 ID_TEST_MONITOR ran=0 original", Post(id));
 
+            // a replacement suspended and then stopped leaves the monitor working
+            Assert.True(Replacer.Replace("ID_TEST_MONITOR", null, run => calls.Add("run")));
+            Assert.True(Replacer.SuspendReplace("ID_TEST_MONITOR") && Replacer.UnReplace("ID_TEST_MONITOR"));
+            Assert.Equal("monitor 5 ID_TEST_MONITOR ran=0 original", Post(id));
+
             Replacer.Untrack("ID_TEST_MONITOR");
             Assert.Equal("original", Post(id));
         }

@@ -61,8 +61,12 @@ namespace Welvidor.Tests.RevitAPI
 
             Assert.Null(doc.GetPhases());
             Assert.Null(doc.GetLatestPhase());
-            Phase existing = doc.AddElement(new Phase()), newPhase = doc.AddElement(new Phase());
+            Phase existing = doc.AddElement(new Phase { SequenceNumber = 1 }), newPhase = doc.AddElement(new Phase { SequenceNumber = 3 });
             Assert.Equal(new[] { existing, newPhase }, doc.GetPhases());
+            Assert.Same(newPhase, doc.GetLatestPhase());
+            // a phase inserted between them later has the highest id, yet the last phase in sequence stays the latest
+            Phase inserted = doc.AddElement(new Phase { SequenceNumber = 2 });
+            Assert.Equal(new[] { existing, inserted, newPhase }, doc.GetPhases());
             Assert.Same(newPhase, doc.GetLatestPhase());
         }
 

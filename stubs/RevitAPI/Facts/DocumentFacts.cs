@@ -52,7 +52,7 @@ namespace Autodesk.Revit.DB
 
         internal string GetElementOwner(ElementId id) => owners.TryGetValue(id.Value, out var user) ? user : string.Empty;
 
-        public PhaseArray Phases => new PhaseArray(Elements.OfType<Phase>());
+        public PhaseArray Phases => new PhaseArray(Elements.OfType<Phase>().OrderBy(p => p.SequenceNumber));
 
         public Guid GetGBXMLDocumentId() => projectGuid;
     }
@@ -145,6 +145,13 @@ namespace Autodesk.Revit.DB
             return owner.Length == 0 ? CheckoutStatus.NotOwned
                 : owner == document.UserName ? CheckoutStatus.OwnedByCurrentUser : CheckoutStatus.OwnedByOtherUser;
         }
+    }
+
+    public partial class Phase
+    {
+        /// <summary>Host side: the phase's place in the project's sequence of phases, as Revit's Phases dialog sets it;
+        /// phases of equal number follow in the order they were added.</summary>
+        public int SequenceNumber { get; set; }
     }
 
     /// <summary>The phases of a document, in the order of the project.</summary>

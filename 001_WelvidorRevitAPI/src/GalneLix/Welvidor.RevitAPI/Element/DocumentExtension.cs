@@ -790,15 +790,8 @@ namespace Welvidor.RevitAPI.Element
                 return null;
             }
 
-            Phase latestPhase = null;
-            foreach (Phase phase in phases)
-            {
-                if (latestPhase == null ||
-                    phase.Id.Compare(latestPhase.Id) > 0)
-                {
-                    latestPhase = phase;
-                }
-            }
+            // Phases are listed in the project's sequence: the last one is the latest
+            Phase latestPhase = phases[phases.Count - 1];
             return latestPhase;
         }
 

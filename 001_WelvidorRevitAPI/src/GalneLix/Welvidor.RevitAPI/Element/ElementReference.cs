@@ -88,7 +88,7 @@ namespace Welvidor.RevitAPI.Element
         public bool Equals(ElementReference other)
         {
             return (this.ElementId == other.ElementId
-                && this.Document.GetHashCode() == other.Document.GetHashCode());
+                && object.Equals(this.Document, other.Document));
         }
 
         public override bool Equals(object other)

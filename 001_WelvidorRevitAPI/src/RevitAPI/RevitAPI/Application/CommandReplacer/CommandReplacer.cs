@@ -703,6 +703,9 @@ public class CommandReplacer
                 if (!IsMonitored()) {
                     this.Trace?.Trace("Not monitored");
                     binding.BeforeExecuted -= HandleBeforeExecute;
+                } else if (IsReplaceSuspended()) {
+                    this.Trace?.Trace("Monitored, resume monitoring...");
+                    binding.BeforeExecuted += HandleBeforeExecute;
                 }
                 replaceInfo = null;
                 this.Trace?.Trace("Complete");
@@ -889,7 +892,7 @@ public class CommandReplacer
                     }
                 } else if (IsMonitored()) {
                     this.Trace?.Trace("Command is monitored");
-                    foreach (MonitorInfo m in monitorInfo) {
+                    foreach (MonitorInfo m in monitorInfo.ToArray()) {
                         this.Trace?.Trace("Calling monitor...");
                         // Call monitor handler
                         m?.Handler(new MonitorContext(uiApp, args, m.Context));
