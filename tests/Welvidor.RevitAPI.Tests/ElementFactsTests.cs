@@ -64,6 +64,9 @@ namespace Welvidor.Tests.RevitAPI
             var wire = doc.AddElement(new Wire { Category = Cat(doc, BuiltInCategory.OST_Wire), WiringType = WiringType.Chamfer });
             wire.SetGeometry(new GeometryElement(new[] { PolyLine.Create(new[] { XYZ.Zero, new XYZ(1, 2, 0), new XYZ(4, 2, 0), new XYZ(8, 2, 0), new XYZ(10, 0, 0) }) }));
             Assert.True(new XYZ(4, 2, 0).IsAlmostEqualTo(wire.LocationPoint()));   // the vertex nearest the chord's middle
+            var bare = doc.AddElement(new Wire { Category = Cat(doc, BuiltInCategory.OST_Wire) });
+            bare.SetGeometry(new GeometryElement(new GeometryObject[0]));
+            Assert.Null(bare.LocationPoint());   // no segments and no location curve
             Assert.Same(((LocationCurve)pipe.Location).Curve, pipe.LocationCurve());
             Assert.Null(valve.LocationCurve());
 
@@ -101,7 +104,7 @@ namespace Welvidor.Tests.RevitAPI
         {
             var doc = new Document();
             var family = doc.AddElement(new Family());
-            if (value.HasValue) family.AddParameter(BuiltInParameter.FABRICATION_PART_ANALYSIS, StorageType.Integer, value.Value);
+            if (value.HasValue) family.AddParameter(BuiltInParameter.FAMILY_CONTENT_PART_TYPE, StorageType.Integer, value.Value);
             var symbol = doc.AddElement(new FamilySymbol { Family = family });
             Assert.Equal(expected, doc.AddElement(new FamilyInstance { Symbol = symbol }).PartType());
         }

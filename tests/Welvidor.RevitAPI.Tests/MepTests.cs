@@ -231,6 +231,11 @@ namespace Welvidor.Tests.RevitAPI
             Assert.False(type.HasOvalConnector);
             Assert.Equal(ConnectorProfileType.Round, type.PrimaryConnectorShape);
 
+            // a family without connectors: nothing read, and its temporary instance is gone again
+            var plain = doc.AddElement(new FamilySymbol());
+            Assert.Equal(0, new MepElementType(plain, true).EndConnectorCount);
+            Assert.DoesNotContain(new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>(), i => i.Symbol == plain);
+
             var unread = new MepElementType(doc.AddElement(new MechanicalSystemType()), false);
             Assert.Equal(0, unread.EndConnectorCount);
             Assert.Equal(ConnectorProfileType.Invalid, unread.PrimaryConnectorShape);

@@ -32,8 +32,7 @@ public static class ElementExtensions
             return true;
         }
 
-        _ = elem.CanHaveTypeAssigned();
-        return true;
+        return elem.CanHaveTypeAssigned();
     }
 
     /// <summary>
@@ -367,9 +366,8 @@ public static class ElementExtensions
             }
 
             // Fall to default if failed to find all the points indicated above
-            if (mid == null)
+            if (mid == null && loc is Autodesk.Revit.DB.LocationCurve curveLoc)
             {
-                Autodesk.Revit.DB.LocationCurve curveLoc = (Autodesk.Revit.DB.LocationCurve)loc;
                 start = curveLoc.Curve.GetEndPoint(0);
                 end = curveLoc.Curve.GetEndPoint(1);
                 mid = end.Subtract(start).Divide(2.0);

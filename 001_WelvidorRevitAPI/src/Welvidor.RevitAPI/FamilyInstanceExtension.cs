@@ -20,7 +20,7 @@ public static class FamilyInstanceExtension
         }
 
         // Fetch part type
-        Autodesk.Revit.DB.Parameter param = instance.Symbol.Family.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.FABRICATION_PART_ANALYSIS);
+        Autodesk.Revit.DB.Parameter param = instance.Symbol.Family.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.FAMILY_CONTENT_PART_TYPE);
         if (param == null)
         {
             return (Autodesk.Revit.DB.PartType)(-1);

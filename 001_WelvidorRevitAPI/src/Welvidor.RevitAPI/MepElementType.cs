@@ -44,7 +44,7 @@ public class MepElementType
             // Need to fetch type element refreshed
             if (inst is not null)
             {
-                Autodesk.Revit.DB.ConnectorSet cs = inst.MEPModel.ConnectorManager.Connectors;
+                Autodesk.Revit.DB.ConnectorSet cs = inst.MEPModel?.ConnectorManager?.Connectors ?? new Autodesk.Revit.DB.ConnectorSet();
                 foreach (Autodesk.Revit.DB.Connector c in cs)
                 {
                     if (c.ConnectorType == Autodesk.Revit.DB.ConnectorType.End)

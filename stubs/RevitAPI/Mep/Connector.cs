@@ -93,6 +93,7 @@ namespace Autodesk.Revit.DB
     public partial class ConnectorSet : IEnumerable
     {
         private readonly List<Connector> connectors;
+        public ConnectorSet() { connectors = new List<Connector>(); }
         internal ConnectorSet(IEnumerable<Connector> connectors) { this.connectors = connectors.ToList(); }
         public IEnumerator GetEnumerator() => connectors.GetEnumerator();
     }

@@ -36,7 +36,7 @@ namespace Welvidor.RevitAPI.Element
         {
             Id = conn.Id;
             
-            IsValid = true;
+            IsValid = conn.IsValidObject;
             if (conn.IsValidObject)
             {
                 try
@@ -53,6 +53,11 @@ namespace Welvidor.RevitAPI.Element
             if (!IsValid)
             {
                 Direction = new XYZ(0,0,0);
+            }
+
+            if (!conn.IsValidObject)
+            {
+                return;
             }
 
             Location = conn.Origin;
