@@ -12,7 +12,6 @@ namespace Autodesk.Revit.DB
     {
         private readonly IEnumerable<Element> source;
         private readonly List<ElementFilter> filters = new List<ElementFilter>();
-        private bool filtered;   // as in Revit, no collector may be iterated before a filter is applied to it
 
         public FilteredElementCollector(Document document) { source = document.Elements; }
 
@@ -26,7 +25,7 @@ namespace Autodesk.Revit.DB
             source = view.Shown(document.Elements);
         }
 
-        public FilteredElementCollector WherePasses(ElementFilter filter) { filters.Add(filter); filtered = true; return this; }
+        public FilteredElementCollector WherePasses(ElementFilter filter) { filters.Add(filter); return this; }
         public FilteredElementCollector OfClass(Type type) => WherePasses(new ElementClassFilter(type));
         public FilteredElementCollector OfCategory(BuiltInCategory category) => WherePasses(new ElementCategoryFilter(category));
         public FilteredElementCollector WhereElementIsElementType() => WherePasses(new ElementIsElementTypeFilter());
@@ -37,8 +36,8 @@ namespace Autodesk.Revit.DB
         public ICollection<ElementId> ToElementIds() => this.Select(e => e.Id).ToList();
         public Element FirstElement() => this.FirstOrDefault();
 
-        public IEnumerator<Element> GetEnumerator() => filtered ? source.Where(e => filters.All(f => f.Passes(e))).ToList().GetEnumerator()
-            : throw new Exceptions.InvalidOperationException("The collector does not have a filter applied.");
+        public IEnumerator<Element> GetEnumerator() => filters.Count > 0 ? source.Where(e => filters.All(f => f.Passes(e))).ToList().GetEnumerator()
+            : throw new Exceptions.InvalidOperationException("The collector does not have a filter applied.");   // as in Revit
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }
