@@ -301,7 +301,7 @@ namespace Welvidor.RevitAPI.Element
             foreach (Element item in typeDict[cat])
             {
                 //Craft a collection of element type instances; an element without a type is its own instance
-                var instances = item is ElementType ? InstancesByType((ElementType)item) : new List<Element> { item };
+                var instances = item is ElementType type ? InstancesByType(type) : new List<Element> { item };
 
                 //Append iteration result to the collection
                 if (instances.Count > 0)
