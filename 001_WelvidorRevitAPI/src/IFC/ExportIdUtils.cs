@@ -21,8 +21,7 @@ namespace Welvidor.RevitAPI.Ifc
         public static Guid GetBuiltInExportId(Document doc, ExportIdType exportType)
         {
             var builtinExportId = ElemId.Create((int)exportType);
-            Guid exportId = ExportUtils.GetExportId(doc, builtinExportId);
-            return exportId;
+            return ExportUtils.GetExportId(doc, builtinExportId);
         }
 
         /// <summary>
