@@ -30,8 +30,7 @@ namespace Welvidor.RevitAPI.Unit
                 throw new System.ArgumentException("typeId is null or invalid");
             }
 
-            ForgeTypeId retValue = new ForgeTypeId(typeId);
-            return retValue;
+            return new ForgeTypeId(typeId);
         }
     }
 }

@@ -19,14 +19,12 @@ namespace Welvidor.RevitAPI.Unit
     {
         public static ForgeTypeId GetUnitTypeId(FormatOptions fo)
         {
-            ForgeTypeId unitType = fo.GetUnitTypeId();
-            return unitType;
+            return fo.GetUnitTypeId();
         }
 
         public static ForgeTypeId GetSymbolTypeId(FormatOptions fo)
         {
-            ForgeTypeId symType = fo.GetSymbolTypeId();
-            return symType;
+            return fo.GetSymbolTypeId();
         }
 
         /// <summary>

@@ -33,8 +33,7 @@ namespace Welvidor.RevitAPI.Unit
         /// <returns>ForgeTypeId</returns>
         public static ForgeTypeId GetSpecTypeId(Definition d)
         {
-            ForgeTypeId spec = d.GetDataType();
-            return spec;
+            return d.GetDataType();
         }
     }
 }
