@@ -13,7 +13,7 @@ namespace Welvidor.RevitAPI.IFC
     /// </summary>
     public class ElementIfcGuidMap
     {
-        private Dictionary<string, ElementId> elementIfGuidMap;
+        private Dictionary<string, ElementId> elementIfcGuidMap;
         private Document document;
 
         /// <summary>
@@ -23,11 +23,11 @@ namespace Welvidor.RevitAPI.IFC
         public ElementIfcGuidMap(Document doc)
         {
             document = doc;
-            elementIfGuidMap = new Dictionary<string, ElementId>();
+            elementIfcGuidMap = new Dictionary<string, ElementId>();
             List<Autodesk.Revit.DB.Element> elements = ElementIter.ElementInstances(doc);
             foreach (var element in elements)
             {
-                elementIfGuidMap.Add(IfcGuid.IfcGUID(element), element.Id);
+                elementIfcGuidMap.Add(IfcGuid.IfcGUID(element), element.Id);
             }
         }
 
@@ -40,11 +40,11 @@ namespace Welvidor.RevitAPI.IFC
         public ElementIfcGuidMap(Document doc, BuiltInCategory category)
         {
             document = doc;
-            elementIfGuidMap = new Dictionary<string, ElementId>();
+            elementIfcGuidMap = new Dictionary<string, ElementId>();
             List<Autodesk.Revit.DB.Element> elements = ElementIter.ElementInstances(doc, category);
             foreach (var element in elements)
             {
-                elementIfGuidMap.Add(IfcGuid.IfcGUID(element), element.Id);
+                elementIfcGuidMap.Add(IfcGuid.IfcGUID(element), element.Id);
             }
         }
 
@@ -56,7 +56,7 @@ namespace Welvidor.RevitAPI.IFC
         public ElementId GetElementId(string ifcGuid)
         {
             ElementId id = null;
-            if (elementIfGuidMap.TryGetValue(ifcGuid, out id))
+            if (elementIfcGuidMap.TryGetValue(ifcGuid, out id))
             {
                 return id;
             }
@@ -72,7 +72,7 @@ namespace Welvidor.RevitAPI.IFC
         public Autodesk.Revit.DB.Element GetElement(string ifcGuid)
         {
             ElementId id = null;
-            if (elementIfGuidMap.TryGetValue(ifcGuid, out id))
+            if (elementIfcGuidMap.TryGetValue(ifcGuid, out id))
             {
                 return document.GetElement(id);
             }
