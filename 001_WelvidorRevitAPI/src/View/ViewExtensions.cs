@@ -201,16 +201,14 @@ namespace Welvidor.RevitAPI.View
 
             Autodesk.Revit.UI.UIDocument uidoc = new Autodesk.Revit.UI.UIDocument(view.Document);
             IList<Autodesk.Revit.UI.UIView> liUiViews = uidoc.GetOpenUIViews();
-            Autodesk.Revit.UI.UIView retView = null;
             foreach (Autodesk.Revit.UI.UIView uiView in liUiViews)
             {
                 if (uiView.ViewId.Equals(view.Id))
                 {
-                    retView = uiView;
                     return uiView;
                 }
             }
-            return retView;
+            return null;
         }
 
         /// <summary>
@@ -223,8 +221,7 @@ namespace Welvidor.RevitAPI.View
         {
             ViewPlan plan = (ViewPlan)currentView;
             PlanViewRange range = plan.GetViewRange();
-            ElementId levId = range.GetLevelId(clipPlane);
-            return levId;
+            return range.GetLevelId(clipPlane);
         }
 
         /// <summary>
@@ -387,10 +384,8 @@ namespace Welvidor.RevitAPI.View
             DBB transformbbox = bbox.BoundingBoxInCs(viewTransform);
 
             //a plan's heights are elevations already; other boxes' heights are in their own coordinates
-            DBB modifiedBBox = new DBB(new XYZ(transformbbox.Min.X, transformbbox.Min.Y, view is ViewPlan ? bbox.Min.Z : transformbbox.Min.Z),
+            return new DBB(new XYZ(transformbbox.Min.X, transformbbox.Min.Y, view is ViewPlan ? bbox.Min.Z : transformbbox.Min.Z),
                 new XYZ(transformbbox.Max.X, transformbbox.Max.Y, view is ViewPlan ? bbox.Max.Z : transformbbox.Max.Z));
-
-            return modifiedBBox;
         }
 
         /// <summary>
