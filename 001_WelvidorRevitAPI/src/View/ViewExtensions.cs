@@ -143,7 +143,7 @@ namespace Welvidor.RevitAPI.View
         public static bool NotControlledByTemplate(this Autodesk.Revit.DB.View view)
         {
             ElementId viewTempId = view.ViewTemplateId;//gets the id of the view template of this view.
-            bool isControlled = false;
+            bool notControlled = false;
             if (!Ele.IsNullOrInvalid(viewTempId))//if id is valid
             {
                 Autodesk.Revit.DB.Element viewTempEle = view.Document.GetElement(viewTempId);
@@ -153,17 +153,17 @@ namespace Welvidor.RevitAPI.View
                 {
                     if (Ele.GetValue(eleId) == -1006961L)//if view Category parameter
                     {
-                        isControlled = true;//if view category parameter is among non controlled template parameters
+                        notControlled = true;//if view category parameter is among non controlled template parameters
                         break;
                     }
                 }
             }
             else
             {
-                isControlled = true;
+                notControlled = true;
             }
 
-            return isControlled;
+            return notControlled;
         }
 
         /// <summary>
