@@ -44,7 +44,7 @@ namespace Welvidor.Tests.RevitAPI
             Assert.Equal(new List<int> { 5, -1 }, ElemId.ConvertTo32List(new long[] { 5, -1 }));
             Assert.Equal(42L, ElemId.Create32(42).Value);
             Assert.Throws<OverflowException>(() => ElemId.ConvertTo32(int.MaxValue + 1L));
-            Assert.Throws<ArgumentException>(() => ElemId.ConvertTo32((IEnumerable<long>)null));
+            Assert.Throws<ArgumentException>(() => ElemId.ConvertTo32(null));
         }
 
         [Fact]

@@ -35,7 +35,7 @@ namespace Welvidor.Tests.RevitAPI
         [Fact]
         public void ObjectIdRefusesMissingOrInvalidElementId()
         {
-            Assert.Throws<ArgumentNullException>(() => new ObjectId((ElementId)null));
+            Assert.Throws<ArgumentNullException>(() => new ObjectId(null));
             Assert.Throws<ArgumentException>(() => new ObjectId(ElementId.InvalidElementId));
         }
 

@@ -41,7 +41,7 @@ namespace Welvidor.Tests.RevitAPI
             Array.Sort(cells);
             Assert.Equal(new[] { new UVGridCell(-1, 5), new UVGridCell(2, -3), new UVGridCell(2, -1) }, cells);
             Assert.True(new UVGridCell(1, 2) != new UVGridCell(2, 1));
-            Assert.False(new UVGridCell(1, 2).Equals((object)null));
+            Assert.False(new UVGridCell(1, 2).Equals(null));
             Assert.Equal(1, new UVGridCell(1, 1).CompareTo(null));
             Assert.Throws<ArgumentException>(() => new UVGridCell(1, 1).CompareTo("1, 1"));
         }
