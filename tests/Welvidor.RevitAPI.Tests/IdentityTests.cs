@@ -45,32 +45,32 @@ namespace Welvidor.Tests.RevitAPI
             var link = new Document("Link");
             var linked = link.AddElement(new Level());
             var host = new Document("Host");
-            var wall = host.AddElement(new Level());
+            var level = host.AddElement(new Level());
             var loaded = host.AddElement(new RevitLinkInstance(link));
             var unloaded = host.AddElement(new RevitLinkInstance());
 
-            Assert.Same(wall, new LinkElementId(wall.Id).GetElement(host));
+            Assert.Same(level, new LinkElementId(level.Id).GetElement(host));
             var info = new LinkElementId(loaded.Id, linked.Id).GetElementInfo(host);
             Assert.Same(link, info.Item1);
             Assert.Same(linked, new LinkElementId(loaded.Id, linked.Id).GetElement(host));
             Assert.Null(new LinkElementId(unloaded.Id, linked.Id).GetElement(host));
-            Assert.Null(new LinkElementId(wall.Id, linked.Id).GetElement(host));
-            Assert.Throws<ArgumentException>(() => new LinkElementId(wall.Id).GetElementInfo(null));
+            Assert.Null(new LinkElementId(level.Id, linked.Id).GetElement(host));
+            Assert.Throws<ArgumentException>(() => new LinkElementId(level.Id).GetElementInfo(null));
 
-            var reference = new ElementReference(wall);
-            Assert.Equal(reference, new ElementReference(host, wall.Id));
-            Assert.NotEqual(reference, new ElementReference(link, wall.Id));
-            Assert.Same(wall, reference.GetElement());
-            host.Delete(wall.Id);
+            var reference = new ElementReference(level);
+            Assert.Equal(reference, new ElementReference(host, level.Id));
+            Assert.NotEqual(reference, new ElementReference(link, level.Id));
+            Assert.Same(level, reference.GetElement());
+            host.Delete(level.Id);
             Assert.False(reference.TryGetElement(out _));
             Assert.Throws<InvalidOperationException>(() => reference.GetElement());
             Assert.Throws<ArgumentException>(() => new ElementReference(host, ElementId.InvalidElementId));
-            Assert.Throws<ArgumentException>(() => new ElementReference(wall));
+            Assert.Throws<ArgumentException>(() => new ElementReference(level));
 
             var comparer = new ElementEqualityComparer();
             Assert.True(comparer.Equals(linked, link.GetElement(linked.UniqueId)) && comparer.Equals(null, null));
-            Assert.False(comparer.Equals(wall, linked) || comparer.Equals(wall, null));
-            Assert.Equal(2, new Element[] { wall, linked, wall }.Distinct(comparer).Count());
+            Assert.False(comparer.Equals(level, linked) || comparer.Equals(level, null));
+            Assert.Equal(2, new Element[] { level, linked, level }.Distinct(comparer).Count());
         }
 
         [Fact]
