@@ -60,8 +60,7 @@ namespace Welvidor.RevitAPI.Element
         /// <returns></returns>
         public static bool IsTypeOf(this Connector c, ConnectorType ct)
         {
-            var result = ct.HasFlag(c.ConnectorType);            
-            return result;
+            return ct.HasFlag(c.ConnectorType);
         }
     }
 }

@@ -14,8 +14,7 @@ namespace Welvidor.RevitAPI.Element
                 const bool reload = false;
 
                 var imgTypeOlits = new ImageTypeOptions(imgPath, reload, ImageTypeSource.Link);
-                var imgType = ImageType.Create(doc, imgTypeOlits);
-                return imgType;
+                return ImageType.Create(doc, imgTypeOlits);
             }
             catch (ApplicationException)
             {

@@ -37,8 +37,7 @@ namespace Welvidor.RevitAPI.Element
             var info = lid.GetElementInfo(doc);
             if (info == null) return null;
 
-            var elem = info.Item1.GetElement(info.Item2);
-            return elem;
+            return info.Item1.GetElement(info.Item2);
         }
     }
 }

@@ -203,11 +203,9 @@ namespace Welvidor.RevitAPI.Element
                 return ElemId.ValueToStr(this.elementId);
             }
 
-            string ret = string.IsNullOrEmpty(this.projectId)
+            return string.IsNullOrEmpty(this.projectId)
                 ? this.uniqueId
                 : string.Concat(this.projectId, ":", this.uniqueId);
-
-            return ret;
         }
     }
 }

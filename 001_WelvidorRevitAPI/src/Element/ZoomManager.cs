@@ -105,8 +105,7 @@ namespace Welvidor.RevitAPI.Element {
     /// <param name="elements">The elements from which the bounding box has to be computed.</param>
     /// <returns>The bounding box of the elements.</returns>
     protected virtual BoundingBox? GetBoundigBoxOfElements(View view, List<Element> elements) {
-      BoundingBox? bbox = BoundingBoxUtils.BoundingBoxOfElements(view, elements);
-      return bbox;
+      return BoundingBoxUtils.BoundingBoxOfElements(view, elements);
     }
 
     /// <summary>
@@ -181,8 +180,7 @@ namespace Welvidor.RevitAPI.Element {
         return result;
       }
       else {
-        bool res1 = ZoomToSelectedView(res.SelectedViewId, cats, elemList, ids, allowElementSelection);
-        return res1;
+        return ZoomToSelectedView(res.SelectedViewId, cats, elemList, ids, allowElementSelection);
       }
     }
 
@@ -453,8 +451,7 @@ namespace Welvidor.RevitAPI.Element {
     private List<Element>? GetElementsInstancesVisibleInView(ElementId selectedViewId, List<BuiltInCategory>? cats, ElementIdSetFilter idFilter) {
       ElementMulticategoryFilter catFilter = new ElementMulticategoryFilter(cats);
       FilteredElementCollector fElemsInView = new FilteredElementCollector(document, selectedViewId);
-      List<Element> elemsInView = fElemsInView.WhereElementIsNotElementType().WherePasses(catFilter).WherePasses(idFilter).ToList();
-      return elemsInView;
+      return fElemsInView.WhereElementIsNotElementType().WherePasses(catFilter).WherePasses(idFilter).ToList();
     }
   }
 }
