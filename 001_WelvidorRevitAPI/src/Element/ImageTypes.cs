@@ -13,8 +13,8 @@ namespace Welvidor.RevitAPI.Element
             {
                 const bool reload = false;
 
-                var imgTypeOlits = new ImageTypeOptions(imgPath, reload, ImageTypeSource.Link);
-                return ImageType.Create(doc, imgTypeOlits);
+                var imgTypeOptions = new ImageTypeOptions(imgPath, reload, ImageTypeSource.Link);
+                return ImageType.Create(doc, imgTypeOptions);
             }
             catch (ApplicationException)
             {
