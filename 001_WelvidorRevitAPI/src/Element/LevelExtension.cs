@@ -25,7 +25,7 @@ namespace Welvidor.RevitAPI.Element
             
             if (level.IsBuildingStory()) return level;
 
-            Level aboveLevel = null, bellowLevel = null;
+            Level storyBelow = null, storyAbove = null;
 
             foreach (var lev in allLevels)
             {
@@ -33,20 +33,20 @@ namespace Welvidor.RevitAPI.Element
                 {
                     if (lev.ProjectElevation > level.ProjectElevation)
                     {
-                        if (bellowLevel == null || !(bellowLevel.ProjectElevation < lev.ProjectElevation))
-                            bellowLevel = lev;
+                        if (storyAbove == null || !(storyAbove.ProjectElevation < lev.ProjectElevation))
+                            storyAbove = lev;
                     }
                     else
                     {
-                        if (aboveLevel == null || !(aboveLevel.ProjectElevation > lev.ProjectElevation))
-                            aboveLevel = lev;
+                        if (storyBelow == null || !(storyBelow.ProjectElevation > lev.ProjectElevation))
+                            storyBelow = lev;
                     }
                 }
             }
 
-            if (aboveLevel != null) return aboveLevel;
+            if (storyBelow != null) return storyBelow;
             
-            if (bellowLevel != null) return bellowLevel;
+            if (storyAbove != null) return storyAbove;
 
             return null;
         }
