@@ -21,9 +21,9 @@ public static class FamilySymbolExtension
             throw new System.ArgumentNullException(nameof(symbol));
         }
 
-        Autodesk.Revit.DB.FamilyInstanceFilter fiCategoryNameFilter = new(symbol.Document, symbol.Id);
+        Autodesk.Revit.DB.FamilyInstanceFilter instanceFilter = new(symbol.Document, symbol.Id);
         Autodesk.Revit.DB.FilteredElementCollector collector = new(symbol.Document);
-        _ = collector.WherePasses(fiCategoryNameFilter);
+        _ = collector.WherePasses(instanceFilter);
         return [.. collector.ToElements().Cast<Autodesk.Revit.DB.FamilyInstance>()];
     }
     /// <summary>
