@@ -44,8 +44,8 @@ namespace Welvidor.RevitAPI.Element
             // Transform for locating the original model curve in local coordinates.
             Transform tLocal = Transform.CreateTranslation(startingPoint.Negate());
 
-            var sketchPlane2 = SketchPlane.Create(familyDocument, Plane.CreateByNormalAndOrigin(XYZ.BasisZ, XYZ.Zero));
-            XYZ end2 = new XYZ(0, 0, height);
+            var sketchPlane = SketchPlane.Create(familyDocument, Plane.CreateByNormalAndOrigin(XYZ.BasisZ, XYZ.Zero));
+            XYZ extrusionEnd = new XYZ(0, 0, height);
 
             foreach (var loop in loops)
             {
@@ -55,15 +55,15 @@ namespace Welvidor.RevitAPI.Element
                 {
                     if (mCurve != null)
                     {
-                        var curve2 = mCurve.GeometryCurve.CreateTransformed(tLocal);
-                        var line = familyDocument.FamilyCreate.NewModelCurve(curve2, sketchPlane2);
-                        var lc2 = line.Location as LocationCurve;
-                        if (lc2 != null)
+                        var localCurve = mCurve.GeometryCurve.CreateTransformed(tLocal);
+                        var modelCurve = familyDocument.FamilyCreate.NewModelCurve(localCurve, sketchPlane);
+                        var locationCurve = modelCurve.Location as LocationCurve;
+                        if (locationCurve != null)
                         {
-                            if (lc2.Curve is Arc arc)
-                                lc2.Rotate(Line.CreateBound(arc.Center, arc.Center + XYZ.BasisZ), 90 * Math.PI / 180);
+                            if (locationCurve.Curve is Arc arc)
+                                locationCurve.Rotate(Line.CreateBound(arc.Center, arc.Center + XYZ.BasisZ), 90 * Math.PI / 180);
                         }
-                        ra.Append(line.GeometryCurve.Reference);
+                        ra.Append(modelCurve.GeometryCurve.Reference);
                     }
                 }
 
@@ -71,7 +71,7 @@ namespace Welvidor.RevitAPI.Element
 
                 try
                 {
-                    form = familyDocument.FamilyCreate.NewExtrusionForm(true, ra, end2);
+                    form = familyDocument.FamilyCreate.NewExtrusionForm(true, ra, extrusionEnd);
                 }
                 catch (Exception)
                 {
