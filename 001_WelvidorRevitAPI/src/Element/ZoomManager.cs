@@ -420,26 +420,26 @@ namespace Welvidor.RevitAPI.Element {
       double yLen = UnitUtils.ConvertFromInternalUnits(bb.MaxY - bb.MinY, UnitTypeId.Meters);
 
       // Compute the zoom margin.
-      double zoomMargin_m = 0;
+      double zoomMargin = 0;
       if (NormalZoomMargin_m > 0) {
         double diag = xLen > yLen ? xLen : yLen;
         if (diag > LimitForBigBoundingBox_m) {
           if (BigBoundingBoxZoomMargin_m > 0)
-            zoomMargin_m = BigBoundingBoxZoomMargin_m;
+            zoomMargin = BigBoundingBoxZoomMargin_m;
         }
         else
-          zoomMargin_m = NormalZoomMargin_m;
+          zoomMargin = NormalZoomMargin_m;
       }
 
       // Convert the zoom margin to feet for the Revit UI.
-      zoomMargin_m = UnitUtils.ConvertToInternalUnits(zoomMargin_m, UnitTypeId.Meters);
+      zoomMargin = UnitUtils.ConvertToInternalUnits(zoomMargin, UnitTypeId.Meters);
 
       // Scale down the zoom margin if the element to be zoom is a detail component.
       if (hasDetailComponents)
-        zoomMargin_m /= 50;
+        zoomMargin /= 50;
 
-      XYZ pt1 = new XYZ(bb.MinX - zoomMargin_m, bb.MinY - zoomMargin_m, bb.MinZ - zoomMargin_m);
-      XYZ pt2 = new XYZ(bb.MaxX + zoomMargin_m, bb.MaxY + zoomMargin_m, bb.MaxZ + zoomMargin_m);
+      XYZ pt1 = new XYZ(bb.MinX - zoomMargin, bb.MinY - zoomMargin, bb.MinZ - zoomMargin);
+      XYZ pt2 = new XYZ(bb.MaxX + zoomMargin, bb.MaxY + zoomMargin, bb.MaxZ + zoomMargin);
 
       // Zoom to the bounding box.
       UIView? uiView = view.UiView();
