@@ -105,8 +105,7 @@ namespace Welvidor.RevitAPI.Element {
     /// <param name="elements">The elements from which the bounding box has to be computed.</param>
     /// <returns>The bounding box of the elements.</returns>
     protected virtual BoundingBox? GetBoundigBoxOfElements(View view, List<Element> elements) {
-      BoundingBox? bbox = BoundingBoxUtils.BoundingBoxOfElements(view, elements);
-      return bbox;
+      return BoundingBoxUtils.BoundingBoxOfElements(view, elements);
     }
 
     /// <summary>
@@ -181,8 +180,7 @@ namespace Welvidor.RevitAPI.Element {
         return result;
       }
       else {
-        bool res1 = ZoomToSelectedView(res.SelectedViewId, cats, elemList, ids, allowElementSelection);
-        return res1;
+        return ZoomToSelectedView(res.SelectedViewId, cats, elemList, ids, allowElementSelection);
       }
     }
 
@@ -422,26 +420,26 @@ namespace Welvidor.RevitAPI.Element {
       double yLen = UnitUtils.ConvertFromInternalUnits(bb.MaxY - bb.MinY, UnitTypeId.Meters);
 
       // Compute the zoom margin.
-      double zoomMargin_m = 0;
+      double zoomMargin = 0;
       if (NormalZoomMargin_m > 0) {
         double diag = xLen > yLen ? xLen : yLen;
         if (diag > LimitForBigBoundingBox_m) {
           if (BigBoundingBoxZoomMargin_m > 0)
-            zoomMargin_m = BigBoundingBoxZoomMargin_m;
+            zoomMargin = BigBoundingBoxZoomMargin_m;
         }
         else
-          zoomMargin_m = NormalZoomMargin_m;
+          zoomMargin = NormalZoomMargin_m;
       }
 
       // Convert the zoom margin to feet for the Revit UI.
-      zoomMargin_m = UnitUtils.ConvertToInternalUnits(zoomMargin_m, UnitTypeId.Meters);
+      zoomMargin = UnitUtils.ConvertToInternalUnits(zoomMargin, UnitTypeId.Meters);
 
       // Scale down the zoom margin if the element to be zoom is a detail component.
       if (hasDetailComponents)
-        zoomMargin_m /= 50;
+        zoomMargin /= 50;
 
-      XYZ pt1 = new XYZ(bb.MinX - zoomMargin_m, bb.MinY - zoomMargin_m, bb.MinZ - zoomMargin_m);
-      XYZ pt2 = new XYZ(bb.MaxX + zoomMargin_m, bb.MaxY + zoomMargin_m, bb.MaxZ + zoomMargin_m);
+      XYZ pt1 = new XYZ(bb.MinX - zoomMargin, bb.MinY - zoomMargin, bb.MinZ - zoomMargin);
+      XYZ pt2 = new XYZ(bb.MaxX + zoomMargin, bb.MaxY + zoomMargin, bb.MaxZ + zoomMargin);
 
       // Zoom to the bounding box.
       UIView? uiView = view.UiView();
@@ -453,8 +451,7 @@ namespace Welvidor.RevitAPI.Element {
     private List<Element>? GetElementsInstancesVisibleInView(ElementId selectedViewId, List<BuiltInCategory>? cats, ElementIdSetFilter idFilter) {
       ElementMulticategoryFilter catFilter = new ElementMulticategoryFilter(cats);
       FilteredElementCollector fElemsInView = new FilteredElementCollector(document, selectedViewId);
-      List<Element> elemsInView = fElemsInView.WhereElementIsNotElementType().WherePasses(catFilter).WherePasses(idFilter).ToList();
-      return elemsInView;
+      return fElemsInView.WhereElementIsNotElementType().WherePasses(catFilter).WherePasses(idFilter).ToList();
     }
   }
 }
