@@ -1593,12 +1593,10 @@ namespace Welvidor.RevitAPI.Element
         {
             FilteredElementCollector collector = new FilteredElementCollector(document);
 
-            List<MEPSystemType> systemTypes = new List<MEPSystemType>(collector
+            return new List<MEPSystemType>(collector
                 .OfClass(typeof(MEPSystemType))
                 .Cast<MEPSystemType>()
                 .Where(mst => systemClassifications == null || systemClassifications.Contains(mst.SystemClassification)));
-
-            return systemTypes;
         }
 
         /// <summary>
@@ -1898,9 +1896,7 @@ namespace Welvidor.RevitAPI.Element
                         ParameterFilterRuleFactory
                         .CreateEqualsRule(new ElementId(BuiltInParameter.RBS_PIPING_SYSTEM_TYPE_PARAM), pipingSystemTypeId))).Cast<PipingSystem>();
 
-            List<PipingSystem> typeList = new List<PipingSystem>(sysElementTypes);
-
-            return typeList;
+            return new List<PipingSystem>(sysElementTypes);
         }
 
         /// <summary>
@@ -2136,12 +2132,10 @@ namespace Welvidor.RevitAPI.Element
         {
             ExtensibleStorageFilter extensibleStorageFilter = new ExtensibleStorageFilter(schemaGuid);
 
-            DataStorage dataStorage = new FilteredElementCollector(document)
+            return new FilteredElementCollector(document)
                 .OfClass(typeof(DataStorage))
                 .WherePasses(extensibleStorageFilter)
                 .Where(e => name.Equals(e.Name)).FirstOrDefault() as DataStorage;
-
-            return dataStorage;
         }
 
         /// <summary>
@@ -2153,11 +2147,9 @@ namespace Welvidor.RevitAPI.Element
         /// если объект с таким именем не обнаружен</returns>
         public static DataStorage DataStorageByName(this Document document, string name)
         {
-            DataStorage dataStorage = new FilteredElementCollector(document)
+            return new FilteredElementCollector(document)
                 .OfClass(typeof(DataStorage))
                 .Where(e => name.Equals(e.Name)).FirstOrDefault() as DataStorage;
-
-            return dataStorage;
         }
 
         /// <summary>
@@ -2171,12 +2163,10 @@ namespace Welvidor.RevitAPI.Element
         {
             ExtensibleStorageFilter extensibleStorageFilter = new ExtensibleStorageFilter(schemaGuid);
 
-            List<Autodesk.Revit.DB.Element> dataStorages = new FilteredElementCollector(document)
+            return new FilteredElementCollector(document)
                 .OfClass(typeof(DataStorage))
                 .WherePasses(extensibleStorageFilter)
                 .Where(e => name.Equals(e.Name)).ToList();
-
-            return dataStorages;
         }
         /// <summary>
         /// Получить элементы DataStorage по имени
@@ -2186,11 +2176,9 @@ namespace Welvidor.RevitAPI.Element
         /// <returns>Список найденных объекта Autodesk.Revit.DB.ExtensibleStorage.DataStorage</returns>
         public static List<Autodesk.Revit.DB.Element> DataStorageElementsByName(this Document document, string name)
         {
-            List<Autodesk.Revit.DB.Element> dataStorages = new FilteredElementCollector(document)
+            return new FilteredElementCollector(document)
                 .OfClass(typeof(DataStorage))
                 .Where(e => name.Equals(e.Name)).ToList();
-
-            return dataStorages;
         }
 
 
