@@ -1066,14 +1066,14 @@ namespace Welvidor.RevitAPI.Element
 
             FilteredElementCollector colector = new FilteredElementCollector(document);
             colector.WherePasses(findFamSym);
-            IList<Autodesk.Revit.DB.Element> levelStyles = colector.ToElements();
-            foreach (Autodesk.Revit.DB.Element elem in levelStyles)
+            IList<Autodesk.Revit.DB.Element> familySymbols = colector.ToElements();
+            foreach (Autodesk.Revit.DB.Element elem in familySymbols)
             {
-                FamilySymbol levelStyle = (FamilySymbol)elem;
-                if (levelStyle.Name.Equals(elementTypeName, StringComparison.OrdinalIgnoreCase) &&
-                    levelStyle.Family.Name.Equals(familyName, StringComparison.OrdinalIgnoreCase))
+                FamilySymbol familySymbol = (FamilySymbol)elem;
+                if (familySymbol.Name.Equals(elementTypeName, StringComparison.OrdinalIgnoreCase) &&
+                    familySymbol.Family.Name.Equals(familyName, StringComparison.OrdinalIgnoreCase))
                 {
-                    return levelStyle;
+                    return familySymbol;
                 }
             }
             return null;
@@ -1092,14 +1092,14 @@ namespace Welvidor.RevitAPI.Element
 
             FilteredElementCollector colector = new FilteredElementCollector(document);
             colector.WherePasses(famSymFilter);
-            IList<Autodesk.Revit.DB.Element> levelStyles = colector.ToElements();
-            foreach (Autodesk.Revit.DB.Element elem in levelStyles)
+            IList<Autodesk.Revit.DB.Element> familySymbols = colector.ToElements();
+            foreach (Autodesk.Revit.DB.Element elem in familySymbols)
             {
-                FamilySymbol levelStyle = (FamilySymbol)elem;
-                if (levelStyle.Name.Equals(elementTypeName, StringComparison.OrdinalIgnoreCase) &&
-                    levelStyle.Family.Name.Equals(familyName, StringComparison.OrdinalIgnoreCase))
+                FamilySymbol familySymbol = (FamilySymbol)elem;
+                if (familySymbol.Name.Equals(elementTypeName, StringComparison.OrdinalIgnoreCase) &&
+                    familySymbol.Family.Name.Equals(familyName, StringComparison.OrdinalIgnoreCase))
                 {
-                    return levelStyle;
+                    return familySymbol;
                 }
             }
             return null;
@@ -1120,13 +1120,13 @@ namespace Welvidor.RevitAPI.Element
 
             FilteredElementCollector colector = new FilteredElementCollector(document);
             colector.WherePasses(andFamBuiltIn);
-            IList<Autodesk.Revit.DB.Element> levelStyles = colector.ToElements();
+            IList<Autodesk.Revit.DB.Element> familySymbols = colector.ToElements();
 
             List<FamilySymbol> resultTypes = new List<FamilySymbol>();
-            foreach (Autodesk.Revit.DB.Element elem in levelStyles)
+            foreach (Autodesk.Revit.DB.Element elem in familySymbols)
             {
-                FamilySymbol levelStyle = (FamilySymbol)elem;
-                resultTypes.Add(levelStyle);
+                FamilySymbol familySymbol = (FamilySymbol)elem;
+                resultTypes.Add(familySymbol);
             }
 
             return resultTypes;
@@ -1256,23 +1256,23 @@ namespace Welvidor.RevitAPI.Element
         public static List<FamilyInstance> FamilyInstances(this Document document, BuiltInCategory category, string familyName)
         {
             ElementCategoryFilter catFilter = new ElementCategoryFilter(category);
-            ElementClassFilter famSymFilter = new ElementClassFilter(typeof(FamilyInstance));
-            LogicalAndFilter finInstFilter = new LogicalAndFilter(catFilter, famSymFilter);
+            ElementClassFilter famInstFilter = new ElementClassFilter(typeof(FamilyInstance));
+            LogicalAndFilter finInstFilter = new LogicalAndFilter(catFilter, famInstFilter);
 
             FilteredElementCollector colector = new FilteredElementCollector(document);
             colector.WherePasses(finInstFilter);
             IList<Autodesk.Revit.DB.Element> famInstances = colector.ToElements();
 
-            List<FamilyInstance> tagColector = new List<FamilyInstance>();
+            List<FamilyInstance> foundInstances = new List<FamilyInstance>();
             foreach (Autodesk.Revit.DB.Element elem in famInstances)
             {
-                FamilyInstance tag = (FamilyInstance)elem;
-                if (tag.Symbol.Family.Name.Equals(familyName, StringComparison.OrdinalIgnoreCase))
+                FamilyInstance famInst = (FamilyInstance)elem;
+                if (famInst.Symbol.Family.Name.Equals(familyName, StringComparison.OrdinalIgnoreCase))
                 {
-                    tagColector.Add(tag);
+                    foundInstances.Add(famInst);
                 }
             }
-            return tagColector;
+            return foundInstances;
         }
 
         /// <summary>
@@ -1328,13 +1328,13 @@ namespace Welvidor.RevitAPI.Element
         /// <returns>Список элементов, находящихся внутри помещения</returns>
         public static List<FamilyInstance> FamilyInstances(this Document document, Autodesk.Revit.DB.Mechanical.Space space)
         {
-            List<FamilyInstance> graceInstances = new List<FamilyInstance>();
+            List<FamilyInstance> spaceInstances = new List<FamilyInstance>();
 
             BoundingBoxXYZ boundingBoxXYZ = space.get_BoundingBox(null);
 
             if (boundingBoxXYZ == null)
             {
-                return graceInstances;
+                return spaceInstances;
             }
 
             Outline outline = new Outline(boundingBoxXYZ.Min, boundingBoxXYZ.Max);
@@ -1355,11 +1355,11 @@ namespace Welvidor.RevitAPI.Element
 
                 if (resultSpace != null && resultSpace.Id.GetValue() == spaceId)
                 {
-                    graceInstances.Add(famInst);
+                    spaceInstances.Add(famInst);
                 }
             }
 
-            return graceInstances;
+            return spaceInstances;
         }
 
         /// <summary>
@@ -1378,14 +1378,14 @@ namespace Welvidor.RevitAPI.Element
 
             FilteredElementCollector colector = new FilteredElementCollector(document);
             colector.WherePasses(findInst);
-            IList<Autodesk.Revit.DB.Element> levelHeads = colector.ToElements();
-            foreach (Autodesk.Revit.DB.Element elem in levelHeads)
+            IList<Autodesk.Revit.DB.Element> famInstances = colector.ToElements();
+            foreach (Autodesk.Revit.DB.Element elem in famInstances)
             {
-                FamilyInstance levelHead = (FamilyInstance)elem;
-                if (levelHead.Symbol.Family.Name.Equals(familyName, StringComparison.OrdinalIgnoreCase) &&
-                    levelHead.Symbol.Name.Equals(typeName, StringComparison.OrdinalIgnoreCase))
+                FamilyInstance famInst = (FamilyInstance)elem;
+                if (famInst.Symbol.Family.Name.Equals(familyName, StringComparison.OrdinalIgnoreCase) &&
+                    famInst.Symbol.Name.Equals(typeName, StringComparison.OrdinalIgnoreCase))
                 {
-                    return levelHead;
+                    return famInst;
                 }
             }
             return null;
@@ -1770,10 +1770,10 @@ namespace Welvidor.RevitAPI.Element
             List<PipingSystem> systs = new List<PipingSystem>();
             for (int i = 0; i < systsAll.Count; i++)
             {
-                PipingSystem ms = systsAll[i] as PipingSystem;
-                if (ms != null)
+                PipingSystem ps = systsAll[i] as PipingSystem;
+                if (ps != null)
                 {
-                    systs.Add(ms);
+                    systs.Add(ps);
                 }
             }
             return systs;
@@ -1909,11 +1909,11 @@ namespace Welvidor.RevitAPI.Element
         public static PipingSystem PipingSystem(this Document document, PipeSystemType systemClassification, string sysName)
         {
             List<PipingSystem> systs = document.PipingSystems(systemClassification);
-            foreach (PipingSystem ms in systs)
+            foreach (PipingSystem ps in systs)
             {
-                if (ms.Name.Equals(sysName))
+                if (ps.Name.Equals(sysName))
                 {
-                    return ms;
+                    return ps;
                 }
             }
             return null;
@@ -1953,10 +1953,10 @@ namespace Welvidor.RevitAPI.Element
             List<PipingSystemType> systs = new List<PipingSystemType>();
             for (int i = 0; i < systsAll.Count; i++)
             {
-                PipingSystemType ms = (PipingSystemType)systsAll[i];
-                if (ms.SystemClassification == systemClassification || systemClassification == MEPSystemClassification.UndefinedSystemClassification)
+                PipingSystemType ps = (PipingSystemType)systsAll[i];
+                if (ps.SystemClassification == systemClassification || systemClassification == MEPSystemClassification.UndefinedSystemClassification)
                 {
-                    systs.Add(ms);
+                    systs.Add(ps);
                 }
             }
             return systs;
@@ -1975,8 +1975,8 @@ namespace Welvidor.RevitAPI.Element
             List<PipingSystemType> systs = new List<PipingSystemType>();
             for (int i = 0; i < systsAll.Count; i++)
             {
-                PipingSystemType ms = (PipingSystemType)systsAll[i];
-                systs.Add(ms);
+                PipingSystemType ps = (PipingSystemType)systsAll[i];
+                systs.Add(ps);
             }
             return systs;
         }
@@ -2008,29 +2008,29 @@ namespace Welvidor.RevitAPI.Element
 
             FilteredElementCollector colector = new FilteredElementCollector(document);
             colector.WherePasses(viewFilter);
-            IList<Autodesk.Revit.DB.Element> levels = colector.ToElements();
+            IList<Autodesk.Revit.DB.Element> views = colector.ToElements();
 
-            List<View> resLevels = new List<View>();
-            if (levels == null)
+            List<View> foundViews = new List<View>();
+            if (views == null)
             {
-                return resLevels;
+                return foundViews;
             }
 
-            foreach (var elem in levels)
+            foreach (var elem in views)
             {
                 if (elem.GetTypeId() == ElementId.InvalidElementId)
                     continue;
 
-                View level = elem as View;
-                if (level.IsTemplate)
+                View view = elem as View;
+                if (view.IsTemplate)
                     continue;
-                if (level != null)
+                if (view != null)
                 {
-                    resLevels.Add(level);
+                    foundViews.Add(view);
                 }
             }
 
-            return resLevels;
+            return foundViews;
         }
 
         /// <summary>
@@ -2069,24 +2069,24 @@ namespace Welvidor.RevitAPI.Element
         public static List<View> ViewInstances(this Document document, BuiltInCategory category, ISet<ViewType> viewTypes, bool allowTemplateViews)
         {
             ElementCategoryFilter catFilter = new ElementCategoryFilter(category);
-            ElementClassFilter famInstFilter = new ElementClassFilter(typeof(View));
-            LogicalAndFilter findInst = new LogicalAndFilter(catFilter, famInstFilter);
+            ElementClassFilter viewFilter = new ElementClassFilter(typeof(View));
+            LogicalAndFilter findViews = new LogicalAndFilter(catFilter, viewFilter);
 
             FilteredElementCollector colector = new FilteredElementCollector(document);
-            colector.WherePasses(findInst);
-            IList<Autodesk.Revit.DB.Element> levels = colector.ToElements();
+            colector.WherePasses(findViews);
+            IList<Autodesk.Revit.DB.Element> views = colector.ToElements();
 
-            List<View> resLevels = new List<View>();
-            foreach (Autodesk.Revit.DB.Element elem in levels)
+            List<View> foundViews = new List<View>();
+            foreach (Autodesk.Revit.DB.Element elem in views)
             {
-                View level = elem as View;
-                if (!allowTemplateViews && level.IsTemplate)
+                View view = elem as View;
+                if (!allowTemplateViews && view.IsTemplate)
                     continue;
-                if (!viewTypes.Contains(level.ViewType))
+                if (!viewTypes.Contains(view.ViewType))
                     continue;
-                resLevels.Add(level);
+                foundViews.Add(view);
             }
-            return resLevels;
+            return foundViews;
         }
 
         /// <summary>
@@ -2099,25 +2099,25 @@ namespace Welvidor.RevitAPI.Element
         public static List<View> ViewTemplateInstances(this Document document, BuiltInCategory category, ViewType viewType)
         {
             ElementCategoryFilter catFilter = new ElementCategoryFilter(category);
-            ElementClassFilter famInstFilter = new ElementClassFilter(typeof(View));
-            LogicalAndFilter findInst = new LogicalAndFilter(catFilter, famInstFilter);
+            ElementClassFilter viewFilter = new ElementClassFilter(typeof(View));
+            LogicalAndFilter findViews = new LogicalAndFilter(catFilter, viewFilter);
 
             FilteredElementCollector colector = new FilteredElementCollector(document);
-            colector.WherePasses(findInst);
-            IList<Autodesk.Revit.DB.Element> levels = colector.ToElements();
+            colector.WherePasses(findViews);
+            IList<Autodesk.Revit.DB.Element> views = colector.ToElements();
 
-            List<View> resLevels = new List<View>();
-            foreach (Autodesk.Revit.DB.Element elem in levels)
+            List<View> foundViews = new List<View>();
+            foreach (Autodesk.Revit.DB.Element elem in views)
             {
-                View level = (View)elem;
-                if (!level.IsTemplate)
+                View view = (View)elem;
+                if (!view.IsTemplate)
                     continue;
-                if (viewType != ViewType.Undefined && level.ViewType != viewType)
+                if (viewType != ViewType.Undefined && view.ViewType != viewType)
                     continue;
-                resLevels.Add(level);
+                foundViews.Add(view);
 
             }
-            return resLevels;
+            return foundViews;
         }
 
         /// <summary>
@@ -2251,8 +2251,8 @@ namespace Welvidor.RevitAPI.Element
         {
             FilteredElementCollector colector = new FilteredElementCollector(doc);
             colector.OfClass(typeof(DimensionType));
-            IList<Autodesk.Revit.DB.Element> levels = colector.ToElements();
-            return levels.FirstOrDefault<Autodesk.Revit.DB.Element>(e =>
+            IList<Autodesk.Revit.DB.Element> dimensionTypes = colector.ToElements();
+            return dimensionTypes.FirstOrDefault<Autodesk.Revit.DB.Element>(e =>
             {
                 DimensionType dType = e as DimensionType;
                 return dType.StyleType == dimensionStyle && doc.IsDefaultElementTypeIdValid(dType.GetElementTypeGroup(), dType.Id);
@@ -2270,8 +2270,8 @@ namespace Welvidor.RevitAPI.Element
         {
             FilteredElementCollector colector = new FilteredElementCollector(doc);
             colector.OfClass(typeof(DimensionType));
-            IList<Autodesk.Revit.DB.Element> levels = colector.ToElements();
-            return levels.FirstOrDefault<Autodesk.Revit.DB.Element>(e =>
+            IList<Autodesk.Revit.DB.Element> dimensionTypes = colector.ToElements();
+            return dimensionTypes.FirstOrDefault<Autodesk.Revit.DB.Element>(e =>
             {
                 DimensionType dType = e as DimensionType;
                 if (dType.StyleType != dimensionStyle)
@@ -2287,10 +2287,10 @@ namespace Welvidor.RevitAPI.Element
         /// <returns>Тип для стрелки</returns>
         public static Autodesk.Revit.DB.ElementType ArrowType(this Document doc)
         {
-            FilteredElementCollector a = new FilteredElementCollector(doc);
-            a.OfClass(typeof(Autodesk.Revit.DB.ElementType));
-            IList<Autodesk.Revit.DB.Element> levels = a.ToElements();
-            return levels.FirstOrDefault(
+            FilteredElementCollector collector = new FilteredElementCollector(doc);
+            collector.OfClass(typeof(Autodesk.Revit.DB.ElementType));
+            IList<Autodesk.Revit.DB.Element> elementTypes = collector.ToElements();
+            return elementTypes.FirstOrDefault(
                 t =>
                 {
                     if (t.Category != null)
@@ -2309,21 +2309,21 @@ namespace Welvidor.RevitAPI.Element
         /// <returns>>Список искомых типов</returns>
         public static List<Autodesk.Revit.DB.ElementType> ArrowHeadTypes(this Document doc)
         {
-            FilteredElementCollector a = new FilteredElementCollector(doc);
-            a.OfClass(typeof(Autodesk.Revit.DB.ElementType));
-            IList<Autodesk.Revit.DB.Element> levels = a.ToElements();
+            FilteredElementCollector collector = new FilteredElementCollector(doc);
+            collector.OfClass(typeof(Autodesk.Revit.DB.ElementType));
+            IList<Autodesk.Revit.DB.Element> elementTypes = collector.ToElements();
             List<Autodesk.Revit.DB.ElementType> results = new List<Autodesk.Revit.DB.ElementType>();
-            foreach (ElementType level in levels)
+            foreach (ElementType elementType in elementTypes)
             {
-                if (level.get_Parameter(BuiltInParameter.LEADER_ARROWHEAD) != null &&
-                    level.get_Parameter(BuiltInParameter.LEADER_ARROW_LINE_WEIGHT) != null &&
-                    level.get_Parameter(BuiltInParameter.LEADER_ARROW_THICKNESS) != null &&
-                     level.get_Parameter(BuiltInParameter.LEADER_ARROW_FILLED) != null &&
-                     level.get_Parameter(BuiltInParameter.LEADER_ARROW_ANGLE) != null &&
-                    level.get_Parameter(BuiltInParameter.LEADER_ARROW_LENGTH) != null &&
-                     level.get_Parameter(BuiltInParameter.LEADER_ARROW_UNITS) != null)
+                if (elementType.get_Parameter(BuiltInParameter.LEADER_ARROWHEAD) != null &&
+                    elementType.get_Parameter(BuiltInParameter.LEADER_ARROW_LINE_WEIGHT) != null &&
+                    elementType.get_Parameter(BuiltInParameter.LEADER_ARROW_THICKNESS) != null &&
+                     elementType.get_Parameter(BuiltInParameter.LEADER_ARROW_FILLED) != null &&
+                     elementType.get_Parameter(BuiltInParameter.LEADER_ARROW_ANGLE) != null &&
+                    elementType.get_Parameter(BuiltInParameter.LEADER_ARROW_LENGTH) != null &&
+                     elementType.get_Parameter(BuiltInParameter.LEADER_ARROW_UNITS) != null)
                 {
-                    results.Add(level);
+                    results.Add(elementType);
                 }
             }
             return results;
@@ -2337,10 +2337,10 @@ namespace Welvidor.RevitAPI.Element
         /// <returns>Найденный тип</returns>
         public static Autodesk.Revit.DB.ElementType ArrowType(this Document doc, string name)
         {
-            FilteredElementCollector a = new FilteredElementCollector(doc);
-            a.OfClass(typeof(Autodesk.Revit.DB.ElementType));
-            IList<Autodesk.Revit.DB.Element> levels = a.ToElements();
-            return levels.FirstOrDefault(t =>
+            FilteredElementCollector collector = new FilteredElementCollector(doc);
+            collector.OfClass(typeof(Autodesk.Revit.DB.ElementType));
+            IList<Autodesk.Revit.DB.Element> elementTypes = collector.ToElements();
+            return elementTypes.FirstOrDefault(t =>
                 {
                     if (t.Category != null)
                         return false;
@@ -2471,9 +2471,9 @@ namespace Welvidor.RevitAPI.Element
                 if (WorksetIds != null && WorksetIds.Count > 0)
                 {
                     List<ElementFilter> elementFilters = new List<ElementFilter>();
-                    foreach (WorksetId type in WorksetIds)
+                    foreach (WorksetId worksetId in WorksetIds)
                     {
-                        elementFilters.Add(new ElementWorksetFilter(type));
+                        elementFilters.Add(new ElementWorksetFilter(worksetId));
                     }
                     filteredElements.WherePasses(new LogicalOrFilter(elementFilters));
                 }
