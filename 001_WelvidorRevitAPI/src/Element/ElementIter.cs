@@ -1724,7 +1724,6 @@ namespace Welvidor.RevitAPI.Element
             collector.WherePasses(new ElementClassFilter(typeof(MEPSystem)));
             IList<Autodesk.Revit.DB.Element> systemsAll = collector.ToElements();
             
-            List<MEPSystem> systems = new List<MEPSystem>();
             for (int i = 0; i < systemsAll.Count; i++)
             {
                 ElectricalSystem elSys = null;
