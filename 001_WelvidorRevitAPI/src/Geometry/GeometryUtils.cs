@@ -68,10 +68,10 @@ namespace Welvidor.RevitAPI.Geometry
         public static UV PointInCircle(UV cp, double radius, double angleDeg)
         {
             var angleRad = angleDeg / 180 * Math.PI;
-            var sin = Math.Cos(angleRad);
-            var cos = Math.Sin(angleRad);
+            var cos = Math.Cos(angleRad);
+            var sin = Math.Sin(angleRad);
             // point on circle in standard position
-            var point = new UV(sin, cos);
+            var point = new UV(cos, sin);
             point = point.Multiply(radius);
             // and displaced to position
             return cp.Add(point);
@@ -80,10 +80,10 @@ namespace Welvidor.RevitAPI.Geometry
         public static XYZ PointInCircle3D(XYZ cp, XYZ radius, XYZ normal, double angleDeg)
         {
             var angleRad = angleDeg / 180 * Math.PI;
-            var sin = Math.Cos(angleRad);
-            var cos = Math.Sin(angleRad);
+            var cos = Math.Cos(angleRad);
+            var sin = Math.Sin(angleRad);
             // point on circle in standard position
-            var pointOnCircle = new XYZ(sin, cos, 0d);
+            var pointOnCircle = new XYZ(cos, sin, 0d);
             pointOnCircle = pointOnCircle.Multiply(radius.GetLength());
 
             var trf = Transform.Identity;
