@@ -6,8 +6,7 @@ namespace Welvidor.RevitAPI.Geometry
     {
         public static Curve Create(XYZ center, double xRadius, double yRadius, XYZ xAxis, XYZ yAxis, double startParameter, double endParameter)
         {
-            var ellipse = Ellipse.CreateCurve(center, xRadius, yRadius, xAxis, yAxis, startParameter, endParameter);
-            return ellipse;
+            return Ellipse.CreateCurve(center, xRadius, yRadius, xAxis, yAxis, startParameter, endParameter);
         }
     }
 }

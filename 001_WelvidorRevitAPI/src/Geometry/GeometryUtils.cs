@@ -88,8 +88,7 @@ namespace Welvidor.RevitAPI.Geometry
 
             var trf = Transform.Identity;
             trf.SetTransform(cp, radius.Normalize(), normal);
-            var pointOnCircleRotated = trf.OfPoint(pointOnCircle);
-            return pointOnCircleRotated;
+            return trf.OfPoint(pointOnCircle);
         }
 
         public static void SetTransform(this Transform trf, XYZ origin, XYZ basisX, XYZ basisZ)

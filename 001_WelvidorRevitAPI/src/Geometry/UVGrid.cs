@@ -119,8 +119,7 @@ namespace Welvidor.RevitAPI.Geometry
                 vectorMultV = -vectorMultV;
             }
 
-            UV result = origin + vecU * vectorMultU + vecV * vectorMultV;
-            return result;
+            return origin + vecU * vectorMultU + vecV * vectorMultV;
         }
 
         public UV GetCellCenter(UVGridCell cell)

@@ -119,9 +119,7 @@ namespace Welvidor.RevitAPI.Geometry
             // so TransformTo anchored at the rotation origin and move to specified angle by rotating in the plane of the normal XYZ angle as defined and remeasure
             // the coordinates relative to that "final" position as we need the remapped XYZ coordinates of the point on the "rotated" plane
             // (since we are now on the ending rotated plane so to speak)
-            XYZ result = source.TransformTo(rotationTransform);
-
-            return result;
+            return source.TransformTo(rotationTransform);
         }
     }
 }
