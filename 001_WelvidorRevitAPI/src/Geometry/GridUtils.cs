@@ -203,11 +203,11 @@ namespace Welvidor.RevitAPI.Geometry
 
     public class CacheGridUtils
     {
-        private Dictionary<string, GridIntersectionInfo> s_dictGridIntersection = new Dictionary<string, GridIntersectionInfo>();
+        private Dictionary<string, GridIntersectionInfo> dictGridIntersection = new Dictionary<string, GridIntersectionInfo>();
 
         public void InitCacheGrids(List<Grid> lstGrid)
         {
-            s_dictGridIntersection.Clear();
+            dictGridIntersection.Clear();
             int index1 = 0, index2 = 0;
             int cntGrid = lstGrid.Count;
             string strKey;
@@ -218,13 +218,13 @@ namespace Welvidor.RevitAPI.Geometry
                     if (lstGrid[index1].Id != lstGrid[index2].Id)
                     {
                         strKey = lstGrid[index1].UniqueId + "$" + lstGrid[index2].UniqueId;
-                        if (!s_dictGridIntersection.ContainsKey(strKey))
+                        if (!dictGridIntersection.ContainsKey(strKey))
                         {
                             var interRes = CurveExtension.IntersectWith(lstGrid[index1].Curve, lstGrid[index2].Curve);
                             if (interRes != null)
                             {
                                 GridIntersectionInfo gridInfo = new GridIntersectionInfo { InterResArray = interRes, Grid1 = lstGrid[index1], Grid2 = lstGrid[index2] };
-                                s_dictGridIntersection[strKey] = gridInfo;
+                                dictGridIntersection[strKey] = gridInfo;
                             }
                         }
                     }
@@ -241,16 +241,16 @@ namespace Welvidor.RevitAPI.Geometry
             }
 
             string strKey = grid1.UniqueId + "$" + grid2.UniqueId;
-            if (!s_dictGridIntersection.ContainsKey(strKey))
+            if (!dictGridIntersection.ContainsKey(strKey))
             {
                 strKey = grid2.UniqueId + "$" + grid1.UniqueId;
-                if (!s_dictGridIntersection.ContainsKey(strKey))
+                if (!dictGridIntersection.ContainsKey(strKey))
                 {
                     return retPt;
                 }
             }
 
-            retPt = s_dictGridIntersection[strKey].NearestIntersectionPt(refPoint);
+            retPt = dictGridIntersection[strKey].NearestIntersectionPt(refPoint);
             return retPt;
         }
 
@@ -264,7 +264,7 @@ namespace Welvidor.RevitAPI.Geometry
             Grid refGrid2 = null;
             double tmpDist = double.MaxValue;
             double dist;
-            foreach (var item in s_dictGridIntersection)
+            foreach (var item in dictGridIntersection)
             {
                 dist = item.Value.DistanceTo(refPoint);
                 if (dist < tmpDist)
