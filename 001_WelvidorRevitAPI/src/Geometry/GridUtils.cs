@@ -81,10 +81,10 @@ namespace Welvidor.RevitAPI.Geometry
                 if (interPt != null)
                 {
                     Plane refPlane = PlaneExtension.Create(refDirection, startPoint, doc);
-                    double tmp = GeometryUtils.SignedDistanceTo(refPlane, interPt);
-                    if (tmp < dist && tmp > 0)
+                    double curDist = GeometryUtils.SignedDistanceTo(refPlane, interPt);
+                    if (curDist < dist && curDist > 0)
                     {
-                        dist = tmp;
+                        dist = curDist;
                         refOutGrid = grid;
                     }
                 }
@@ -118,7 +118,7 @@ namespace Welvidor.RevitAPI.Geometry
                 return null;
             }
 
-            double tmpDist = double.MaxValue;
+            double minDist = double.MaxValue;
             Grid refGrid1 = null;
             Grid refGrid2 = null;
 
@@ -140,9 +140,9 @@ namespace Welvidor.RevitAPI.Geometry
                         if (interPt != null)
                         {
                             double curDist = interPt.DistanceTo(refPoint);
-                            if (curDist < tmpDist)
+                            if (curDist < minDist)
                             {
-                                tmpDist = curDist;
+                                minDist = curDist;
                                 refGrid1 = grid1;
                                 refGrid2 = grid2;
                             }
@@ -172,13 +172,13 @@ namespace Welvidor.RevitAPI.Geometry
         public double DistanceTo(XYZ refPoint)
         {
             double dist = double.MaxValue;
-            double tmp = 0;
+            double curDist = 0;
             foreach (XYZ item in InterResArray)
             {
-                tmp = item.DistanceTo(refPoint);
-                if (tmp < dist)
+                curDist = item.DistanceTo(refPoint);
+                if (curDist < dist)
                 {
-                    dist = tmp;
+                    dist = curDist;
                 }
             }
             return dist;
@@ -187,13 +187,13 @@ namespace Welvidor.RevitAPI.Geometry
         {
             XYZ retPt = null;
             double dist = double.MaxValue;
-            double tmp = 0;
+            double curDist = 0;
             foreach (XYZ item in InterResArray)
             {
-                tmp = item.DistanceTo(refPoint);
-                if (tmp < dist)
+                curDist = item.DistanceTo(refPoint);
+                if (curDist < dist)
                 {
-                    dist = tmp;
+                    dist = curDist;
                     retPt = item;
                 }
             }
@@ -262,14 +262,14 @@ namespace Welvidor.RevitAPI.Geometry
             }
             Grid refGrid1 = null;
             Grid refGrid2 = null;
-            double tmpDist = double.MaxValue;
+            double minDist = double.MaxValue;
             double dist;
             foreach (var item in dictGridIntersection)
             {
                 dist = item.Value.DistanceTo(refPoint);
-                if (dist < tmpDist)
+                if (dist < minDist)
                 {
-                    tmpDist = dist;
+                    minDist = dist;
                     refGrid1 = item.Value.Grid1;
                     refGrid2 = item.Value.Grid2;
                 }
@@ -337,7 +337,7 @@ namespace Welvidor.RevitAPI.Geometry
             }
 
             double dist = double.MaxValue;
-            double tmp;
+            double curDist;
             Grid refOutGrid = null;
 
             foreach (var grid in grids)
@@ -351,12 +351,12 @@ namespace Welvidor.RevitAPI.Geometry
                 if (interPt != null)
                 {
                     Plane refPlane = PlaneExtension.Create(refDirection, projPoint, doc);
-                    tmp = GeometryUtils.SignedDistanceTo(refPlane, interPt);
-                    if (tmp > 0)
+                    curDist = GeometryUtils.SignedDistanceTo(refPlane, interPt);
+                    if (curDist > 0)
                     {
-                        if (tmp < dist)
+                        if (curDist < dist)
                         {
-                            dist = tmp;
+                            dist = curDist;
                             refOutGrid = grid;
                         }
                     }
