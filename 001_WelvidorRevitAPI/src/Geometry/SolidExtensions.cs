@@ -79,14 +79,14 @@ namespace Welvidor.RevitAPI.Geometry
         {
             Line line = Line.CreateBound(point, point.Add(XYZ.BasisX.Multiply(1000)));
 
-            SolidCurveIntersectionOptions scio1 = new SolidCurveIntersectionOptions();
-            scio1.ResultType = SolidCurveIntersectionMode.CurveSegmentsInside;
+            SolidCurveIntersectionOptions insideOptions = new SolidCurveIntersectionOptions();
+            insideOptions.ResultType = SolidCurveIntersectionMode.CurveSegmentsInside;
 
-            SolidCurveIntersectionOptions scio2 = new SolidCurveIntersectionOptions();
-            scio2.ResultType = SolidCurveIntersectionMode.CurveSegmentsOutside;
+            SolidCurveIntersectionOptions outsideOptions = new SolidCurveIntersectionOptions();
+            outsideOptions.ResultType = SolidCurveIntersectionMode.CurveSegmentsOutside;
 
-            var insideIntersection = solid.IntersectWithCurve(line, scio1);
-            var outsideIntersection = solid.IntersectWithCurve(line, scio2);
+            var insideIntersection = solid.IntersectWithCurve(line, insideOptions);
+            var outsideIntersection = solid.IntersectWithCurve(line, outsideOptions);
 
             int intersectionsCount = insideIntersection.SegmentCount + outsideIntersection.SegmentCount;
 
