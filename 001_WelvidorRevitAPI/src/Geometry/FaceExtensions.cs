@@ -1,4 +1,5 @@
 using Autodesk.Revit.DB;
+using Welvidor.RevitAPI.Element;
 
 namespace Welvidor.RevitAPI.Geometry
 {
@@ -18,7 +19,7 @@ namespace Welvidor.RevitAPI.Geometry
             var ir = face.Project(point);
             if (ir == null) return false;
 
-            var onFace = (ir.XYZPoint.DistanceTo(point) < 1e-6);
+            var onFace = (ir.XYZPoint.DistanceTo(point) < CYRALIAConnectConsts.Eps);
             projectedUVPoint = ir.UVPoint;
             return onFace;
         }

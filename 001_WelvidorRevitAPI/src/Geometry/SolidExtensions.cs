@@ -1,4 +1,5 @@
 using Autodesk.Revit.DB;
+using Welvidor.RevitAPI.Element;
 using System;
 using System.Linq;
 
@@ -29,7 +30,7 @@ namespace Welvidor.RevitAPI.Geometry
                 var uvPointTest = pf.IsInside(intersectionResult.UVPoint);
 
                 //Check if the intersection on face is our point
-                var coordPointTest = intersectionResult.XYZPoint.DistanceTo(point) < 1e-6;
+                var coordPointTest = intersectionResult.XYZPoint.DistanceTo(point) < CYRALIAConnectConsts.Eps;
 
                 //Check if the normal is OK
                 var normalTest = normal.IsAlmostEqualTo(pf.FaceNormal, 1e-6);
@@ -61,7 +62,7 @@ namespace Welvidor.RevitAPI.Geometry
             foreach (var face in faces)
             {
                 var intersectionResult = face.Project(point);
-                if (intersectionResult != null && intersectionResult.XYZPoint.DistanceTo(point) < 1e-6)
+                if (intersectionResult != null && intersectionResult.XYZPoint.DistanceTo(point) < CYRALIAConnectConsts.Eps)
                 {
                     faceUVPointAtIntersection = intersectionResult.UVPoint;
                     intersectedFace = face;
