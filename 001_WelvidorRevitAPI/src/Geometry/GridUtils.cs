@@ -81,10 +81,10 @@ namespace Welvidor.RevitAPI.Geometry
                 if (interPt != null)
                 {
                     Plane refPlane = PlaneExtension.Create(refDirection, startPoint, doc);
-                    double tmp = GeometryUtils.SignedDistanceTo(refPlane, interPt);
-                    if (tmp < dist && tmp > 0)
+                    double curDist = GeometryUtils.SignedDistanceTo(refPlane, interPt);
+                    if (curDist < dist && curDist > 0)
                     {
-                        dist = tmp;
+                        dist = curDist;
                         refOutGrid = grid;
                     }
                 }
@@ -118,7 +118,7 @@ namespace Welvidor.RevitAPI.Geometry
                 return null;
             }
 
-            double tmpDist = double.MaxValue;
+            double minDist = double.MaxValue;
             Grid refGrid1 = null;
             Grid refGrid2 = null;
 
@@ -140,9 +140,9 @@ namespace Welvidor.RevitAPI.Geometry
                         if (interPt != null)
                         {
                             double curDist = interPt.DistanceTo(refPoint);
-                            if (curDist < tmpDist)
+                            if (curDist < minDist)
                             {
-                                tmpDist = curDist;
+                                minDist = curDist;
                                 refGrid1 = grid1;
                                 refGrid2 = grid2;
                             }
@@ -172,13 +172,13 @@ namespace Welvidor.RevitAPI.Geometry
         public double DistanceTo(XYZ refPoint)
         {
             double dist = double.MaxValue;
-            double tmp = 0;
+            double curDist = 0;
             foreach (XYZ item in InterResArray)
             {
-                tmp = item.DistanceTo(refPoint);
-                if (tmp < dist)
+                curDist = item.DistanceTo(refPoint);
+                if (curDist < dist)
                 {
-                    dist = tmp;
+                    dist = curDist;
                 }
             }
             return dist;
@@ -187,13 +187,13 @@ namespace Welvidor.RevitAPI.Geometry
         {
             XYZ retPt = null;
             double dist = double.MaxValue;
-            double tmp = 0;
+            double curDist = 0;
             foreach (XYZ item in InterResArray)
             {
-                tmp = item.DistanceTo(refPoint);
-                if (tmp < dist)
+                curDist = item.DistanceTo(refPoint);
+                if (curDist < dist)
                 {
-                    dist = tmp;
+                    dist = curDist;
                     retPt = item;
                 }
             }
@@ -203,11 +203,11 @@ namespace Welvidor.RevitAPI.Geometry
 
     public class CacheGridUtils
     {
-        private Dictionary<string, GridIntersectionInfo> s_dictGridIntersection = new Dictionary<string, GridIntersectionInfo>();
+        private Dictionary<string, GridIntersectionInfo> dictGridIntersection = new Dictionary<string, GridIntersectionInfo>();
 
         public void InitCacheGrids(List<Grid> lstGrid)
         {
-            s_dictGridIntersection.Clear();
+            dictGridIntersection.Clear();
             int index1 = 0, index2 = 0;
             int cntGrid = lstGrid.Count;
             string strKey;
@@ -218,13 +218,13 @@ namespace Welvidor.RevitAPI.Geometry
                     if (lstGrid[index1].Id != lstGrid[index2].Id)
                     {
                         strKey = lstGrid[index1].UniqueId + "$" + lstGrid[index2].UniqueId;
-                        if (!s_dictGridIntersection.ContainsKey(strKey))
+                        if (!dictGridIntersection.ContainsKey(strKey))
                         {
                             var interRes = CurveExtension.IntersectWith(lstGrid[index1].Curve, lstGrid[index2].Curve);
                             if (interRes != null)
                             {
                                 GridIntersectionInfo gridInfo = new GridIntersectionInfo { InterResArray = interRes, Grid1 = lstGrid[index1], Grid2 = lstGrid[index2] };
-                                s_dictGridIntersection[strKey] = gridInfo;
+                                dictGridIntersection[strKey] = gridInfo;
                             }
                         }
                     }
@@ -241,16 +241,16 @@ namespace Welvidor.RevitAPI.Geometry
             }
 
             string strKey = grid1.UniqueId + "$" + grid2.UniqueId;
-            if (!s_dictGridIntersection.ContainsKey(strKey))
+            if (!dictGridIntersection.ContainsKey(strKey))
             {
                 strKey = grid2.UniqueId + "$" + grid1.UniqueId;
-                if (!s_dictGridIntersection.ContainsKey(strKey))
+                if (!dictGridIntersection.ContainsKey(strKey))
                 {
                     return retPt;
                 }
             }
 
-            retPt = s_dictGridIntersection[strKey].NearestIntersectionPt(refPoint);
+            retPt = dictGridIntersection[strKey].NearestIntersectionPt(refPoint);
             return retPt;
         }
 
@@ -262,14 +262,14 @@ namespace Welvidor.RevitAPI.Geometry
             }
             Grid refGrid1 = null;
             Grid refGrid2 = null;
-            double tmpDist = double.MaxValue;
+            double minDist = double.MaxValue;
             double dist;
-            foreach (var item in s_dictGridIntersection)
+            foreach (var item in dictGridIntersection)
             {
                 dist = item.Value.DistanceTo(refPoint);
-                if (dist < tmpDist)
+                if (dist < minDist)
                 {
-                    tmpDist = dist;
+                    minDist = dist;
                     refGrid1 = item.Value.Grid1;
                     refGrid2 = item.Value.Grid2;
                 }
@@ -337,7 +337,7 @@ namespace Welvidor.RevitAPI.Geometry
             }
 
             double dist = double.MaxValue;
-            double tmp;
+            double curDist;
             Grid refOutGrid = null;
 
             foreach (var grid in grids)
@@ -351,12 +351,12 @@ namespace Welvidor.RevitAPI.Geometry
                 if (interPt != null)
                 {
                     Plane refPlane = PlaneExtension.Create(refDirection, projPoint, doc);
-                    tmp = GeometryUtils.SignedDistanceTo(refPlane, interPt);
-                    if (tmp > 0)
+                    curDist = GeometryUtils.SignedDistanceTo(refPlane, interPt);
+                    if (curDist > 0)
                     {
-                        if (tmp < dist)
+                        if (curDist < dist)
                         {
-                            dist = tmp;
+                            dist = curDist;
                             refOutGrid = grid;
                         }
                     }
