@@ -8,20 +8,20 @@ namespace Welvidor.RevitAPI.Communication
     public class ExternalTaskManager : IExternalEventHandler, IDisposable
     {
         private Queue<IExternalTask> taskQueue;
-        private ExternalEvent externalEventHandler;
+        private ExternalEvent externalEvent;
         private String name;
 
         public ExternalTaskManager(string managerName)
         {
             this.name = managerName;
-            this.externalEventHandler = ExternalEvent.Create(this);
+            this.externalEvent = ExternalEvent.Create(this);
             this.taskQueue = new Queue<IExternalTask>();
         }
 
         public void ExecuteTask(IExternalTask task)
         {
             this.taskQueue.Enqueue(task);
-            var req = this.externalEventHandler.Raise();
+            var req = this.externalEvent.Raise();
         }
 
         public void Execute(UIApplication app)
@@ -40,7 +40,7 @@ namespace Welvidor.RevitAPI.Communication
 
         public void Dispose()
         {
-            this.externalEventHandler?.Dispose();
+            this.externalEvent?.Dispose();
         }
     }
 }
