@@ -21,7 +21,7 @@ namespace Welvidor.RevitAPI.Communication
         public void ExecuteTask(IExternalTask task)
         {
             this.taskQueue.Enqueue(task);
-            var req = this.externalEvent.Raise();
+            this.externalEvent.Raise();
         }
 
         public void Execute(UIApplication app)
