@@ -28,9 +28,9 @@ namespace Welvidor.RevitAPI.Document
 
         public static bool ExecuteUntil(this DocumentSet docSet, Func<Autodesk.Revit.DB.Document, bool> func, String transactionText)
         {
-            Boolean b = docSet.Cast<Autodesk.Revit.DB.Document>().ToList().Any(doc => DocumentSetExtension.ExecuteForDoc(doc, func, transactionText) == false);
+            Boolean anyFailed = docSet.Cast<Autodesk.Revit.DB.Document>().ToList().Any(doc => DocumentSetExtension.ExecuteForDoc(doc, func, transactionText) == false);
 
-            return !b;
+            return !anyFailed;
         }
 
         public static bool Execute<T>(this DocumentSet docSet, Func<Autodesk.Revit.DB.Document, T, bool> func, T val)
@@ -44,9 +44,9 @@ namespace Welvidor.RevitAPI.Document
 
         public static bool ExecuteUntil<T>(this DocumentSet docSet, Func<Autodesk.Revit.DB.Document, T, bool> func, T val)
         {
-            Boolean b = docSet.Cast<Autodesk.Revit.DB.Document>().ToList().Any(doc => func(doc, val) == false);
+            Boolean anyFailed = docSet.Cast<Autodesk.Revit.DB.Document>().ToList().Any(doc => func(doc, val) == false);
 
-            return !b;
+            return !anyFailed;
         }
 
         public static bool Execute<T>(this DocumentSet docSet, Func<Autodesk.Revit.DB.Document, T, bool> func, T val, String transactionText)
@@ -61,9 +61,9 @@ namespace Welvidor.RevitAPI.Document
 
         public static bool ExecuteUntil<T>(this DocumentSet docSet, Func<Autodesk.Revit.DB.Document, T, bool> func, T val, String transactionText)
         {
-            Boolean b = docSet.Cast<Autodesk.Revit.DB.Document>().ToList().Any(doc => DocumentSetExtension.ExecuteForDoc<T>(doc, func, val, transactionText) == false);
+            Boolean anyFailed = docSet.Cast<Autodesk.Revit.DB.Document>().ToList().Any(doc => DocumentSetExtension.ExecuteForDoc<T>(doc, func, val, transactionText) == false);
 
-            return !b;
+            return !anyFailed;
         }
 
         public static bool ExecuteAnySuccess<T>(this DocumentSet docSet, Func<Autodesk.Revit.DB.Document, T, bool> func, T val, String transactionText)
