@@ -65,8 +65,8 @@ namespace Welvidor.RevitAPI.Document
         /// <returns>The result of starting the <see cref="TransactionGroup"/>. Value will be <see cref="TransactionStatus.Started"/> for successful execution.</returns>
         public TransactionStatus Start(String transGroupName)
         {
-            var lTg = this.tranGroups.Values.Select(tg => tg.Start(transGroupName)).ToList();
-            if(lTg.All(st => st == TransactionStatus.Started))
+            var statuses = this.tranGroups.Values.Select(tg => tg.Start(transGroupName)).ToList();
+            if(statuses.All(st => st == TransactionStatus.Started))
             {
                 return TransactionStatus.Started;
             }
@@ -82,8 +82,8 @@ namespace Welvidor.RevitAPI.Document
         /// <returns>The result of starting the <see cref="TransactionGroup"/>. Value will be <see cref="TransactionStatus.Started"/> for successful execution.</returns>
         public TransactionStatus Start()
         {
-            var lTg = this.tranGroups.Values.Select(tg => tg.Start()).ToList();
-            if (lTg.All(st => st == TransactionStatus.Started))
+            var statuses = this.tranGroups.Values.Select(tg => tg.Start()).ToList();
+            if (statuses.All(st => st == TransactionStatus.Started))
             {
                 return TransactionStatus.Started;
             }
@@ -99,8 +99,8 @@ namespace Welvidor.RevitAPI.Document
         /// <returns>The result of committing the <see cref="TransactionGroup"/>. Value will be <see cref="TransactionStatus.Committed"/> for successful execution.</returns>
         public TransactionStatus Commit()
         {
-            var lTg = this.tranGroups.Values.Select(tg => tg.Commit()).ToList();
-            if (lTg.All(st => st == TransactionStatus.Committed))
+            var statuses = this.tranGroups.Values.Select(tg => tg.Commit()).ToList();
+            if (statuses.All(st => st == TransactionStatus.Committed))
             {
                 return TransactionStatus.Committed;
             }
@@ -117,8 +117,8 @@ namespace Welvidor.RevitAPI.Document
         /// <returns>The result of assimilating the <see cref="TransactionGroup"/>s. Value will be <see cref="TransactionStatus.Committed"/> for successful execution.</returns>
         public TransactionStatus Assimilate()
         {
-            var lTg = this.tranGroups.Values.Select(tg => tg.Assimilate()).ToList();
-            if (lTg.All(st => st == TransactionStatus.Committed))
+            var statuses = this.tranGroups.Values.Select(tg => tg.Assimilate()).ToList();
+            if (statuses.All(st => st == TransactionStatus.Committed))
             {
                 return TransactionStatus.Committed;
             }
@@ -134,8 +134,8 @@ namespace Welvidor.RevitAPI.Document
         /// <returns>The result of rolling back the <see cref="TransactionGroup"/>. Value will be <see cref="TransactionStatus.RolledBack"/> for successful execution.</returns>
         public TransactionStatus RollBack()
         {
-            var lTg = this.tranGroups.Values.Select(tg => tg.RollBack()).ToList();
-            if (lTg.All(st => st == TransactionStatus.RolledBack))
+            var statuses = this.tranGroups.Values.Select(tg => tg.RollBack()).ToList();
+            if (statuses.All(st => st == TransactionStatus.RolledBack))
             {
                 return TransactionStatus.RolledBack;
             }
