@@ -136,7 +136,7 @@ namespace Welvidor.RevitAPI.Annotation
             var dist = Point2.DistanceTo(Point1);
 
             var refdir = v.RightDirection.Multiply(dist);
-            var arcptEnd = GeometryUtils.PointInCircle3D(Point1, refdir, v.ViewDirection, angleDeg / 2);
+            var pointOnArc = GeometryUtils.PointInCircle3D(Point1, refdir, v.ViewDirection, angleDeg / 2);
             var dimlinept = GeometryUtils.PointInCircle3D(Point1, refdir, v.ViewDirection, angleDeg);
 
             try
@@ -154,7 +154,7 @@ namespace Welvidor.RevitAPI.Annotation
                         return false;
                     }
 
-                    Autodesk.Revit.DB.Arc arc = Autodesk.Revit.DB.Arc.Create(Point2, dimlinept, arcptEnd);
+                    Autodesk.Revit.DB.Arc arc = Autodesk.Revit.DB.Arc.Create(Point2, dimlinept, pointOnArc);
 
                     const double dimScale = 2.0;
                     const long dimColor = 12401408;
