@@ -515,13 +515,13 @@ namespace Welvidor.RevitAPI.Element
             {
                 return false;
             }
-            ModelPath path = GetWorksharingCentralModelPathSafe(doc);
-            ModelPath path2 = ModelPathUtils.ConvertUserVisiblePathToModelPath(doc.PathName);
-            if(path.Empty)
+            ModelPath centralPath = GetWorksharingCentralModelPathSafe(doc);
+            ModelPath documentPath = ModelPathUtils.ConvertUserVisiblePathToModelPath(doc.PathName);
+            if(centralPath.Empty)
             {
                 return true;
             }
-            return (path.Compare(path2) == 0);
+            return (centralPath.Compare(documentPath) == 0);
         }
 
         public static bool IsModelInCloudSafe(this Document doc)
@@ -723,8 +723,8 @@ namespace Welvidor.RevitAPI.Element
         {
             if (document == null) throw new ArgumentException("document is null");
 
-            Level fitHightRoom = null;
-            Level backupRoom = null;
+            Level fitLevel = null;
+            Level lowestLevel = null;
             foreach (Level level in allLevels)
             {
                 if (level == null)
@@ -739,26 +739,26 @@ namespace Welvidor.RevitAPI.Element
                 double toler = 0.00656; //1.5mm = 0.00492125984251969 feet, 2mm = 0.00656167979002625
                 if (level.ProjectElevation - toler <= elevation)
                 {
-                    if (fitHightRoom != null && fitHightRoom.ProjectElevation < level.ProjectElevation)
+                    if (fitLevel != null && fitLevel.ProjectElevation < level.ProjectElevation)
                     {
-                        fitHightRoom = level;
+                        fitLevel = level;
                     }
-                    else if (fitHightRoom == null)
+                    else if (fitLevel == null)
                     {
-                        fitHightRoom = level;
+                        fitLevel = level;
                     }
                 }
-                if (backupRoom == null ||
-                    backupRoom.ProjectElevation > level.ProjectElevation)
+                if (lowestLevel == null ||
+                    lowestLevel.ProjectElevation > level.ProjectElevation)
                 {
-                    backupRoom = level;
+                    lowestLevel = level;
                 }
             }
-            if (fitHightRoom == null)
+            if (fitLevel == null)
             {
-                return backupRoom;
+                return lowestLevel;
             }
-            return fitHightRoom;
+            return fitLevel;
         }
 
         public static Dictionary<ElementId, Level> GetLevelToStoreyLevelMap(this Document doc)
