@@ -791,8 +791,7 @@ namespace Welvidor.RevitAPI.Element
             }
 
             // Phases are listed in the project's sequence: the last one is the latest
-            Phase latestPhase = phases[phases.Count - 1];
-            return latestPhase;
+            return phases[phases.Count - 1];
         }
 
         public static List<Phase> GetPhases(this Document doc)
