@@ -116,8 +116,8 @@ public static class ElementExtensions
             throw new System.ArgumentNullException(nameof(elem));
         }
 
-        Autodesk.Revit.DB.ElementId fromElemId = elem.DemolishedPhaseId;
-        bool isDemolished = fromElemId != null && fromElemId != Autodesk.Revit.DB.ElementId.InvalidElementId;
+        Autodesk.Revit.DB.ElementId demolishedPhaseId = elem.DemolishedPhaseId;
+        bool isDemolished = demolishedPhaseId != null && demolishedPhaseId != Autodesk.Revit.DB.ElementId.InvalidElementId;
         return isDemolished;
     }
 
@@ -312,37 +312,37 @@ public static class ElementExtensions
                     View = element.Document.ActiveView
                 };
                 Autodesk.Revit.DB.GeometryElement geo = wire.get_Geometry(opts);
-                foreach (Autodesk.Revit.DB.GeometryObject obj in geo)
+                foreach (Autodesk.Revit.DB.GeometryObject geomObj in geo)
                 {
                     if (wire.WiringType == Autodesk.Revit.DB.Electrical.WiringType.Chamfer)
                     {
-                        Autodesk.Revit.DB.PolyLine arc = (Autodesk.Revit.DB.PolyLine)obj;
-                        if (arc.NumberOfCoordinates == 2)
+                        Autodesk.Revit.DB.PolyLine polyLine = (Autodesk.Revit.DB.PolyLine)geomObj;
+                        if (polyLine.NumberOfCoordinates == 2)
                         {
-                            start = arc.GetCoordinate(0);
-                            end = arc.GetCoordinate(1);
+                            start = polyLine.GetCoordinate(0);
+                            end = polyLine.GetCoordinate(1);
                             mid = end.Subtract(start).Divide(2.0);
                             mid = start.Add(mid);
                         }
                         else
                         {
-                            start = arc.GetCoordinate(0);
-                            end = arc.GetCoordinate(arc.NumberOfCoordinates - 1);
+                            start = polyLine.GetCoordinate(0);
+                            end = polyLine.GetCoordinate(polyLine.NumberOfCoordinates - 1);
                             Autodesk.Revit.DB.XYZ candidate = end.Subtract(start).Divide(2.0);
                             candidate = start.Add(candidate);
-                            mid = arc.GetCoordinate(1);
-                            for (int i = 1; i < arc.NumberOfCoordinates - 1; i++)
+                            mid = polyLine.GetCoordinate(1);
+                            for (int i = 1; i < polyLine.NumberOfCoordinates - 1; i++)
                             {
-                                if (candidate.DistanceTo(arc.GetCoordinate(i)) < candidate.DistanceTo(mid))
+                                if (candidate.DistanceTo(polyLine.GetCoordinate(i)) < candidate.DistanceTo(mid))
                                 {
-                                    mid = arc.GetCoordinate(i);
+                                    mid = polyLine.GetCoordinate(i);
                                 }
                             }
                         }
                     }
                     else
                     {
-                        Autodesk.Revit.DB.Curve curve = (Autodesk.Revit.DB.Curve)obj;
+                        Autodesk.Revit.DB.Curve curve = (Autodesk.Revit.DB.Curve)geomObj;
                         start = curve.GetEndPoint(0);
                         end = curve.GetEndPoint(1);
                         mid = end.Subtract(start).Divide(2.0);
