@@ -77,8 +77,7 @@ public static class ElementExtensions
             return null;
         }
 
-        Autodesk.Revit.DB.Element typeElem = elem.Document.GetElement(typeId);
-        return typeElem ?? null;
+        return elem.Document.GetElement(typeId);
     }
     /// <summary>
     /// Convert object of Element type to <see cref="ObjectId" />.
@@ -117,8 +116,7 @@ public static class ElementExtensions
         }
 
         Autodesk.Revit.DB.ElementId demolishedPhaseId = elem.DemolishedPhaseId;
-        bool isDemolished = demolishedPhaseId != null && demolishedPhaseId != Autodesk.Revit.DB.ElementId.InvalidElementId;
-        return isDemolished;
+        return demolishedPhaseId != null && demolishedPhaseId != Autodesk.Revit.DB.ElementId.InvalidElementId;
     }
 
     /// <summary>
@@ -490,8 +488,7 @@ public static class ElementExtensions
                 }
 
                 // Level associated to the view is the level of this wire
-                Autodesk.Revit.DB.Level lvl = view.GenLevel;
-                return lvl;
+                return view.GenLevel;
             }
             // Section or elevation based viewports does not have a level id.
             else if (element is Autodesk.Revit.DB.Element &&
@@ -535,8 +532,7 @@ public static class ElementExtensions
             if (elemId != null &&
                 elemId != Autodesk.Revit.DB.ElementId.InvalidElementId)
             {
-                Autodesk.Revit.DB.Element lvlElem = element.Document.GetElement(elemId);
-                return (Autodesk.Revit.DB.Level)lvlElem;
+                return (Autodesk.Revit.DB.Level)element.Document.GetElement(elemId);
             }
         }
 
