@@ -248,7 +248,7 @@ public static class ElementExtensions
     public static bool IsInsulation(this Autodesk.Revit.DB.Element element)
     {
         long cat = element.CategoryOf64();
-        return (cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_PipeInsulations || cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_DuctInsulations) ? true : false;
+        return (cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_PipeInsulations || cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_DuctInsulations);
     }
     /// <summary>
     /// Does element represent a curve-based category.
@@ -263,7 +263,7 @@ public static class ElementExtensions
                 cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_DuctCurves ||
                 cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_FlexDuctCurves ||
                 cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_CableTray ||
-                cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_Conduit) ? true : false;
+                cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_Conduit);
     }
 
     /// <summary>
@@ -277,7 +277,7 @@ public static class ElementExtensions
         return (cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_FabricationHangers ||
             cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_FabricationDuctwork ||
             cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_FabricationPipework ||
-            cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_FabricationContainment) ? true : false;
+            cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_FabricationContainment);
     }
     /// <summary>
     /// Fetch element's location point.
@@ -491,8 +491,7 @@ public static class ElementExtensions
                 return view.GenLevel;
             }
             // Section or elevation based viewports does not have a level id.
-            else if (element is Autodesk.Revit.DB.Element &&
-                element.LevelId != null &&
+            else if (element.LevelId != null &&
                 element.LevelId != Autodesk.Revit.DB.ElementId.InvalidElementId)
             {
                 return (Autodesk.Revit.DB.Level)element.Document.GetElement(element.LevelId);
