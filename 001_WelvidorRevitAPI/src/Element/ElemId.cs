@@ -41,9 +41,7 @@ namespace Welvidor.RevitAPI.Element
             if (id == null)
                 throw new ArgumentException("id is null");
 
-            var value = id.Value;
-
-            return ProcessValueForClient(value);
+            return ProcessValueForClient(id.Value);
         }
 
         /// <summary>
@@ -419,8 +417,7 @@ namespace Welvidor.RevitAPI.Element
                 if (value <= 0)
                     return value;
 
-                var result = ValueToTest(value);
-                return result;
+                return ValueToTest(value);
             }
 
             public static long ValueFromTestValue(long value)
@@ -430,8 +427,7 @@ namespace Welvidor.RevitAPI.Element
 
                 CheckTestValue(value);
 
-                var result = ValueFromTest(value);
-                return result;
+                return ValueFromTest(value);
             }
 
 
