@@ -176,8 +176,7 @@ namespace Welvidor.RevitAPI.Element
         /// </summary>
         public Dictionary<ElementId, List<T>> ElementsDictionary<T>() where T : Element
         {
-            var result = elemDict.ToDictionary(item => item.Key, item => item.Value.OfType<T>().ToList());
-            return result;
+            return elemDict.ToDictionary(item => item.Key, item => item.Value.OfType<T>().ToList());
         }
 
         /// <summary>
