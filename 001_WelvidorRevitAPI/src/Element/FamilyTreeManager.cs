@@ -450,9 +450,8 @@ namespace Welvidor.RevitAPI.Element
 
                 typeDict[cat].Add(elem);
 
-                if (elem is FamilySymbol)
+                if (elem is FamilySymbol symbol)
                 {
-                    var symbol = (FamilySymbol)elem;
                     var family = symbol.Family;
 
                     var id = family.Id;
