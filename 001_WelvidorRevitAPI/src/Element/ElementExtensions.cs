@@ -77,8 +77,7 @@ public static class ElementExtensions
             return null;
         }
 
-        Autodesk.Revit.DB.Element typeElem = elem.Document.GetElement(typeId);
-        return typeElem ?? null;
+        return elem.Document.GetElement(typeId);
     }
     /// <summary>
     /// Convert object of Element type to <see cref="ObjectId" />.
@@ -116,9 +115,8 @@ public static class ElementExtensions
             throw new System.ArgumentNullException(nameof(elem));
         }
 
-        Autodesk.Revit.DB.ElementId fromElemId = elem.DemolishedPhaseId;
-        bool isDemolished = fromElemId != null && fromElemId != Autodesk.Revit.DB.ElementId.InvalidElementId;
-        return isDemolished;
+        Autodesk.Revit.DB.ElementId demolishedPhaseId = elem.DemolishedPhaseId;
+        return demolishedPhaseId != null && demolishedPhaseId != Autodesk.Revit.DB.ElementId.InvalidElementId;
     }
 
     /// <summary>
@@ -250,7 +248,7 @@ public static class ElementExtensions
     public static bool IsInsulation(this Autodesk.Revit.DB.Element element)
     {
         long cat = element.CategoryOf64();
-        return (cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_PipeInsulations || cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_DuctInsulations) ? true : false;
+        return (cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_PipeInsulations || cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_DuctInsulations);
     }
     /// <summary>
     /// Does element represent a curve-based category.
@@ -265,7 +263,7 @@ public static class ElementExtensions
                 cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_DuctCurves ||
                 cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_FlexDuctCurves ||
                 cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_CableTray ||
-                cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_Conduit) ? true : false;
+                cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_Conduit);
     }
 
     /// <summary>
@@ -279,7 +277,7 @@ public static class ElementExtensions
         return (cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_FabricationHangers ||
             cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_FabricationDuctwork ||
             cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_FabricationPipework ||
-            cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_FabricationContainment) ? true : false;
+            cat == (long)Autodesk.Revit.DB.BuiltInCategory.OST_FabricationContainment);
     }
     /// <summary>
     /// Fetch element's location point.
@@ -312,37 +310,37 @@ public static class ElementExtensions
                     View = element.Document.ActiveView
                 };
                 Autodesk.Revit.DB.GeometryElement geo = wire.get_Geometry(opts);
-                foreach (Autodesk.Revit.DB.GeometryObject obj in geo)
+                foreach (Autodesk.Revit.DB.GeometryObject geomObj in geo)
                 {
                     if (wire.WiringType == Autodesk.Revit.DB.Electrical.WiringType.Chamfer)
                     {
-                        Autodesk.Revit.DB.PolyLine arc = (Autodesk.Revit.DB.PolyLine)obj;
-                        if (arc.NumberOfCoordinates == 2)
+                        Autodesk.Revit.DB.PolyLine polyLine = (Autodesk.Revit.DB.PolyLine)geomObj;
+                        if (polyLine.NumberOfCoordinates == 2)
                         {
-                            start = arc.GetCoordinate(0);
-                            end = arc.GetCoordinate(1);
+                            start = polyLine.GetCoordinate(0);
+                            end = polyLine.GetCoordinate(1);
                             mid = end.Subtract(start).Divide(2.0);
                             mid = start.Add(mid);
                         }
                         else
                         {
-                            start = arc.GetCoordinate(0);
-                            end = arc.GetCoordinate(arc.NumberOfCoordinates - 1);
+                            start = polyLine.GetCoordinate(0);
+                            end = polyLine.GetCoordinate(polyLine.NumberOfCoordinates - 1);
                             Autodesk.Revit.DB.XYZ candidate = end.Subtract(start).Divide(2.0);
                             candidate = start.Add(candidate);
-                            mid = arc.GetCoordinate(1);
-                            for (int i = 1; i < arc.NumberOfCoordinates - 1; i++)
+                            mid = polyLine.GetCoordinate(1);
+                            for (int i = 1; i < polyLine.NumberOfCoordinates - 1; i++)
                             {
-                                if (candidate.DistanceTo(arc.GetCoordinate(i)) < candidate.DistanceTo(mid))
+                                if (candidate.DistanceTo(polyLine.GetCoordinate(i)) < candidate.DistanceTo(mid))
                                 {
-                                    mid = arc.GetCoordinate(i);
+                                    mid = polyLine.GetCoordinate(i);
                                 }
                             }
                         }
                     }
                     else
                     {
-                        Autodesk.Revit.DB.Curve curve = (Autodesk.Revit.DB.Curve)obj;
+                        Autodesk.Revit.DB.Curve curve = (Autodesk.Revit.DB.Curve)geomObj;
                         start = curve.GetEndPoint(0);
                         end = curve.GetEndPoint(1);
                         mid = end.Subtract(start).Divide(2.0);
@@ -490,12 +488,10 @@ public static class ElementExtensions
                 }
 
                 // Level associated to the view is the level of this wire
-                Autodesk.Revit.DB.Level lvl = view.GenLevel;
-                return lvl;
+                return view.GenLevel;
             }
             // Section or elevation based viewports does not have a level id.
-            else if (element is Autodesk.Revit.DB.Element &&
-                element.LevelId != null &&
+            else if (element.LevelId != null &&
                 element.LevelId != Autodesk.Revit.DB.ElementId.InvalidElementId)
             {
                 return (Autodesk.Revit.DB.Level)element.Document.GetElement(element.LevelId);
@@ -535,8 +531,7 @@ public static class ElementExtensions
             if (elemId != null &&
                 elemId != Autodesk.Revit.DB.ElementId.InvalidElementId)
             {
-                Autodesk.Revit.DB.Element lvlElem = element.Document.GetElement(elemId);
-                return (Autodesk.Revit.DB.Level)lvlElem;
+                return (Autodesk.Revit.DB.Level)element.Document.GetElement(elemId);
             }
         }
 

@@ -176,8 +176,7 @@ namespace Welvidor.RevitAPI.Element
         /// </summary>
         public Dictionary<ElementId, List<T>> ElementsDictionary<T>() where T : Element
         {
-            var result = elemDict.ToDictionary(item => item.Key, item => item.Value.OfType<T>().ToList());
-            return result;
+            return elemDict.ToDictionary(item => item.Key, item => item.Value.OfType<T>().ToList());
         }
 
         /// <summary>
@@ -451,9 +450,8 @@ namespace Welvidor.RevitAPI.Element
 
                 typeDict[cat].Add(elem);
 
-                if (elem is FamilySymbol)
+                if (elem is FamilySymbol symbol)
                 {
-                    var symbol = (FamilySymbol)elem;
                     var family = symbol.Family;
 
                     var id = family.Id;
