@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Welvidor.WPFAPI.Tests;
 
-// W1: the messenger. All tests of Messenger.Default stay in this class, so they don't run in parallel.
+// The messenger. All tests of Messenger.Default stay in this class, so they don't run in parallel.
 public class MessengerTests
 {
     class TextObserver : Message.IObserver<GenericMessage<string>>

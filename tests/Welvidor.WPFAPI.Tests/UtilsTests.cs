@@ -9,7 +9,7 @@ namespace Welvidor.WPFAPI.Tests;
 
 public class UtilsTests
 {
-    // W7: the range collection tells of a whole range once
+    // The range collection tells of a whole range once
     [Fact]
     public void AddRange_AddsAllItems_WithOneResetNotification()
     {
@@ -25,7 +25,7 @@ public class UtilsTests
         Assert.Throws<ArgumentNullException>(() => items.AddRange(null));
     }
 
-    // W7: a loaded assembly is found by its file name
+    // A loaded assembly is found by its file name
     [Theory]
     [InlineData("Welvidor.WPFAPI", true)]
     [InlineData("Welvidor.WPFAPI.dll", true)]
@@ -35,7 +35,7 @@ public class UtilsTests
         Assert.Equal(loaded, AssemblyUtils.IsModuleLoaded(file));
     }
 
-    // W2: the relay command
+    // The relay command
     [Fact]
     public void RelayCommand_RunsTheAction_WhenItsConditionHolds()
     {

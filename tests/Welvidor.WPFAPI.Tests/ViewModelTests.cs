@@ -8,7 +8,7 @@ namespace Welvidor.WPFAPI.Tests;
 
 public class ViewModelTests
 {
-    // W5: typed input, parsed from the text the user types
+    // Typed input, parsed from the text the user types
     [Theory]
     [InlineData("1,5", 1.5)]
     [InlineData("2.25", 2.25)]
@@ -91,7 +91,7 @@ public class ViewModelTests
         Assert.Equal(1, changes);
     }
 
-    // W4: the modeless window's view model is in use only while its loaded window is shown
+    // The modeless window's view model is in use only while its loaded window is shown
     [Fact]
     public void ModelessWindow_InUseOnlyWhenShownAfterLoad()
     {
@@ -108,7 +108,7 @@ public class ViewModelTests
         Assert.False(vm.InUse);
     }
 
-    // W7: items in priority order
+    // Items in priority order
     [Theory]
     [InlineData(true, new[] { 1, 2, 3 })]
     [InlineData(false, new[] { 3, 2, 1 })]
