@@ -28,9 +28,9 @@ public class ViewModelTests
 
         Assert.Equal(4, field.Value);
         Assert.False(field.IsValueValid);
-        Assert.Equal("not a number", ((System.ComponentModel.IDataErrorInfo)field)["ValueString"]);
+        Assert.Equal("not a number", field["ValueString"]);
         field.IsEnabled = false;
-        Assert.Equal(string.Empty, ((System.ComponentModel.IDataErrorInfo)field)["ValueString"]);
+        Assert.Equal(string.Empty, field["ValueString"]);
     }
 
     [Theory]
