@@ -164,7 +164,7 @@ namespace Welvidor.WPFAPI.Message
 		public bool TryRequest<TOut, TIn>(TIn inData, out TOut outData)
 		{
 			outData = default;
-			var pair = providers.Cast<IMessageTarget>().Where(target =>
+			var pair = providers.Where(target =>
 			{
 				return comparer.EqualsWithTypes(target, new Type[] { typeof(TOut), typeof(TIn) });
 

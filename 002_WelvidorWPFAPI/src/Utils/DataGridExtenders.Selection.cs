@@ -37,13 +37,13 @@ public static partial class DataGridExtenders
         }
 
         grid.SelectionChanged -= HandleDataGridSelectionChanged;
-        if (e.NewValue is ISelectionObserverVM)
+        if (e.NewValue is ISelectionObserverVM observer)
         {
             grid.SelectionChanged += HandleDataGridSelectionChanged;
 
             // Use Uid to store the SelectionObserver for this DataGrid instance.
             // DataGrid.Uid must be set to a unique value in the XAML.
-            Observers[grid.Uid] = (ISelectionObserverVM)e.NewValue;
+            Observers[grid.Uid] = observer;
         }
         else
         {

@@ -133,7 +133,7 @@ namespace Welvidor.WPFAPI.ViewModels
                     {   return;
                     }
 
-                    if (this.invalidString == null && this.ValueString != null && val is IEquatable<TInput> && ((IEquatable<TInput>)val).Equals(value))
+                    if (this.invalidString == null && this.ValueString != null && val is IEquatable<TInput> equatable && equatable.Equals(value))
                     {   return;
                     }
 
@@ -264,8 +264,8 @@ namespace Welvidor.WPFAPI.ViewModels
             {   return true;
             }
 
-            if (localVal is IEquatable<TInput>)
-            {   return ((IEquatable<TInput>)localVal).Equals(other);
+            if (localVal is IEquatable<TInput> equatable)
+            {   return equatable.Equals(other);
             }
 
             return localVal != null && localVal.Equals(other);
@@ -367,9 +367,8 @@ namespace Welvidor.WPFAPI.ViewModels
             }
 
             string valStr;
-            if (val is IFormattable && string.IsNullOrEmpty(this.StringRepresentationFormat) == false)
-            {   var formattable = val as IFormattable;
-                valStr = formattable.ToString(this.StringRepresentationFormat, null);
+            if (val is IFormattable formattable && string.IsNullOrEmpty(this.StringRepresentationFormat) == false)
+            {   valStr = formattable.ToString(this.StringRepresentationFormat, null);
             }
             else
             {   valStr = val.ToString();

@@ -115,8 +115,8 @@ namespace Welvidor.WPFAPI.ViewModels
 
         protected virtual void ExecuteOKCloseCommand()
         {
-            if (this is IConfirmOnExitVM &&
-                !((IConfirmOnExitVM)this).ConfirmOnOK())
+            if (this is IConfirmOnExitVM confirm &&
+                !confirm.ConfirmOnOK())
             {   return;
             }
 
@@ -135,8 +135,8 @@ namespace Welvidor.WPFAPI.ViewModels
         }
 
         protected virtual void ExecuteCloseCommand()
-        {   if (this is IConfirmOnExitVM &&
-                !((IConfirmOnExitVM)this).ConfirmOnCancel())
+        {   if (this is IConfirmOnExitVM confirm &&
+                !confirm.ConfirmOnCancel())
             {   return;
             }
 
