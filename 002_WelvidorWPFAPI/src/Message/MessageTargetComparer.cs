@@ -24,8 +24,7 @@ namespace Welvidor.WPFAPI.Message
 			if (genericArguments == null)
 				return 0;
 
-			var hash = genericArguments.Aggregate(0, (h, g) => unchecked(h + g.GetHashCode()));
-			return hash;
+			return genericArguments.Aggregate(0, (h, g) => unchecked(h + g.GetHashCode()));
 		}
 
 		/// <summary>

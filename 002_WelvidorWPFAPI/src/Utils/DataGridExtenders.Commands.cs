@@ -37,9 +37,7 @@ public static partial class DataGridExtenders
 
         // Now try to bring into view and retrieve the cell.
         grid.ScrollIntoView(row, grid.Columns[columnIndex]);
-        cell = (DataGridCell)presenter.ItemContainerGenerator.ContainerFromIndex(columnIndex);
-
-        return cell;
+        return (DataGridCell)presenter.ItemContainerGenerator.ContainerFromIndex(columnIndex);
     }
 
     #region AutoScrollToCurrentItem

@@ -111,8 +111,7 @@ namespace Welvidor.WPFAPI.ViewModels
                 {   return false;
                 }
 
-                string errStr = null;
-                return this.ValidateValue(out errStr);
+                return this.ValidateValue(out _);
             }
         }
 
