@@ -22,8 +22,8 @@ namespace Welvidor.WPFAPI.Converters
 
 		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
 		{
-			var visibility = (DataGridSelectionMode)value;
-			return visibility == DataGridSelectionMode.Single ? Inverted : !Inverted;
+			var selectionMode = (DataGridSelectionMode)value;
+			return selectionMode == DataGridSelectionMode.Single ? Inverted : !Inverted;
 		}
 	}
 }

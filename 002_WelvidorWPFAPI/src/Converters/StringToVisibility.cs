@@ -25,10 +25,10 @@ namespace Welvidor.WPFAPI.Converters
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
 			var str = (value == null) ? string.Empty : value.ToString();
-			var strEmpty = !string.IsNullOrEmpty(str);
+			var hasText = !string.IsNullOrEmpty(str);
 
 
-			return strEmpty
+			return hasText
 				? (Inverted ? NonVisibleValue : Visibility.Visible)
 				: (Inverted ? Visibility.Visible : NonVisibleValue);
 		}

@@ -164,14 +164,14 @@ namespace Welvidor.WPFAPI.Message
 		public bool TryRequest<TOut, TIn>(TIn inData, out TOut outData)
 		{
 			outData = default;
-			var pair = providers.Where(target =>
+			var match = providers.Where(target =>
 			{
 				return comparer.EqualsWithTypes(target, new Type[] { typeof(TOut), typeof(TIn) });
 
 			}).
 			FirstOrDefault();
 
-			if (pair is IProvider<TOut, TIn> provider)
+			if (match is IProvider<TOut, TIn> provider)
 			{
 				outData = provider.Provide(inData);
 				return true;

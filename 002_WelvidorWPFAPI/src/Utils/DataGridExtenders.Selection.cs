@@ -102,7 +102,7 @@ public partial class SelectorUtils
             return;
         }
 
-        var itemSourceChanged = (bool)e.NewValue;
+        var fixEnabled = (bool)e.NewValue;
 
         ICollectionView view = null;
         void ItemsSourceChangedHandler(object senderArg, EventArgs eArgs)
@@ -126,7 +126,7 @@ public partial class SelectorUtils
             }
         }
 
-        if (itemSourceChanged)
+        if (fixEnabled)
         {
             // Take the view of the current ItemsSource
             ItemsSourceChangedHandler(selector, EventArgs.Empty);

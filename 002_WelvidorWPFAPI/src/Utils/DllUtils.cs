@@ -57,13 +57,13 @@ public static class AssemblyUtils
             throw new ArgumentNullException(nameof(file), "Parameter is null or empty!");
         }
 
-        var file1 = EnsureFullPath(file);
-        var name = Path.GetFileName(file1);
+        var fullPath = EnsureFullPath(file);
+        var name = Path.GetFileName(fullPath);
         var assemblies = AppDomain.CurrentDomain.GetAssemblies().ToList();
 
         if (file.Contains('\\'))
         {
-            return File.Exists(file1) && assemblies.Exists(a => !a.IsDynamic && a.Location == file1);
+            return File.Exists(fullPath) && assemblies.Exists(a => !a.IsDynamic && a.Location == fullPath);
         }
 
         return assemblies.Exists(a => a.GetName().Name == name || a.GetName().Name == Path.GetFileNameWithoutExtension(name));

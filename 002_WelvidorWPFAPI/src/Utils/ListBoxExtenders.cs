@@ -164,19 +164,19 @@ public class ListBoxExtenders : DependencyObject
 
     static void OnSelectionObserverChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-        if(d is not ListBox listView)
+        if(d is not ListBox listBox)
         {
             return;
         }
-        listView.SelectionChanged -= HandleListBoxSelectionChanged;
+        listBox.SelectionChanged -= HandleListBoxSelectionChanged;
         if (e.NewValue is ISelectionObserverVM observer)
         {
-            listView.SelectionChanged += HandleListBoxSelectionChanged;
-            Observers[listView.Uid] = observer;
+            listBox.SelectionChanged += HandleListBoxSelectionChanged;
+            Observers[listBox.Uid] = observer;
         }
         else
         {
-            Observers.Remove(listView.Uid);
+            Observers.Remove(listBox.Uid);
         }
     }
     #endregion
@@ -200,14 +200,14 @@ public class ListBoxExtenders : DependencyObject
 
     static void OnSmartSelectionObserverChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-        if (d is not ListBox listView)
+        if (d is not ListBox listBox)
         {
             return;
         }
-        if (SmartSelectionHandlers.TryGetValue(listView, out var oldHandler))
+        if (SmartSelectionHandlers.TryGetValue(listBox, out var oldHandler))
         {
-            listView.SelectionChanged -= oldHandler;
-            SmartSelectionHandlers.Remove(listView);
+            listBox.SelectionChanged -= oldHandler;
+            SmartSelectionHandlers.Remove(listBox);
         }
         if(e.NewValue is ISelectionObserverVM observer)
         {
@@ -224,8 +224,8 @@ public class ListBoxExtenders : DependencyObject
             {
                 timer.Start();
             };
-            listView.SelectionChanged += handler;
-            SmartSelectionHandlers.Add(listView, handler);
+            listBox.SelectionChanged += handler;
+            SmartSelectionHandlers.Add(listBox, handler);
         }
     }
 

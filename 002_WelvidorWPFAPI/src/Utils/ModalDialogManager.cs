@@ -117,8 +117,8 @@ public class ModalDialogManager : Control
         window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
         window.ShowInTaskbar = false;
 
-        var retVM = DataContext as IModalDlgVM;
-        retVM.HostWindow = window;
+        var dialogVM = DataContext as IModalDlgVM;
+        dialogVM.HostWindow = window;
         window.DataContext = DataContext;
         window.SetBinding(ContentControl.ContentProperty, string.Empty);
         window.Title = Title;
