@@ -37,13 +37,13 @@ public static partial class DataGridExtenders
         }
 
         grid.SelectionChanged -= HandleDataGridSelectionChanged;
-        if (e.NewValue is ISelectionObserverVM)
+        if (e.NewValue is ISelectionObserverVM observer)
         {
             grid.SelectionChanged += HandleDataGridSelectionChanged;
 
             // Use Uid to store the SelectionObserver for this DataGrid instance.
             // DataGrid.Uid must be set to a unique value in the XAML.
-            Observers[grid.Uid] = (ISelectionObserverVM)e.NewValue;
+            Observers[grid.Uid] = observer;
         }
         else
         {
@@ -102,7 +102,7 @@ public partial class SelectorUtils
             return;
         }
 
-        var itemSourceChanged = (bool)e.NewValue;
+        var fixEnabled = (bool)e.NewValue;
 
         ICollectionView view = null;
         void ItemsSourceChangedHandler(object senderArg, EventArgs eArgs)
@@ -126,7 +126,7 @@ public partial class SelectorUtils
             }
         }
 
-        if (itemSourceChanged)
+        if (fixEnabled)
         {
             // Take the view of the current ItemsSource
             ItemsSourceChangedHandler(selector, EventArgs.Empty);
