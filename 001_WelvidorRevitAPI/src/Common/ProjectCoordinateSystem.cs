@@ -16,21 +16,21 @@ namespace Welvidor.RevitAPI.Common
 
         public static Transform GetTransform(Document doc, Type type, bool useTrueNorth)
         {
-            var projectucDoc = BasePoint.GetProjectBasePoint(doc);
-            var angle = useTrueNorth ? doc.ActiveProjectLocation.GetProjectPosition(projectucDoc.Position).Angle : 0.0;
+            var projectBasePoint = BasePoint.GetProjectBasePoint(doc);
+            var angle = useTrueNorth ? doc.ActiveProjectLocation.GetProjectPosition(projectBasePoint.Position).Angle : 0.0;
             var rotation = Transform.CreateRotationAtPoint(XYZ.BasisZ, angle, XYZ.Zero);
 
             var origin = XYZ.Zero;
             switch (type)
             {
                 case Type.Shared:
-                    origin = projectucDoc.SharedPosition.Subtract(rotation.OfPoint(projectucDoc.Position));
+                    origin = projectBasePoint.SharedPosition.Subtract(rotation.OfPoint(projectBasePoint.Position));
                     break;
                 case Type.Site:
                     origin = rotation.OfPoint(BasePoint.GetSurveyPoint(doc).Position).Negate();
                     break;
                 case Type.Project:
-                    origin = rotation.OfPoint(projectucDoc.Position).Negate();
+                    origin = rotation.OfPoint(projectBasePoint.Position).Negate();
                     break;
                 case Type.Internal:
                     origin = rotation.OfPoint(XYZ.Zero);
