@@ -21,32 +21,32 @@ namespace Welvidor.RevitAPI.Common
             nearestConnector = null;
             faceNormal = null;  // Нормаль 
 
-            var htOrient = instance.HandOrientation;
-            var ffOrient = instance.FacingOrientation;
-            var hnOrient = htOrient.CrossProduct(ffOrient);
+            var handOrient = instance.HandOrientation;
+            var facingOrient = instance.FacingOrientation;
+            var normalOrient = handOrient.CrossProduct(facingOrient);
 
             var pt = (instance.Location as LocationPoint).Point;
-            var boxPoint = pt.Add(htOrient.Negate().Multiply(boxLength / 2));
+            var boxPoint = pt.Add(handOrient.Negate().Multiply(boxLength / 2));
 
-            Connector rCn = null;
+            Connector closestConnector = null;
             foreach (Connector cnt in mepCurve.ConnectorManager.Connectors)  // Цикл по коннекторам элемента
             {
                 if (cnt.ConnectorType == ConnectorType.End)  // Если тип коннектора End, то это коннектор воздуховода
                 {
-                    if (rCn is null || cnt.CoordinateSystem.Origin.DistanceTo(pt) < rCn.CoordinateSystem.Origin.DistanceTo(pt))  // Если этот коннектор ближе, то запоминаем
+                    if (closestConnector is null || cnt.CoordinateSystem.Origin.DistanceTo(pt) < closestConnector.CoordinateSystem.Origin.DistanceTo(pt))  // Если этот коннектор ближе, то запоминаем
                     {
-                        rCn = cnt;  // Запоминаем коннектор
+                        closestConnector = cnt;  // Запоминаем коннектор
                     }
                 }
             }
 
-            Box box = new Box(boxLength, boxWidth, boxHeight, boxPoint, htOrient, ffOrient);
+            Box box = new Box(boxLength, boxWidth, boxHeight, boxPoint, handOrient, facingOrient);
 
             XYZ intersectionPointFaceElem = null;
             PlanarFace faceElem = null;
-            if (box.ProjectedPoint(rCn.CoordinateSystem.Origin, out intersectionPointFaceElem, out faceElem))
+            if (box.ProjectedPoint(closestConnector.CoordinateSystem.Origin, out intersectionPointFaceElem, out faceElem))
             {
-                nearestConnector = rCn;
+                nearestConnector = closestConnector;
                 intersection = intersectionPointFaceElem;
                 faceNormal = faceElem.FaceNormal;
             }
@@ -68,14 +68,14 @@ namespace Welvidor.RevitAPI.Common
             intersection = null;
             faceNormal = null;  // Нормаль 
 
-            var htOrient = instance.HandOrientation;
-            var ffOrient = instance.FacingOrientation;
-            var hnOrient = htOrient.CrossProduct(ffOrient);
+            var handOrient = instance.HandOrientation;
+            var facingOrient = instance.FacingOrientation;
+            var normalOrient = handOrient.CrossProduct(facingOrient);
 
             var pt = (instance.Location as LocationPoint).Point;
-            var boxPoint = pt.Add(htOrient.Negate().Multiply(boxLength / 2));
+            var boxPoint = pt.Add(handOrient.Negate().Multiply(boxLength / 2));
 
-            Box intersectionBox = new Box(boxLength, boxWidth, boxHeight, boxPoint ,htOrient, ffOrient);
+            Box intersectionBox = new Box(boxLength, boxWidth, boxHeight, boxPoint ,handOrient, facingOrient);
 
             Solid iBoxSolid = intersectionBox.CreateSolid();
 
