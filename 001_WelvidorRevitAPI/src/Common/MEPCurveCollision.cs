@@ -93,7 +93,7 @@ namespace Welvidor.RevitAPI.Common
             faceNormal = pfaceDuctCurve.FaceNormal;
             foreach (Connector cnt in mepCurve.ConnectorManager.Connectors)  // Цикл по коннекторам элемента
             {
-                if (cnt.ConnectorType == ConnectorType.End && cnt.CoordinateSystem.Origin.DistanceTo(intersections[0].RecessCurveEndPoint) < 0.000001)
+                if (cnt.ConnectorType == ConnectorType.End && cnt.CoordinateSystem.Origin.DistanceTo(intersections[0].RecessCurveEndPoint) < CYRALIAConnectConsts.Eps)
                 {
                     boxInsideConnector = cnt;
                 }
