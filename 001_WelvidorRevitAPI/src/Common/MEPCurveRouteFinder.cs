@@ -176,10 +176,10 @@ namespace Welvidor.RevitAPI.Common
                                             if (c != null && AllowConnector(c))
                                             {
                                                 // Make a new path from this connector and store it in a queue
-                                                List<Tuple<RConnector, RConnector>> path1 = new List<Tuple<RConnector, RConnector>>(path);
-                                                path1.Add(Tuple.Create(neighConn, c));
-                                                routesQueue.Enqueue(path1);
-                                                Trace(path1);
+                                                List<Tuple<RConnector, RConnector>> newPath = new List<Tuple<RConnector, RConnector>>(path);
+                                                newPath.Add(Tuple.Create(neighConn, c));
+                                                routesQueue.Enqueue(newPath);
+                                                Trace(newPath);
                                             }
                                         }
                                     }
