@@ -212,8 +212,7 @@ namespace Welvidor.RevitAPI.Common
 
         public DimensionData SwapCopy()
         {
-            var newDims = new DimensionData(this.height, this.width);
-            return newDims;
+            return new DimensionData(this.height, this.width);
         }
 
         public DimensionData EnlargeCopy(double val)

@@ -50,7 +50,7 @@ namespace Welvidor.RevitAPI.Common
             }
             offset *= sign;
             offset /= 2;
-            return offset; ;
+            return offset;
         }
     }
 }

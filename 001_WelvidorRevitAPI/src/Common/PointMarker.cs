@@ -22,9 +22,8 @@ namespace Welvidor.RevitAPI.Common
                 {
                     if (createTransaction)
                         t.Start();
-                    var pt = point;
                     var radius = UnitUtils.ConvertToInternalUnits(radius_mm, UnitTypeId.Millimeters);
-                    var arc = Arc.Create(pt, radius, 0, 2 * System.Math.PI, view.RightDirection, view.UpDirection);
+                    var arc = Arc.Create(point, radius, 0, 2 * System.Math.PI, view.RightDirection, view.UpDirection);
                     var circle = doc.Create.NewDetailCurve(view, arc);
                     if (createTransaction)
                         t.Commit();

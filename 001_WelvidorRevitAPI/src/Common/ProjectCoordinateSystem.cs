@@ -44,8 +44,7 @@ namespace Welvidor.RevitAPI.Common
         {
             if (prjLoc is null)
                 return null;
-            var projectPt = prjLoc.GetProjectPosition(point);
-            return projectPt;
+            return prjLoc.GetProjectPosition(point);
         }
 
         public static ProjectPosition ProjectPosition(Document doc, XYZ point)
