@@ -318,8 +318,7 @@ namespace Welvidor.RevitAPI.Parameter
                 return false;
             }
 
-            ParameterId converted = (ParameterId)o;
-            return Equals(converted);
+            return Equals((ParameterId)o);
         }
 
         /// <summary>

@@ -381,8 +381,7 @@ namespace Welvidor.RevitAPI.Parameter
                 return false;
             }
 
-            ParameterValue converted = (ParameterValue)o;
-            return Equals(converted);
+            return Equals((ParameterValue)o);
         }
 
         /// <summary>
