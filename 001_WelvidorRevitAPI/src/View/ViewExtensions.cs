@@ -50,10 +50,10 @@ namespace Welvidor.RevitAPI.View
             double yDistRatio = 1.0 * Math.Abs(screenPt.Y - rect.Bottom) / Math.Abs(rect.Top - rect.Bottom);//distance from bottom left
                                                                                                             //normalized with screen height
             double alpha = Math.Atan(1.0 * Math.Abs(rect.Top - rect.Bottom) / Math.Abs(rect.Right - rect.Left));//angle subtended by diagonal with the x-axis
-            double y = Math.Abs(length * Math.Cos(alpha));//height of diagonally drawn right angle triangle
-            double x = Math.Abs(length * Math.Sin(alpha));//base of diagonally drawn right angle triangle
-            double minHypo = Math.Sqrt(Math.Pow(y * xDistRatio, 2) +
-                Math.Pow(x * yDistRatio, 2));//this is the distance on model space corresponding to
+            double x = Math.Abs(length * Math.Cos(alpha));//base of diagonally drawn right angle triangle
+            double y = Math.Abs(length * Math.Sin(alpha));//height of diagonally drawn right angle triangle
+            double minHypo = Math.Sqrt(Math.Pow(x * xDistRatio, 2) +
+                Math.Pow(y * yDistRatio, 2));//this is the distance on model space corresponding to
                                              //line in physical space.
 
             return bottomLeft + (newRightdir * minHypo);
@@ -95,10 +95,10 @@ namespace Welvidor.RevitAPI.View
             Rectangle rect = uiView.GetWindowRectangle();
 
             double alpha = Math.Atan(1.0 * Math.Abs(rect.Top - rect.Bottom) / Math.Abs(rect.Right - rect.Left));//angle subtended by diagonal with the x-axis
-            double y = Math.Abs(length * Math.Cos(alpha));//height of diagonally drawn right angle triangle
-            double x = Math.Abs(length * Math.Sin(alpha));//base of diagonally drawn right angle triangle
-            double xDistRatio = xComp / (y);
-            double yDistRatio = yComp / (x);
+            double x = Math.Abs(length * Math.Cos(alpha));//base of diagonally drawn right angle triangle
+            double y = Math.Abs(length * Math.Sin(alpha));//height of diagonally drawn right angle triangle
+            double xDistRatio = xComp / (x);
+            double yDistRatio = yComp / (y);
 
             int xScreen = (int)(rect.Left + (rect.Right - rect.Left) * xDistRatio);
             int yScreen = (int)(rect.Bottom + (rect.Top - rect.Bottom) * yDistRatio);
